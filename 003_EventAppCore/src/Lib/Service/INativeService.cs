@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+
+namespace EventApp.Core.Lib.Service
+{
+    /// <summary>
+    /// Platform-specific functions.
+    /// </summary>
+    public interface INativeService
+    {
+        void HandleTweet(Tweet tweet);
+
+        string DataFolderPath { get; }
+    }
+}

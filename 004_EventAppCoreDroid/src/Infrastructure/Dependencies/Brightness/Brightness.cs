@@ -1,0 +1,37 @@
+using Android.App;
+using Android.Views;
+using Xamarin.Forms;
+
+namespace EventApp.Core.Droid.Infrastructure.Dependencies.Brightness
+{
+    public class Brightness : Core.Infrastructure.Dependencies.Brightness.IBrightness
+    {
+        public float Get()
+        {
+            var brightness = -1f;
+
+            Device.BeginInvokeOnMainThread(() => brightness = MainActivity.ThisStatic.Window.Attributes.ScreenBrightness);
+
+            return brightness;
+        }
+
+        /// <summary>
+        /// Android reads 0 to 1 as a brightness level and a negative value as the system default.
+        /// </summary>
+        public void Set(float brightness)
+        {
+            // Window attributes belong to the UI thread, so the change is queued there.
+            Device.BeginInvokeOnMainThread(() =>
+            {
+                var attributes = new WindowManagerLayoutParams();
+
+                // Copying keeps the window's other layout settings, and assigning the whole object
+                // back makes the window apply it.
+                attributes.CopyFrom(MainActivity.ThisStatic.Window.Attributes);
+                attributes.ScreenBrightness = brightness;
+
+                MainActivity.ThisStatic.Window.Attributes = attributes;
+            });
+        }
+    }
+}

@@ -1,0 +1,17 @@
+namespace RenleDex.Forms.Models
+{
+    public class FeedPostModel
+    {
+        /// <summary>
+        /// SQLite assigns Id on insert; leave it zero for new posts.
+        /// </summary>
+        [SQLite.PrimaryKey, SQLite.AutoIncrement]
+        public int Id { 
+            set; 
+            get; 
+        }
+        public string PostType { set; get; }
+        public string Comment { set; get; }
+        public byte[] Photo { set; get; }
+    }
+}
