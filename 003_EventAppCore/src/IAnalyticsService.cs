@@ -3,9 +3,9 @@ namespace EventApp.Core
     public interface IAnalyticsService
     {
         /// <summary>
-        /// The view models always pass 0 as the value.
+        /// Callers pass 0 as the value or leave it out.
         /// </summary>
-        void TrackEvent(string category, string action, string label, int value);
+        void TrackEvent(string category, string action, string label, int value = 0);
         void TrackView(string viewName);
     }
 }

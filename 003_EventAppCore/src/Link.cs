@@ -3,7 +3,7 @@ namespace EventApp.Core
 	/// <summary>
 	/// Facebook, Twitter, Website and Video links get localized titles in the artist detail.
 	/// </summary>
-	public enum LinkType
+	public enum LinkKind
 	{
 		Internal,
 		Web,

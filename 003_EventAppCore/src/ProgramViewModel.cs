@@ -1,8 +1,5 @@
 using Acr.UserDialogs;
-using EventApp.Core.Events;
-using EventApp.Core.Lib.Events;
 using EventApp.Core.Lib.ViewModels;
-using EventApp.Core.Lib.ViewModels.Dialogs;
 using MvvmCross.Core.ViewModels;
 using MvvmCross.Platform;
 using MvvmCross.Plugins.Messenger;
@@ -170,7 +167,7 @@ namespace EventApp.Core
                 // Favourites come from the local FavoriteProgramItem table, matched by Id.
                 programItemViewModel.IsFavorite = favoriteProgramItems.Any(arg => arg.Id == programItem.Id);
 
-                var newKey = programItem.Start.ToString(programItemViewModel.ShortStartDate).ToUpper();
+                var newKey = programItemViewModel.ShortStartDate;
                 if (newKey != currentKey)
                 {
                     // On the first item currentItems is still empty, so no group is added for the

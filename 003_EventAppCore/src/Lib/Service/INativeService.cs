@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
-namespace EventApp.Core.Lib.Service
+namespace EventApp.Core
 {
     /// <summary>
     /// Platform-specific functions.

@@ -9,9 +9,10 @@ namespace EventApp.Core.Lib.Utils
         public const string DefaultNameSpace = "EventApp";
 
         /// <summary>
-        /// Every API URL is built from this base plus "Api/".
+        /// Every API URL is built from this base plus "Api/"; the environment variable
+        /// EVENTAPP_API_ENDPOINT sets it.
         /// </summary>
-        public const string ApiEndpoint = "https://cms.example/";
+        public static readonly string ApiEndpoint = System.Environment.GetEnvironmentVariable("EVENTAPP_API_ENDPOINT") ?? "https://cms.example/";
         
 		public const string GoogleAnalyticsId = "YOUR_GOOGLE_ANALYTICS_ID";
 

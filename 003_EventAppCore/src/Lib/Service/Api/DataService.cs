@@ -1,4 +1,3 @@
-using EventApp.Core.Lib.Services.Api;
 using MvvmCross.Platform;
 using Newtonsoft.Json;
 using System;
@@ -48,7 +47,7 @@ namespace EventApp.Core.Lib.Service.Api
         public async Task<object> GetDataFromNetworkCacheAsync<T>(string url)
             where T : class
         {
-            var storedStuff = await Mvx.Resolve<ISQLiteService>().QueryAsync<ApiResponse>("Select *  from APIResponse where URL='{0}'", url);
+            var storedStuff = await Mvx.Resolve<ISQLiteService>().QueryAsync<ApiResponse>("Select *  from APIResponse where URL={0}", url);
             if (storedStuff != null && storedStuff.Any())
             {
                 // When several rows match, the first one returned wins.
@@ -60,7 +59,7 @@ namespace EventApp.Core.Lib.Service.Api
 
         private async Task<string> TryGetCacheHeaderForApiAsync(string url)
         {
-            var storedStuff = await Mvx.Resolve<ISQLiteService>().QueryAsync<ApiResponse>("Select * from APIResponse where URL='{0}'", url);
+            var storedStuff = await Mvx.Resolve<ISQLiteService>().QueryAsync<ApiResponse>("Select * from APIResponse where URL={0}", url);
             if (storedStuff != null && storedStuff.Any())
             {
                 // Returns the stored header, or null when the URL has no row.
@@ -74,7 +73,7 @@ namespace EventApp.Core.Lib.Service.Api
             var sqliteService = Mvx.Resolve<ISQLiteService>();
             // The delete runs before the insert to keep one row per URL. Neither call is awaited,
             // so this returns before they complete.
-            sqliteService.ExecuteAsync("Delete from APIResponse where URL='{0}'", response.URL);
+            sqliteService.ExecuteAsync("Delete from APIResponse where URL={0}", response.URL);
             sqliteService.InsertAsync(response);
         }
     }

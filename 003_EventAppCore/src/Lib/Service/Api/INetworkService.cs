@@ -2,7 +2,7 @@ using System.Threading.Tasks;
 
 namespace EventApp.Core.Lib.Service.Api
 {
-    public interface INetworkService
+    public partial interface INetworkService
     {
         /// <summary>
         /// The parameter is either formatted into the type's URL template or added as a path
@@ -12,6 +12,6 @@ namespace EventApp.Core.Lib.Service.Api
         /// <summary>
         /// The parameters fill the {n} placeholders of the type's URL template.
         /// </summary>
-        Task<ApiResult> PostDataFromApiAsync<T>(object[] parameters);
+        Task<ApiResult> PostDataFromApiAsync<T>(params object[] parameters);
     }
 }

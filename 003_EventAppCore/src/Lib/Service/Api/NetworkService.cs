@@ -172,7 +172,7 @@ namespace EventApp.Core.Lib.Service.Api
 
         async Task<string> TryGetCacheHeaderForUrlAsync(string url)
         {
-            var apiResults = await Mvx.Resolve<ISQLiteService>().QueryAsync<ApiResponse>("Select * from APIResponse where URL='{0}'", url);
+            var apiResults = await Mvx.Resolve<ISQLiteService>().QueryAsync<ApiResponse>("Select * from APIResponse where URL={0}", url);
             if (apiResults != null && apiResults.Any())
             {
                 return apiResults[0].CacheHeader;
@@ -204,7 +204,7 @@ namespace EventApp.Core.Lib.Service.Api
         }
 
 
-        public async Task<ApiResult> PostDataFromApiAsync<T>(object[] parameters)
+        public async Task<ApiResult> PostDataFromApiAsync<T>(params object[] parameters)
         {
             var apiResult = new ApiResult();
 
