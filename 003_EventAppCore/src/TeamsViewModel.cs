@@ -14,6 +14,7 @@ namespace EventApp.Core
         IFenvoLiaService _fenvoLiaService;
         SectionTeams _sectionTeams;
         bool _needsToLoad = true;
+        MvxSubscriptionToken _teamSelectedToken;
 
         public TeamsViewModel() : base("Teams")
         {
@@ -33,6 +34,8 @@ namespace EventApp.Core
                 return;
             
             _needsToLoad = false;
+            // The team picked on the select screen comes back as the message's Sender.
+            _teamSelectedToken = Mvx.Resolve<IMvxMessenger>().Subscribe<TeamSelectedMessage>(message => TeamChanged((EventTeam)message.Sender));
 
             // Cached data is read first and the team resolved against it, so a failed server call
             // still leaves the cached team and lists in place.
