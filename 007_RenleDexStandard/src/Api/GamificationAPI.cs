@@ -1,8 +1,6 @@
 using RenleDex.Standard.DB;
 using RenleDex.Standard.HelperClasses;
-using RenleDex.Standard.Interfaces;
 using RenleDex.Standard.Model;
-using RenleDex.Standard.ViewModel;
 using Microsoft.JSInterop;
 using System;
 using System.Collections.Generic;
@@ -49,7 +47,7 @@ namespace RenleDex.Standard.Api
             List<EventGamificationRule> allGamificationRules = new List<EventGamificationRule>();
             try
             {
-                allGamificationRules = await MakeRequest<List<EventGamificationRule>>($"{BaseUrl}/Gamification/GetAllGamificationRulesForEvent?auth={authToken}", "GET", null);
+                allGamificationRules = await MakeRequest<List<EventGamificationRule>>($"{BaseUrl}/Gamification/GetAllGamificationRulesForEvent?auth={Uri.EscapeDataString(authToken)}", "GET", null);
                 await SyncGamificationRulesToDB(allGamificationRules, eventId);
             }
             catch(Exception ex)
@@ -97,7 +95,7 @@ namespace RenleDex.Standard.Api
             {
                 Dictionary<string, string> postParams = new Dictionary<string, string>();
                 postParams.Add("auth", authToken);
-                myGamificationRank = await MakeRequest<EventLeaderboard>($"{ BaseUrl}/Gamification/GetTopParticipantRanksinEvent?auth={authToken}", "GET", null);
+                myGamificationRank = await MakeRequest<EventLeaderboard>($"{ BaseUrl}/Gamification/GetTopParticipantRanksinEvent?auth={Uri.EscapeDataString(authToken)}", "GET", null);
                 // Both the board and MyRank carry the event id because they are deleted from
                 // separate stores by that id when the next sync runs.
                 myGamificationRank.eventid = eventId;

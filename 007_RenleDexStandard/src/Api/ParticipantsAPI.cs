@@ -1,8 +1,6 @@
 using RenleDex.Standard.DB;
 using RenleDex.Standard.HelperClasses;
-using RenleDex.Standard.Interfaces;
 using RenleDex.Standard.Model;
-using RenleDex.Standard.ViewModel;
 using Microsoft.JSInterop;
 using System;
 using System.Collections.Generic;
@@ -234,7 +232,7 @@ namespace RenleDex.Standard.Api
                         {
                             ParticipantInterest participantInterest = new ParticipantInterest()
                             {
-                                InterestId = interests.FirstOrDefault(x => x.Name.ToLower().Equals(interest.ToLower())).Id,
+                                InterestId = interests.FirstOrDefault(x => x.Name.ToLower().Equals(interest.ToLower()))?.Id ?? 0,
                                 EventId = eventId,
                                 ParticipantId = participant.Id,
                                 Title = interest

@@ -1,8 +1,6 @@
 using RenleDex.Standard.DB;
 using RenleDex.Standard.HelperClasses;
-using RenleDex.Standard.Interfaces;
 using RenleDex.Standard.Model;
-using RenleDex.Standard.ViewModel;
 using Microsoft.JSInterop;
 using System.Net.Http;
 

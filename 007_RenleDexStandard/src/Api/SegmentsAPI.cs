@@ -82,7 +82,7 @@ namespace RenleDex.Standard.Api
             {
                 Console.WriteLine("An Exception occured in SendSegmentsResponse " + ex.Message);
             }
-            return response.Success;
+            return response?.Success == true;
         }
 
         /// <summary>

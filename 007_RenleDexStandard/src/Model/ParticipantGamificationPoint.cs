@@ -1,0 +1,18 @@
+using SQLite;
+using SQLiteNetExtensions.Attributes;
+
+namespace RenleDex.Standard.Model
+{
+    /// <summary>
+    /// Points of the participant in an event. Points recorded on the device stay unsynced until
+    /// the server has them.
+    /// </summary>
+    public class ParticipantGamificationPoint
+    {
+        [PrimaryKey, AutoIncrement]
+        public int Id { get; set; }
+        [ForeignKey(typeof(MyGamificationRank))]
+        public int eventid { get; set; }
+        public bool SynchedWithServer { get; set; }
+    }
+}

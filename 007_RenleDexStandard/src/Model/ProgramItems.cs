@@ -1,0 +1,10 @@
+using SQLite;
+
+namespace RenleDex.Standard.Model
+{
+    public class ProgramItems
+    {
+        [PrimaryKey]
+        public int Id { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace RenleDex.Standard.Model
+{
+    public class SegmentCompletedResponseModel
+    {
+        public bool Completed { get; set; }
+    }
+}

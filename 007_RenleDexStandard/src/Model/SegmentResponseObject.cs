@@ -1,0 +1,9 @@
+namespace RenleDex.Standard.Model
+{
+    /// <summary>
+    /// The participant's answers to the segment questions, posted as form fields.
+    /// </summary>
+    public class SegmentResponseObject
+    {
+    }
+}
