@@ -43,7 +43,7 @@ namespace SQLiteNetExtensions.Extensions
 
         public static void InsertOrReplaceWithChildren(this SQLiteConnection conn, object element, bool recursive = false)
         {
-            conn.InsertOrReplace(element);
+            Relations.Save(conn, element);
             Relations.Write(conn, element, recursive);
         }
 
@@ -151,6 +151,16 @@ namespace SQLiteNetExtensions.Extensions
             }
         }
 
+        /// <summary>An object whose auto-increment key is unset is new; any other is written over its stored row.</summary>
+        public static void Save(SQLiteConnection conn, object element)
+        {
+            var pk = conn.GetMapping(element.GetType()).PK;
+            if (pk != null && pk.IsAutoInc && Equals(pk.GetValue(element), Activator.CreateInstance(pk.ColumnType)))
+                conn.Insert(element);
+            else
+                conn.InsertOrReplace(element);
+        }
+
         public static void Write(SQLiteConnection conn, object element, bool recursive)
         {
             foreach (var r in Of(element.GetType()))
@@ -161,12 +171,7 @@ namespace SQLiteNetExtensions.Extensions
                 foreach (var child in Held(r, element))
                 {
                     r.ForeignKey.SetValue(child, Convert.ChangeType(key, r.ForeignKey.PropertyType));
-                    var pk = conn.GetMapping(r.ChildType).PK;
-                    // A child whose auto-increment key is unset is new; any other is written over its stored row.
-                    if (pk != null && pk.IsAutoInc && Equals(pk.GetValue(child), Activator.CreateInstance(pk.ColumnType)))
-                        conn.Insert(child);
-                    else
-                        conn.InsertOrReplace(child);
+                    Save(conn, child);
                     Write(conn, child, recursive);
                 }
             }
