@@ -57,7 +57,7 @@ namespace Device
 		public Activity Activity => OnUi(() => ActivityThread.Top);
 
 		/// <summary>Loads the app into the default context (so that it shares this Mono.Android), its
-		/// other dependencies resolved through its deps.json.</summary>
+		/// other dependencies (copied beside it, see Android.targets) through its deps.json.</summary>
 		static Assembly Load(string path)
 		{
 			path = Path.GetFullPath(path);
