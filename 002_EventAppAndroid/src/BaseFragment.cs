@@ -48,13 +48,13 @@ namespace EventApp.Android
 					// An unknown result leaves the message empty, yet the toast is still shown.
 					string message = "";
 					switch (result) {
-						case RefreshResult.Updated:
+						case RefreshResult.UpdatedWithChanges:
 							message = string.Format (viewmodel.TextSource.GetText ("RefreshUpdated"), viewmodel.Title.ToLower ());
 							break;
-						case RefreshResult.NoChanges:
+						case RefreshResult.UpdatedNoChanges:
 							message = string.Format (viewmodel.TextSource.GetText ("RefreshNoChanges"), viewmodel.Title.ToLower ());
 							break;
-							case RefreshResult.Error:
+							case RefreshResult.UpdateFailed:
 							message = viewmodel.TextSource.GetText ("RefreshFailed");
 							break;
 					}

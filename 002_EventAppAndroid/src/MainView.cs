@@ -160,7 +160,7 @@ namespace EventApp.Android
 			if (adapter == null)
 				return;
 
-			for (int i = 0; i < MainViewModel.SubViewModels.Count; i++) 
+			for (int i = 0; i < adapter.Count; i++) 
 			{
 				var fragment = (BaseFragment) adapter.GetItem (i, null);
 				if (fragment == null)
@@ -168,12 +168,12 @@ namespace EventApp.Android
 
 				if (i == pos) 
 				{
-					fragment.ViewModel.OnStart ();
-					FindViewById<global::Android.Support.V7.Widget.Toolbar> (Resource.Id.toolbar).Title = fragment.ViewModel.Title;
+					((BaseViewModel)fragment.ViewModel).OnStart ();
+					FindViewById<global::Android.Support.V7.Widget.Toolbar> (Resource.Id.toolbar).Title = ((BaseViewModel)fragment.ViewModel).Title;
 				}
 				else 
 				{
-					fragment.ViewModel.OnStop ();
+					((BaseViewModel)fragment.ViewModel).OnStop ();
 				}
 			}
 		}

@@ -119,6 +119,15 @@ namespace EventApp.Android
 
 	public class AnalyticsService : IAnalyticsService
 	{
+		/// <summary>
+		/// Analytics is set up before the first hit on every start path; the intro screen, which
+		/// also sets it up, is shown in demo mode only.
+		/// </summary>
+		public AnalyticsService()
+		{
+			GAService.Instance.Initialize ();
+		}
+
 		public void TrackEvent(string category, string action, string label, int value)
 		{
 			GAService.Instance.Track_App_Event (category, action, label, value);

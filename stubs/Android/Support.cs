@@ -648,11 +648,11 @@ namespace Android.Support.V7.App
 	{
 		public ActionBar SupportActionBar { get; private set; }
 
-		/// <summary>The toolbar takes the activity's title.</summary>
+		/// <summary>The toolbar takes the activity's title unless it has one.</summary>
 		public void SetSupportActionBar(V7.Widget.Toolbar toolbar)
 		{
 			SupportActionBar = toolbar == null ? null : new ActionBar(toolbar);
-			if (toolbar != null)
+			if (toolbar != null && toolbar.Title == null)
 				toolbar.Title = Title;
 		}
 	}

@@ -9,6 +9,7 @@ using System.Diagnostics.Metrics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Runtime.Loader;
 using System.Text;
 using System.Threading;
@@ -57,12 +58,13 @@ namespace Device
 		public Activity Activity => OnUi(() => ActivityThread.Top);
 
 		/// <summary>Loads the app into the default context (so that it shares this Mono.Android), its
-		/// other dependencies (copied beside it, see Android.targets) through its deps.json.</summary>
+		/// other dependencies, managed and native (copied beside it, see Android.targets), through its deps.json.</summary>
 		static Assembly Load(string path)
 		{
 			path = Path.GetFullPath(path);
 			var resolver = new AssemblyDependencyResolver(path);
 			AssemblyLoadContext.Default.Resolving += (context, name) => resolver.ResolveAssemblyToPath(name) is string file ? context.LoadFromAssemblyPath(file) : null;
+			AssemblyLoadContext.Default.ResolvingUnmanagedDll += (assembly, name) => resolver.ResolveUnmanagedDllToPath(name) is string file ? NativeLibrary.Load(file) : IntPtr.Zero;
 			return AssemblyLoadContext.Default.LoadFromAssemblyPath(path);
 		}
 

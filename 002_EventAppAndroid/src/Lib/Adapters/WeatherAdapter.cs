@@ -11,11 +11,7 @@ using Android.Support.V7.Widget;
 using Android.Widget;
 using MvvmCross.Binding;
 using MvvmCross.Plugins.File;
-using Splat;
-using EventApp.Android.Lib.Transformations;
-using EventApp.Core.Lib.Services;
 using EventApp.Core.Lib.Models;
-using EventApp.Core.Lib.Handlers;
 
 namespace EventApp.Android.Lib.Adapters
 {
