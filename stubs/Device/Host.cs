@@ -27,7 +27,17 @@ namespace Device
 {
 	public sealed class Host : IDisposable
 	{
-		static long httpActive;
+		static long httpActive, appWork;
+		static readonly object appMark = new object();
+
+		/// <summary>Marks the app's flow: the work that the UI thread hands to the thread pool (tasks, timers,
+		/// continuations) carries the mark with its execution context, so the work of the app that is running
+		/// is counted, and not that of the process that hosts the device (a test host's own work).</summary>
+		static readonly AsyncLocal<object> appFlow = new AsyncLocal<object>(change =>
+		{
+			if (change.ThreadContextChanged)
+				Interlocked.Add(ref appWork, (change.CurrentValue != null ? 1 : 0) - (change.PreviousValue != null ? 1 : 0));
+		});
 		static MeterListener meters;
 
 		public Host(string appAssemblyPath, string dataDir = null)
@@ -43,6 +53,7 @@ namespace Device
 			DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "device", app.GetName().Name);
 			CountHttpRequests();
 			ActivityThread.Start(app, DataDir);
+			OnUi(() => appFlow.Value = appMark);
 		}
 
 		public Assembly App { get; }
@@ -139,21 +150,16 @@ namespace Device
 			return text.ToString();
 		}
 
-		/// <summary>Waits until no UI message runs or is due within 2 s, no thread-pool work is queued or
-		/// has finished, and no HTTP request is open, for the Quiet time; false on Timeout.</summary>
+		/// <summary>Waits until no UI message runs or is due within 2 s, no thread-pool work is queued, no
+		/// work of the app runs, and no HTTP request is open, for the Quiet time; false on Timeout.</summary>
 		public bool WaitIdle(TimeSpan? timeout = null)
 		{
 			var deadline = DateTime.UtcNow + (timeout ?? Timeout);
 			var quietSince = DateTime.UtcNow;
-			long completed = -1;
 			while (DateTime.UtcNow < deadline)
 			{
-				var count = ThreadPool.CompletedWorkItemCount;
-				if (!ActivityThread.Looper.IsIdle(2000) || ThreadPool.PendingWorkItemCount > 0 || Interlocked.Read(ref httpActive) > 0 || count != completed)
-				{
+				if (!ActivityThread.Looper.IsIdle(2000) || ThreadPool.PendingWorkItemCount > 0 || Interlocked.Read(ref httpActive) > 0 || Interlocked.Read(ref appWork) > 0)
 					quietSince = DateTime.UtcNow;
-					completed = count;
-				}
 				else if (DateTime.UtcNow - quietSince >= Quiet)
 					return true;
 				Thread.Sleep(10);
@@ -378,6 +384,17 @@ namespace Device
 
 		static string Quote(string text) => "\"" + text.Replace("\n", "\\n") + "\"";
 
-		public void Dispose() => ActivityThread.Stop();
+		/// <summary>Ends the app: its activities are destroyed (so that their timers stop), then the UI thread.</summary>
+		public void Dispose()
+		{
+			AsApp(() =>
+			{
+				foreach (var activity in Enumerable.Reverse(ActivityThread.Stack).ToList())
+					ActivityThread.MoveTo(activity, ActivityThread.Destroyed);
+				ActivityThread.Stack.Clear();
+				return null;
+			});
+			ActivityThread.Stop();
+		}
 	}
 }
