@@ -2,7 +2,7 @@
 // per activity, fragment or list item, whose layout inflater binds each view from its local:MvxBind
 // attribute, "Target Source; Target Converter(Source)", to a dotted property path of the data context. A
 // binding follows PropertyChanged of every object on its path; an edit text's Text and a compound button's
-// Checked flow back to the source. Targets: Click (a command), BackgroundColor, TextColor, Visible (a
+// Checked flow back to the source, unless the binding ends in ", Mode=OneWay". Targets: Click (a command), BackgroundColor, TextColor, Visible (a
 // bool), else the view's property of that name (Text, Enabled, Checked, ImageUrl, ItemsSource, ItemClick...).
 // Converters: NativeColor (MvxColor to an Android colour).
 using System;
@@ -116,14 +116,16 @@ namespace MvvmCross.Binding.Droid.BindingContext
 		readonly Func<object, object> convert;
 		readonly List<INotifyPropertyChanged> observed = new List<INotifyPropertyChanged>();
 		object root, value;
-		bool applying;
+		bool applying, oneWay;
 
 		public MvxViewBinding(View view, string description)
 		{
 			this.view = view;
 			var words = description.Trim().Split(new[] { ' ' }, 2);
 			target = words[0];
-			var source = words.Length > 1 ? words[1].Trim() : "";
+			var options = (words.Length > 1 ? words[1] : "").Split(',');
+			var source = options[0].Trim();
+			oneWay = options.Skip(1).Any(o => o.Replace(" ", "") == "Mode=OneWay");
 			var open = source.IndexOf('(');
 			if (open > 0)
 			{
@@ -217,7 +219,7 @@ namespace MvvmCross.Binding.Droid.BindingContext
 
 		void SetSource(object newValue)
 		{
-			if (applying || path.Length == 0)
+			if (applying || oneWay || path.Length == 0)
 				return;
 			var owner = root;
 			foreach (var name in path.Take(path.Length - 1))

@@ -1,0 +1,17 @@
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+
+namespace EventApp.Android
+{
+	[Activity(ScreenOrientation = ScreenOrientation.Portrait)]
+	public class ProgramDetailView : BaseView
+	{
+		protected override void OnCreate (Bundle bundle)
+		{
+			base.OnCreate (bundle);
+
+			SetContentView (Resource.Layout.ProgramDetailView);
+		}
+	}
+}
