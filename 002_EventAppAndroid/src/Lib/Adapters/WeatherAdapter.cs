@@ -19,7 +19,7 @@ namespace EventApp.Android.Lib.Adapters
     /// List adapter for weather rows that picks a row layout from the type of each item and tints
     /// weather icons in the event's primary colour.
     /// </summary>
-    public class WeatherAdapter : MvxAdapter
+    public class WeatherAdapter : GroupedAdapter
     {
         Color primaryColor;
 
