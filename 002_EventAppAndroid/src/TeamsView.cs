@@ -20,6 +20,7 @@ namespace EventApp.Android
 		{
 			base.OnCreateView (inflater, container, savedInstanceState);
 
+			// TeamsViewModel has no refresh of its own, so the layout has no swipeRefreshLayout.
 			var view = this.BindingInflate(Resource.Layout.TeamsView, null);
 			var teamslist = view.FindViewById<MvxListView> (Resource.Id.TeamsList);
 			var adapter = new GroupedAdapter (Context, (IMvxAndroidBindingContext)this.BindingContext);
