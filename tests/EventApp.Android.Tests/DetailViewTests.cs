@@ -146,6 +146,15 @@ namespace EventApp.Android.Tests
                     Assert.DoesNotContain("[dialog", host.Do("tap OK"));
                 }
             }
+
+            // An event without a contact address gets no button to mail it.
+            using (var host = Open("demopreview", out _))
+            {
+                host.Do("tap Info");
+                var info = host.Do("tap Algemeen");
+                Assert.Contains("Button #buttonMailDeveloper", info);
+                Assert.DoesNotContain("buttonMailEvent", info);
+            }
         }
 
         class NoMailApp : IMvxComposeEmailTaskEx
