@@ -43,6 +43,7 @@ namespace RenleDex.Standard.Tests
             var first = await api.GetParticipants("bo", 7);
             Assert.Equal(new[] { "Anna Ahl", "Anna Berg", "Bo Ek" }, first.Select(p => $"{p.FirstName} {p.LastName}"));
             Assert.DoesNotContain("modifiedSince", backend.Posted("/Participant/Index")[0].Keys);
+            var saved = (await backend.Store.GetRecordById<RequestedTimeUtility>(7)).ParticipantDateTime.ToString("u");
 
             // Bo is not changed on the server, so the local edit survives a sync that asks only for changes.
             var bo = await backend.Store.GetRecordById<Participant>(2);
@@ -53,8 +54,7 @@ namespace RenleDex.Standard.Tests
 
             var second = await api.GetParticipants("bo", 7);
             Assert.Equal(new[] { "Bo Local", "Cy Ahl" }, second.Select(p => $"{p.FirstName} {p.LastName}"));
-            var sync = await backend.Store.GetRecordById<RequestedTimeUtility>(7);
-            Assert.Equal(sync.ParticipantDateTime.ToString("u"), backend.Posted("/Participant/Index")[1]["modifiedSince"]);
+            Assert.Equal(saved, backend.Posted("/Participant/Index")[1]["modifiedSince"]);
         }
 
         [Fact]
