@@ -12,6 +12,8 @@ namespace RenleDex.Standard.Model
     {
         [PrimaryKey, ForeignKey(typeof(EventLeaderboard))]
         public int eventid { get; set; }
+        public int Rank { get; set; }
+        public int TotalPoints { get; set; }
         [OneToMany]
         public List<ParticipantGamificationPoint> ParticipantGamificationPoints { get; set; }
     }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace RenleDex.Standard.Model
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace RenleDex.Standard.Model
     /// </summary>
     public class ParticipantSegment
     {
+        public List<SegmentQuestion> Questions { get; set; }
     }
 }
