@@ -1,7 +1,7 @@
 // Backend stand-in: the RenleDex API calls (Participant, Gamification, Analytics). Every answer is
 // computed from data/renledex.json (Sessions, Participants, Interests, GamificationRules, Points,
-// SegmentQuestions, SegmentsCompleted) and from what was posted, kept in memory. The "auth" value
-// (form field, or query for GET) names a session: a participant in an event.
+// SegmentQuestions, SegmentsCompleted) and from what was posted (SegmentResponses among it), kept in
+// memory. The "auth" value (form field, or query for GET) names a session: a participant in an event.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -118,8 +118,21 @@ namespace Server
 
             Post("/Participant/SegmentCompleted", (form, s) => Results.Json(new { Completed = responded.Contains(s.ParticipantId) }));
 
+            // The answers (Responses[i].QuestionId and .Option) are kept; each must pick an option of a question.
             Post("/Participant/SegmentResponse", (form, s) =>
             {
+                var answers = form.Keys.Where(k => k.StartsWith("Responses[") && k.EndsWith("].QuestionId")).Select(k => new JsonObject
+                {
+                    ["ParticipantId"] = s.ParticipantId,
+                    ["QuestionId"] = int.TryParse(form[k], out int id) ? id : 0,
+                    ["Option"] = form[k.Replace(".QuestionId", ".Option")].ToString()
+                }).ToList();
+                if (answers.Any(a => !Rows("SegmentQuestions").Any(q => (int)q["Id"] == (int)a["QuestionId"]
+                    && (q["Options"] as JsonArray ?? new JsonArray()).Any(o => (string)o == (string)a["Option"]))))
+                {
+                    return Response(false, "failed");
+                }
+                answers.ForEach(a => List("SegmentResponses").Add(a));
                 responded.Add(s.ParticipantId);
                 return Response(true);
             });

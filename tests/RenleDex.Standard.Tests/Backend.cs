@@ -32,7 +32,7 @@ namespace RenleDex.Standard.Tests
                         { 'Id': 3, 'EventId': 8, 'RuleId': 9, 'Frequency': '1', 'Points': 10 } ],
  'Points': [ { 'ParticipantId': 1, 'EventId': 7, 'RuleId': 9, 'ItemId': '', 'Points': 10 },
              { 'ParticipantId': 2, 'EventId': 7, 'RuleId': 6, 'ItemId': 'p1', 'Points': 5 } ],
- 'SegmentQuestions': [ { 'Id': 1, 'Question': 'Your role?' } ]
+ 'SegmentQuestions': [ { 'Id': 1, 'Question': 'Your role?', 'Options': [ 'Speaker', 'Guest' ] } ]
 }";
 
         private readonly string folder = Directory.CreateTempSubdirectory("renledex").FullName;

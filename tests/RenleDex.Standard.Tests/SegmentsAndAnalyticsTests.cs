@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using RenleDex.Standard.Analytics;
@@ -19,10 +20,17 @@ namespace RenleDex.Standard.Tests
             backend.Store.AddRecord(new Notification { Id = 2, IsAnswered = false });
             backend.Store.AddRecord(new RequestedTimeUtility { eventid = 7, NotificationDatetime = DateTime.UtcNow });
 
-            Assert.NotNull(await api.GetParticipantSegmentQuestions("anna+1/="));
+            var question = Assert.Single((await api.GetParticipantSegmentQuestions("anna+1/=")).Questions);
+            Assert.Equal("Your role?: Speaker/Guest", $"{question.Question}: {string.Join("/", question.Options)}");
+            SegmentResponseObject Answer(string option) => new SegmentResponseObject { Responses = new List<SegmentResponse> { new SegmentResponse { QuestionId = question.Id, Option = option } } };
+            // Only an offered option is taken.
+            Assert.False(await api.SendSegmentsResponse("anna+1/=", 7, Answer("Chair")));
             Assert.False(await api.CheckSegmentsCompletedStatus("anna+1/="));
-            Assert.True(await api.SendSegmentsResponse("anna+1/=", 7, new SegmentResponseObject()));
+            Assert.True(await api.SendSegmentsResponse("anna+1/=", 7, Answer("Guest")));
+            var posted = backend.Posted("/Participant/SegmentResponse")[1];
+            Assert.Equal(("1", "Guest"), (posted["Responses[0].QuestionId"], posted["Responses[0].Option"]));
             Assert.True(await api.CheckSegmentsCompletedStatus("anna+1/="));
+            Assert.Empty((await api.GetParticipantSegmentQuestions("anna+1/=")).Questions);
 
             Assert.Equal(new[] { 1 }, (await backend.Store.GetRecords<Notification>()).Select(n => n.Id));
             Assert.Equal(new DateTime(2000, 1, 1), (await backend.Store.GetRecordById<RequestedTimeUtility>(7)).NotificationDatetime);
