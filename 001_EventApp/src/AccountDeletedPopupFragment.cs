@@ -7,7 +7,6 @@ using AndroidX.AppCompat.App;
 using Android.Graphics;
 using Newtonsoft.Json;
 using Android.App;
-using RenleDex.Business;
 
 
 

@@ -20,13 +20,13 @@ using EventApp.HelperClasses;
 using EventApp.Models;
 using RenleDex.Standard.Api;
 using RenleDex.Standard.DB;
+using RenleDex.Standard.Analytics;
 using RenleDex.Standard.HelperClasses;
 using RenleDex.Standard.Model;
 using Refractored.Controls;
 using EventApp.Core.Gamification;
 using System.Linq;
 using System.Collections.Generic;
-using EventApp.Core.Model;
 using EventApp.Core.HelperClasses.APICalls;
 using EventApp.Core.HelperClasses;
 
@@ -354,10 +354,9 @@ namespace EventApp
                                     EventHelper.UpdateParticipantGroups(eventInfo);
                                     LocaleHelper.changeLanguage(eventInfo.LanguageCode);
                                     AndroidSecureStorage.GetInstance().SetString(AndroidSecureStorage.GetFormattedEventString(_appId, Convert.ToString(eventInfo.Id), "IsCheckIn"), Convert.ToString(eventInfo.IsCheckedIn));
-                                    // A Utility row for this event is only saved when GetUtility
-                                    // already returns at least one row for it. When there are
-                                    // none, nothing is written.
-                                    if(SQLClient.getInstance().GetUtility(_selectedEventId)?.Any() == true)
+                                    // A Utility row for this event is saved when GetUtility has
+                                    // none for it yet.
+                                    if(SQLClient.getInstance().GetUtility(_selectedEventId)?.Any() != true)
                                     {
                                         Models.Utility utility = new Models.Utility() { eventId = _selectedEventId };
                                         SQLClient.getInstance().SaveUtility(utility);
@@ -474,7 +473,7 @@ namespace EventApp
                 {
                     // When offline, a retry dialog is shown. Its callback re-enters
                     // JoinButtonClick only when isClick is true.
-                    DialogHelper.RetryOrCancel(this, Resources.GetString(Resource.String.errorNoInternetConnection), Resources.GetString(Resource.String.generalErrorMessage), Resources.GetString(Resource.String.generalCancel), HandleJoinButtonClick);
+                    DialogHelper.RetryOrCancel(this, Resources.GetString(Resource.String.errorNoInternetConnection), Resources.GetString(Resource.String.generalRetry), Resources.GetString(Resource.String.generalCancel), HandleJoinButtonClick);
                 }
             }
             catch (Exception exc)

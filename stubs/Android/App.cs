@@ -20,6 +20,15 @@ namespace Android.App
 		public bool ClearTaskOnLaunch { get; set; }
 		public Android.Content.PM.LaunchMode LaunchMode { get; set; }
 		public Android.Content.PM.ScreenOrientation ScreenOrientation { get; set; }
+		public SoftInput WindowSoftInputMode { get; set; }
+		public bool Exported { get; set; }
+	}
+
+	public enum DialogFragmentStyle
+	{
+		Normal = 0,
+		NoTitle = 1,
+		NoFrame = 2,
 	}
 
 	[AttributeUsage(AttributeTargets.Class)]
@@ -149,6 +158,11 @@ namespace Android.App
 		public virtual void OnBackPressed() => Finish();
 
 		public virtual void Finish() => ActivityThread.Finish(this);
+
+		/// <summary>Transitions are not played; the last one asked for is kept.</summary>
+		public void OverridePendingTransition(int enterAnim, int exitAnim) => PendingTransition = (enterAnim, exitAnim);
+
+		internal (int Enter, int Exit) PendingTransition;
 	}
 
 	/// <summary>A dialog window over the activity. Its content view is what the host shows, and taps,

@@ -41,6 +41,27 @@ namespace Android.Content
 		public void StartActivity(Type type) => StartActivity(new Intent(this, type));
 
 		public virtual ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Open(name);
+
+		public AssetManager Assets { get; } = new AssetManager();
+
+		/// <summary>Broadcasts go to other apps: they are recorded.</summary>
+		public virtual void SendBroadcast(Intent intent) => ActivityThread.Record("broadcast: " + intent);
+
+		public virtual Context CreateConfigurationContext(Configuration overrideConfiguration) => this;
+
+		public const string ConnectivityService = "connectivity";
+
+		public virtual Java.Lang.Object GetSystemService(string name) => name == ConnectivityService ? new Android.Net.ConnectivityManager() : null;
+	}
+
+	public class DialogClickEventArgs : EventArgs
+	{
+		public DialogClickEventArgs(int which)
+		{
+			Which = which;
+		}
+
+		public int Which { get; }
 	}
 
 	[Flags]
@@ -288,6 +309,28 @@ namespace Android.Net
 
 		public static Uri Parse(string uriString) => new Uri(uriString);
 
+		System.Uri Parsed => System.Uri.TryCreate(text, UriKind.Absolute, out var uri) ? uri : null;
+
+		public string Host => Parsed?.Host;
+
+		public string Scheme => Parsed?.Scheme;
+
+		/// <summary>-1 when the URI names no port.</summary>
+		public int Port => Parsed == null || Parsed.IsDefaultPort ? -1 : Parsed.Port;
+
 		public override string ToString() => text;
+	}
+
+	/// <summary>The device's network, which the host switches on and off.</summary>
+	public class ConnectivityManager : Java.Lang.Object
+	{
+		internal static bool Connected = true;
+
+		public NetworkInfo ActiveNetworkInfo => Connected ? new NetworkInfo() : null;
+	}
+
+	public class NetworkInfo : Java.Lang.Object
+	{
+		public bool IsConnected => ConnectivityManager.Connected;
 	}
 }

@@ -61,6 +61,43 @@ namespace Android.Graphics
 		}
 	}
 
+	public enum TypefaceStyle
+	{
+		Normal = 0,
+		Bold = 1,
+	}
+
+	/// <summary>A font by its asset name; nothing is drawn with it.</summary>
+	public class Typeface : Java.Lang.Object
+	{
+		Typeface(string name)
+		{
+			Name = name;
+		}
+
+		internal string Name { get; }
+
+		public static Typeface CreateFromAsset(Android.Content.Res.AssetManager mgr, string path) => new Typeface(path);
+	}
+
+	public class ColorFilter : Java.Lang.Object
+	{
+	}
+
+	public class PorterDuffColorFilter : ColorFilter
+	{
+		public PorterDuffColorFilter(Color color, PorterDuff.Mode mode)
+		{
+			Color = color;
+		}
+
+		internal Color Color { get; }
+	}
+
+	public sealed class Bitmap : Java.Lang.Object
+	{
+	}
+
 	public class Paint : Java.Lang.Object
 	{
 		public Color Color { get; set; }
@@ -85,6 +122,33 @@ namespace Android.Graphics.Drawables
 		internal Color? ColorFilter { get; private set; }
 
 		public void SetColorFilter(Color color, PorterDuff.Mode mode) => ColorFilter = color;
+
+		internal Color? Tint { get; private set; }
+
+		public void SetTint(int tintColor) => Tint = new Color(tintColor);
+	}
+
+	public enum ShapeType
+	{
+		Rectangle = 0,
+		Oval = 1,
+	}
+
+	/// <summary>A shape with a fill, a stroke and rounded corners, kept as state.</summary>
+	public class GradientDrawable : Drawable
+	{
+		internal ShapeType Shape { get; private set; }
+		internal float CornerRadius { get; private set; }
+		internal Color? Color { get; private set; }
+		internal (int Width, Color Color)? Stroke { get; private set; }
+
+		public void SetShape(ShapeType shape) => Shape = shape;
+
+		public void SetCornerRadius(float radius) => CornerRadius = radius;
+
+		public void SetColor(int argb) => Color = new Color(argb);
+
+		public void SetStroke(int width, int color) => Stroke = (width, new Color(color));
 	}
 
 	public class ColorDrawable : Drawable

@@ -20,6 +20,13 @@ namespace Android.Content.Res
 
 		public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics { Density = 2f };
 
+		public Configuration Configuration { get; } = new Configuration();
+
+		/// <summary>A colour of the app's values XML.</summary>
+		public int GetColor(int id, Theme theme) => ResourceTable.Color("@color/" + Name(id, "color")) ?? throw new NotFoundException("Color resource ID #0x" + id.ToString("x"));
+
+		static string Name(int id, string type) => ResourceTable.Type(id) == type ? ResourceTable.Name(id) : null;
+
 		public string GetString(int id) => ResourceTable.Strings.TryGetValue(ResourceTable.Name(id) ?? "", out var text)
 			? text : throw new NotFoundException("String resource ID #0x" + id.ToString("x"));
 
@@ -39,6 +46,33 @@ namespace Android.Content.Res
 				: base(message)
 			{
 			}
+		}
+	}
+
+	/// <summary>The app's assets (fonts); none ship, so only names are handed out.</summary>
+	public class AssetManager : Java.Lang.Object
+	{
+	}
+
+	[Flags]
+	public enum UiMode
+	{
+		NightNo = 0x10,
+		NightYes = 0x20,
+		NightMask = 0x30,
+	}
+
+	/// <summary>The device configuration: its locale and layout direction (set by the app), day mode.</summary>
+	public class Configuration : Java.Lang.Object
+	{
+		public UiMode UiMode { get; set; } = UiMode.NightNo;
+
+		internal Java.Util.Locale Locale { get; private set; }
+
+		public void SetLocale(Java.Util.Locale locale) => Locale = locale;
+
+		public void SetLayoutDirection(Java.Util.Locale locale)
+		{
 		}
 	}
 

@@ -14,6 +14,11 @@ namespace Android.Runtime
 			Name = name;
 		}
 
+		public RegisterAttribute(string name, string signature, string connector)
+			: this(name)
+		{
+		}
+
 		public string Name { get; }
 	}
 

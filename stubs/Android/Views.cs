@@ -26,6 +26,25 @@ namespace Android.Views
 
 	public interface IViewParent
 	{
+		void RequestDisallowInterceptTouchEvent(bool disallowIntercept);
+	}
+
+	[Flags]
+	public enum SoftInput
+	{
+		AdjustResize = 0x10,
+	}
+
+	[Flags]
+	public enum SystemUiFlags
+	{
+		Visible = 0,
+		LightStatusBar = 0x2000,
+	}
+
+	public enum StatusBarVisibility
+	{
+		Visible = 0,
 	}
 
 	[Register("android/view/View")]
@@ -73,6 +92,12 @@ namespace Android.Views
 		public virtual Drawable Background { get; set; }
 
 		public IViewParent Parent { get; internal set; }
+
+		public StatusBarVisibility SystemUiVisibility { get; set; }
+
+		/// <summary>What a stand-in view of another library shows besides its type, id and text (such as a
+		/// map's markers); the host prints it.</summary>
+		internal string HostState { get; set; }
 
 		public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
 
@@ -162,6 +187,11 @@ namespace Android.Views
 			}
 			return null;
 		}
+
+		/// <summary>Touches are not dispatched: the request is kept.</summary>
+		public virtual void RequestDisallowInterceptTouchEvent(bool disallowIntercept) => DisallowIntercept = disallowIntercept;
+
+		internal bool DisallowIntercept { get; private set; }
 
 		/// <summary>Whether the child is on screen (a pager shows only its current page).</summary>
 		internal virtual bool IsChildShown(View child) => true;
@@ -338,5 +368,7 @@ namespace Android.Views
 		public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
 
 		public void SetStatusBarColor(Color color) => StatusBarColor = color;
+
+		public View DecorView { get; } = new View((Context)null);
 	}
 }

@@ -60,6 +60,10 @@ namespace Android.Widget
 		internal Color? TextColor { get; private set; }
 
 		public void SetTextColor(Color color) => TextColor = color;
+
+		internal Typeface Typeface { get; private set; }
+
+		public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
 	}
 
 	[Register("android/widget/EditText")]
@@ -221,6 +225,31 @@ namespace Android.Widget
 		}
 
 		public void SetColorFilter(Color color) => ColorFilter = color;
+
+		public void SetColorFilter(ColorFilter cf) => ColorFilter = (cf as PorterDuffColorFilter)?.Color;
+	}
+
+	[Register("android/widget/ProgressBar")]
+	public class ProgressBar : View
+	{
+		public ProgressBar(Context context)
+			: base(context)
+		{
+		}
+
+		public ProgressBar(Context context, IAttributeSet attrs)
+			: base(context, attrs)
+		{
+		}
+	}
+
+	[Register("android/widget/ScrollView")]
+	public class ScrollView : FrameLayout
+	{
+		public ScrollView(Context context, IAttributeSet attrs)
+			: base(context, attrs)
+		{
+		}
 	}
 
 	[Register("android/widget/LinearLayout")]

@@ -52,6 +52,7 @@ namespace Device
 			App = app;
 			DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "device", app.GetName().Name);
 			CountHttpRequests();
+			Android.Net.ConnectivityManager.Connected = true;
 			ActivityThread.Start(app, DataDir);
 			OnUi(() => appFlow.Value = appMark);
 		}
@@ -114,8 +115,20 @@ namespace Device
 			}));
 		}
 
+		/// <summary>Shows the app's dialog fragment of that class name over the started activity (as the
+		/// screen that would open it does); returns the screen.</summary>
+		public string ShowDialog(string name) => Step(AsApp(() =>
+		{
+			var type = App.GetTypes().FirstOrDefault(t => (t.Name == name || t.FullName == name) && typeof(AndroidX.Fragment.App.DialogFragment).IsAssignableFrom(t))
+				?? throw new ArgumentException("No dialog fragment " + name);
+			if (!(ActivityThread.Top is Android.Support.V4.App.FragmentActivity activity))
+				return "no fragment activity";
+			((AndroidX.Fragment.App.DialogFragment)Activator.CreateInstance(type)).Show(activity.SupportFragmentManager, type.Name);
+			return null;
+		}));
+
 		/// <summary>Performs one action (tap ID|TEXT, type ID TEXT, back, menu ITEM|home, refresh [ID],
-		/// screen), waits until the app is idle, and returns the screen.</summary>
+		/// network on|off, screen), waits until the app is idle, and returns the screen.</summary>
 		public string Do(string action) => Step(AsApp(() => Act(action)));
 
 		string Step(string note) => Screen(WaitIdle(), note);
@@ -226,7 +239,10 @@ namespace Device
 				case "back":
 					var dialog = ActivityThread.Dialogs.LastOrDefault();
 					if (dialog != null)
-						dialog.Cancel();
+					{
+						if (dialog.Cancelable)
+							dialog.Cancel();
+					}
 					else
 						ActivityThread.Top?.OnBackPressed();
 					return null;
@@ -238,8 +254,11 @@ namespace Device
 						return "no refresh view " + arg;
 					swipe.Pull();
 					return null;
+				case "network":
+					Android.Net.ConnectivityManager.Connected = arg != "off";
+					return "network " + (arg == "off" ? "off" : "on");
 				default:
-					return "unknown action " + parts[0] + " (tap, type, back, menu, refresh, screen, quit)";
+					return "unknown action " + parts[0] + " (tap, type, back, menu, refresh, network, screen, quit)";
 			}
 		}
 
@@ -373,6 +392,8 @@ namespace Device
 				parts.Add("refreshing");
 			if (view is ImageView image && image.Source != null)
 				parts.Add("image=" + image.Source);
+			if (view.HostState != null)
+				parts.Add(view.HostState);
 			if (!view.Enabled)
 				parts.Add("disabled");
 			if (view.Background is ColorDrawable background)

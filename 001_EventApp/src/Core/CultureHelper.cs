@@ -1,4 +1,3 @@
-using EventApp.Core.Resources;
 using System;
 using System.Globalization;
 

@@ -3,11 +3,9 @@ using Android.Content.Res;
 using Android.Webkit;
 using EventApp.Core.HelperClasses;
 using RenleDex.Standard.HelperClasses;
-using RenleDex.Standard.Logging;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using static Java.Util.Jar.Attributes;
 
 namespace EventApp.HelperClasses
 {

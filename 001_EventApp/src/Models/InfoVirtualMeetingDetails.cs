@@ -1,6 +1,6 @@
 using System;
 using SQLite;
-using EventApp.Core.HelperClasses;
+using RenleDex.Standard.Model.Programs;
 using SQLiteNetExtensions.Attributes;
 
 namespace EventApp.Models

@@ -8,5 +8,6 @@ namespace RenleDex.Standard.HelperClasses
         IPhone = 0,
         Web = 1,
         AndroidFCM = 2,
+        android = 3,
     }
 }

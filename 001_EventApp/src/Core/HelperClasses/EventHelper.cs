@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using EventApp.Core.Resources;
 using EventApp.HelperClasses;
 
 using RenleDex.Standard.DB;
@@ -10,7 +9,6 @@ using RenleDex.Standard.HelperClasses;
 using RenleDex.Standard.Model;
 
 using RenleDex.Standard.Interface;
-using EventApp.DI;
 using Android.Content;
 using EventApp.Models;
 

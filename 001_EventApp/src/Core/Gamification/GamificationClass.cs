@@ -1,0 +1,91 @@
+using System;
+using System.Linq;
+using System.Threading.Tasks;
+using EventApp.HelperClasses;
+using RenleDex.Standard.Api;
+using RenleDex.Standard.DB;
+using RenleDex.Standard.Model;
+
+namespace EventApp.Core.Gamification
+{
+    /// <summary>
+    /// Points of the participant: the event's rules and points are kept in the local store, new
+    /// points are stored and sent to the server.
+    /// </summary>
+    public class GamificationClass
+    {
+        public static GamificationClass Instance { get; } = new GamificationClass();
+
+        /// <summary>
+        /// Whether the welcome points of the joined event are still to be given.
+        /// </summary>
+        public static bool ShowWelcomePoints;
+
+        private static IRenleDexDBRepo Store => RenleDexSQLClient.GetInstance(Util.DBManagerParams);
+
+        public bool GetIfGamificationEnabled(int eventId)
+        {
+            return EventSQLClient.GetInstance(Util.DBManagerParams).GetEventFromEventList(eventId).Result?.EnableGamification == true;
+        }
+
+        /// <summary>
+        /// Fetches the event's rules and the participant's points when the event's gamification
+        /// changed since they were fetched, or none are stored.
+        /// </summary>
+        public async Task HandleGamificationChanged(DateTime gamificationLastModifiedDate, string authToken, int eventId)
+        {
+            int appId = await AndroidSecureStorage.GetInstance().GetCurrentAppId();
+            string key = AndroidSecureStorage.GetFormattedEventString(appId, Convert.ToString(eventId), "GamificationLastModifiedDate");
+            string modified = gamificationLastModifiedDate.ToString("o");
+            if (await AndroidSecureStorage.GetInstance().GetString(key) == modified && SQLClient.getInstance().GetEventGamificationRules(eventId).Any())
+            {
+                return;
+            }
+            var api = GamificationAPI.GetInstance(Util.DBManagerParams);
+            await api.GetAllGamificationRulesForEvent(authToken, eventId);
+            await api.GetEventLeaderboard(authToken, eventId);
+            await AndroidSecureStorage.GetInstance().SetString(key, modified);
+        }
+
+        /// <summary>
+        /// Points of a rule that no item earns (such as the welcome points), sent with the given
+        /// session token.
+        /// </summary>
+        public Task SavePointsToDB(int ruleId, int eventId, string authToken, bool isWelcomePoints)
+        {
+            return SavePoints(ruleId, eventId, string.Empty, true, 1, authToken);
+        }
+
+        public async Task SavePointsToDB(int ruleId, int eventId, string itemId, bool syncWithServer = true, int multiplierCount = 1)
+        {
+            int appId = await AndroidSecureStorage.GetInstance().GetCurrentAppId();
+            string authToken = await AndroidSecureStorage.GetInstance().GetString(AndroidSecureStorage.GetFormattedAppString(appId, "AuthToken"));
+            await SavePoints(ruleId, eventId, itemId, syncWithServer, multiplierCount, authToken);
+        }
+
+        /// <summary>
+        /// A rule of the event gives its points times the multiplier; a rule of frequency "1" only
+        /// once. The points stay unsynced until the server took them.
+        /// </summary>
+        private async Task SavePoints(int ruleId, int eventId, string itemId, bool syncWithServer, int multiplierCount, string authToken)
+        {
+            var rule = SQLClient.getInstance().GetEventGamificationRules(eventId).FirstOrDefault(x => x.RuleId == ruleId);
+            if (rule == null || (rule.Frequency?.Trim() == "1" && SQLClient.getInstance().GetParticipantEventPoint(ruleId, eventId) != null))
+            {
+                return;
+            }
+            var point = new ParticipantGamificationPoint { eventid = eventId, RuleId = ruleId, ItemId = itemId, Points = rule.Points * Math.Max(1, multiplierCount) };
+            Store.AddRecord(point);
+            if (syncWithServer)
+            {
+                var response = await GamificationAPI.GetInstance(Util.DBManagerParams).SubmitGamificationRule(authToken,
+                    new PostGamificationRule { RuleId = ruleId, EventId = eventId, ItemId = itemId, MultiplierCount = multiplierCount });
+                if (response?.Success == true)
+                {
+                    point.SynchedWithServer = true;
+                    Store.UpdateRecord(point);
+                }
+            }
+        }
+    }
+}
