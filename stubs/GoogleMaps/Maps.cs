@@ -120,6 +120,14 @@ namespace Android.Gms.Maps
 		}
 	}
 
+	public class MapView : FrameLayout
+	{
+		public MapView(Context context)
+			: base(context)
+		{
+		}
+	}
+
 	/// <summary>A map in a fragment; GetMapAsync calls back on the UI thread once the view is made.</summary>
 	public class SupportMapFragment : AndroidX.Fragment.App.Fragment
 	{
@@ -134,7 +142,7 @@ namespace Android.Gms.Maps
 			Ready();
 		}
 
-		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => new FrameLayout(inflater.Context);
+		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => new MapView(inflater.Context);
 
 		public override void OnViewCreated(View view, Bundle savedInstanceState)
 		{
