@@ -51,7 +51,10 @@ namespace Android.Content
 
 		public const string ConnectivityService = "connectivity";
 
-		public virtual Java.Lang.Object GetSystemService(string name) => name == ConnectivityService ? new Android.Net.ConnectivityManager() : null;
+		public const string InputMethodService = "input_method";
+
+		public virtual Java.Lang.Object GetSystemService(string name) =>
+			name == ConnectivityService ? new Android.Net.ConnectivityManager() : name == InputMethodService ? new Android.Views.InputMethods.InputMethodManager() : null;
 	}
 
 	public class DialogClickEventArgs : EventArgs

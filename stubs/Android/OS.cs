@@ -61,6 +61,10 @@ namespace Android.OS
 		}
 	}
 
+	public interface IBinder
+	{
+	}
+
 	public enum BuildVersionCodes
 	{
 		Lollipop = 21,

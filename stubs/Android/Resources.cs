@@ -67,6 +67,9 @@ namespace Android.Content.Res
 	{
 		public UiMode UiMode { get; set; } = UiMode.NightNo;
 
+		/// <summary>A phone's.</summary>
+		public int SmallestScreenWidthDp { get; set; } = 360;
+
 		internal Java.Util.Locale Locale { get; private set; }
 
 		public void SetLocale(Java.Util.Locale locale) => Locale = locale;

@@ -95,6 +95,9 @@ namespace Android.Views
 
 		public StatusBarVisibility SystemUiVisibility { get; set; }
 
+		/// <summary>Windows have no tokens on the host.</summary>
+		public Android.OS.IBinder WindowToken => null;
+
 		/// <summary>What a stand-in view of another library shows besides its type, id and text (such as a
 		/// map's markers); the host prints it.</summary>
 		internal string HostState { get; set; }
@@ -370,5 +373,19 @@ namespace Android.Views
 		public void SetStatusBarColor(Color color) => StatusBarColor = color;
 
 		public View DecorView { get; } = new View((Context)null);
+	}
+}
+
+namespace Android.Views.InputMethods
+{
+	public enum HideSoftInputFlags
+	{
+		None = 0,
+	}
+
+	/// <summary>There is no soft keyboard on the host: it is never shown, so hiding it is done.</summary>
+	public class InputMethodManager : Java.Lang.Object
+	{
+		public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) => false;
 	}
 }

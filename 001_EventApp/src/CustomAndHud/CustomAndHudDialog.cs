@@ -16,6 +16,22 @@ namespace EventApp.CustomAndHud
         private Dialog dialog;
         private readonly Handler uiThread = new Handler(Looper.MainLooper);
 
+        public enum MaskType
+        {
+            None,
+            Clear,
+            Black,
+            Gradient,
+        }
+
+        /// <summary>
+        /// A progress below 0 spins; the mask only dims what is behind.
+        /// </summary>
+        public void Show(Context context, string status, int progress, MaskType maskType)
+        {
+            Show(context, progress < 0 ? status : status + " " + progress + "%");
+        }
+
         public void Show(Context context, string status)
         {
             uiThread.Post(() =>

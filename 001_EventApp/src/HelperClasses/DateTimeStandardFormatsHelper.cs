@@ -43,5 +43,14 @@ namespace EventApp.HelperClasses
             string start = startDate.ToString("d MMMM yyyy", culture);
             return startDate.Date == endDate.Date ? start : start + " - " + endDate.ToString("d MMMM yyyy", culture);
         }
+
+        /// <summary>
+        /// The local date and time of a publish time (UTC), in the 24 or 12 hour clock.
+        /// </summary>
+        public string GetPublishDateTimeInDialog(bool is24HourFormat, DateTime publishedUtc)
+        {
+            DateTime local = DateTime.SpecifyKind(publishedUtc, DateTimeKind.Utc).ToLocalTime();
+            return local.ToString(is24HourFormat ? "d MMM yyyy, HH:mm" : "d MMM yyyy, h:mm tt", culture);
+        }
     }
 }

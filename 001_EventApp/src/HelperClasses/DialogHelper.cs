@@ -1,5 +1,6 @@
 using System;
 using Android.App;
+using Android.Content;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 
 namespace EventApp.HelperClasses
@@ -19,6 +20,33 @@ namespace EventApp.HelperClasses
                 .SetCancelable(cancelable)
                 .SetPositiveButton(buttonText, (sender, e) => onClose?.Invoke(true))
                 .Show());
+        }
+
+        /// <summary>
+        /// How long ago a time (UTC) was: short for display ("5m") and in words for TalkBack ("5 minutes
+        /// ago"); a week or more gives the date.
+        /// </summary>
+        public static (string, string) DiffDateTime(Context context, DateTime utcTime)
+        {
+            TimeSpan ago = DateTime.UtcNow - DateTime.SpecifyKind(utcTime, DateTimeKind.Utc);
+            if (ago.TotalMinutes < 1)
+            {
+                return ("now", "just now");
+            }
+            if (ago.TotalHours < 1)
+            {
+                return ((int)ago.TotalMinutes + "m", (int)ago.TotalMinutes + " minutes ago");
+            }
+            if (ago.TotalDays < 1)
+            {
+                return ((int)ago.TotalHours + "h", (int)ago.TotalHours + " hours ago");
+            }
+            if (ago.TotalDays < 7)
+            {
+                return ((int)ago.TotalDays + "d", (int)ago.TotalDays + " days ago");
+            }
+            string date = DateTimeStandardFormatsHelper.Instance.GetPublishDateTimeInDialog(true, utcTime);
+            return (date, date);
         }
 
         /// <summary>

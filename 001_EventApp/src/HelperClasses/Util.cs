@@ -2,7 +2,10 @@ using Android.App;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
+using Android.Util;
 using Android.Views;
+using Android.Views.InputMethods;
+using Android.Widget;
 using AndroidX.Core.Content;
 using RenleDex.Standard.DB;
 
@@ -54,6 +57,20 @@ namespace EventApp.HelperClasses
             Intent intent = new Intent(activity, typeof(SplashActivity));
             intent.SetFlags(ActivityFlags.ClearTop | ActivityFlags.NewTask | ActivityFlags.ClearTask);
             return intent;
+        }
+
+        public static void HideKeyBoard(EditText editText, Activity activity)
+        {
+            var inputMethodManager = (InputMethodManager)activity.GetSystemService(Context.InputMethodService);
+            inputMethodManager?.HideSoftInputFromWindow(editText.WindowToken, HideSoftInputFlags.None);
+        }
+
+        /// <summary>
+        /// A tablet has a smallest screen width of 600 dp or more.
+        /// </summary>
+        public static bool IsTablet(Activity activity, DisplayMetrics metrics)
+        {
+            return activity.Resources.Configuration.SmallestScreenWidthDp >= 600;
         }
 
         /// <summary>
