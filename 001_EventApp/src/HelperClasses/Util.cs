@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.Res;
@@ -7,7 +9,9 @@ using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.Core.Content;
+using Bumptech.Glide;
 using RenleDex.Standard.DB;
+using RenleDex.Standard.Model;
 
 namespace EventApp.HelperClasses
 {
@@ -71,6 +75,29 @@ namespace EventApp.HelperClasses
         public static bool IsTablet(Activity activity, DisplayMetrics metrics)
         {
             return activity.Resources.Configuration.SmallestScreenWidthDp >= 600;
+        }
+
+        /// <summary>
+        /// Shows the first banner of the adverts (null: the event's own) in the advert bar, which a tap
+        /// opens; the bar is hidden when there is none.
+        /// </summary>
+        public static void GenerateAdvertisement(Context context, List<EventAdvertisements> advertisements, int eventId, ImageView imageView, LinearLayout advertLayout, string authToken)
+        {
+            advertisements = advertisements ?? EventSQLClient.GetInstance(DBManagerParams).GetEventFromEventList(eventId).Result?.Advertisements;
+            var advert = advertisements?.FirstOrDefault(a => !string.IsNullOrWhiteSpace(a.BannerUrl));
+            advertLayout.Visibility = advert == null ? ViewStates.Gone : ViewStates.Visible;
+            if (advert == null)
+            {
+                return;
+            }
+            Glide.With(context).Load(advert.BannerUrl).Into(imageView);
+            imageView.Click += (sender, e) =>
+            {
+                if (!string.IsNullOrWhiteSpace(advert.PageUrl))
+                {
+                    context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(advert.PageUrl)));
+                }
+            };
         }
 
         /// <summary>

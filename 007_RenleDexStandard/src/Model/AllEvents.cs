@@ -32,5 +32,7 @@ namespace RenleDex.Standard.Model
         public string ParticipantstringGroups { get; set; }
         [OneToMany(CascadeOperations = CascadeOperation.All)]
         public List<CustomMenuItemTranslations> CustomMenuItemTranslations { get; set; }
+        [OneToMany(CascadeOperations = CascadeOperation.All)]
+        public List<EventAdvertisements> Advertisements { get; set; }
     }
 }

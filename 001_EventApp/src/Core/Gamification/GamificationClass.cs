@@ -21,6 +21,19 @@ namespace EventApp.Core.Gamification
         /// </summary>
         public static bool ShowWelcomePoints;
 
+        private int pointsGivenInEvent;
+
+        /// <summary>
+        /// Whether the last points saved gave the participant points in the event (so the reward is
+        /// shown once); asking clears it.
+        /// </summary>
+        public bool IsAThresHoldAchieved(int eventId)
+        {
+            bool achieved = pointsGivenInEvent == eventId && eventId != 0;
+            pointsGivenInEvent = 0;
+            return achieved;
+        }
+
         private static IRenleDexDBRepo Store => RenleDexSQLClient.GetInstance(Util.DBManagerParams);
 
         public bool GetIfGamificationEnabled(int eventId)
@@ -76,6 +89,7 @@ namespace EventApp.Core.Gamification
             }
             var point = new ParticipantGamificationPoint { eventid = eventId, RuleId = ruleId, ItemId = itemId, Points = rule.Points * Math.Max(1, multiplierCount) };
             Store.AddRecord(point);
+            pointsGivenInEvent = eventId;
             if (syncWithServer)
             {
                 var response = await GamificationAPI.GetInstance(Util.DBManagerParams).SubmitGamificationRule(authToken,
