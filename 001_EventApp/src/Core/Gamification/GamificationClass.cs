@@ -4,15 +4,17 @@ using System.Threading.Tasks;
 using EventApp.HelperClasses;
 using RenleDex.Standard.Api;
 using RenleDex.Standard.DB;
+using RenleDex.Standard.DB.IndexedDB.interfaces;
 using RenleDex.Standard.Model;
 
 namespace EventApp.Core.Gamification
 {
     /// <summary>
     /// Points of the participant: the event's rules and points are kept in the local store, new
-    /// points are stored and sent to the server.
+    /// points are stored and sent to the server. It is the app's IGamification; the app's own
+    /// screens ask it synchronously.
     /// </summary>
-    public class GamificationClass
+    public class GamificationClass : IGamification
     {
         public static GamificationClass Instance { get; } = new GamificationClass();
 
@@ -40,6 +42,10 @@ namespace EventApp.Core.Gamification
         {
             return EventSQLClient.GetInstance(Util.DBManagerParams).GetEventFromEventList(eventId).Result?.EnableGamification == true;
         }
+
+        Task<bool> IGamification.GetIfGamificationEnabled(int eventId) => Task.FromResult(GetIfGamificationEnabled(eventId));
+
+        Task<bool> IGamification.IsAThresHoldAchieved(int eventId) => Task.FromResult(IsAThresHoldAchieved(eventId));
 
         /// <summary>
         /// Fetches the event's rules and the participant's points when the event's gamification
