@@ -1,6 +1,6 @@
 namespace RenleDex.Forms.Models
 {
-    public class FeedPostModel
+    public class FeedPost
     {
         /// <summary>
         /// SQLite assigns Id on insert; leave it zero for new posts.
@@ -13,5 +13,6 @@ namespace RenleDex.Forms.Models
         public string PostType { set; get; }
         public string Comment { set; get; }
         public byte[] Photo { set; get; }
+        public bool DoMoreCompress { set; get; }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using RenleDex.Forms.Controls;
-using RenleDex.Forms.Data.Managers;
 using RenleDex.Forms.Interfaces;
 using RenleDex.Forms.Models;
 using RenleDex.Forms.PageModels.Base;
@@ -166,12 +165,11 @@ namespace RenleDex.Forms.Pages
         }
 
 		/// <summary>
-		/// Returning true stops the default back handling; the page closes through the modal stack
-		/// on every platform.
+		/// Returning true stops the default back handling; the page closes as the Close button does.
 		/// </summary>
 		protected override bool OnBackButtonPressed()
 		{
-            Navigation.PopModalAsync();
+            OnClose(this, EventArgs.Empty);
             return true;
 		}
 

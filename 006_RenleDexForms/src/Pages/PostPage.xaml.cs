@@ -88,8 +88,8 @@ namespace RenleDex.Forms.Pages
             SetDynamicResource(BackgroundColorProperty, "backgroundColor");
 
             //Bindings
-            SetBinding(TitleProperty, (string)TitleProperty.PropertyName);
-            SetBinding(RightButtonProperty, "RightButton");
+            this.SetBinding(TitleProperty, (string)TitleProperty.PropertyName);
+            this.SetBinding(RightButtonProperty, "RightButton");
 
             SetUI();
         }
@@ -352,12 +352,10 @@ namespace RenleDex.Forms.Pages
                                 // CommentsCount is a formatted string whose first space-separated
                                 // part must be an integer, or Int32.Parse throws.
                                 var commentValues = fbModel.CommentsCount.Split(' ');
-                                // The count goes up by one before resp is checked, so a failed
-                                // post still raises it.
-                                fbModel.CommentsCount = FeedHelper.GetCommentsCountFormatted(Int32.Parse(commentValues[0]) + 1);
 
                                 if (resp != null)
                                 {
+                                    fbModel.CommentsCount = FeedHelper.GetCommentsCountFormatted(Int32.Parse(commentValues[0]) + 1);
                                     model.CommentList.Add(new LikeCommentViewModel()
                                     {
                                         CommentId = Int32.Parse(resp.FeedPostCommentId),
@@ -490,7 +488,7 @@ namespace RenleDex.Forms.Pages
                                         DependencyService.Get<IShowProgressDialog>().dissmissDialog();
 
                                     });
-                                    await RenleDex.Forms.Helpers.PopUpHelper.DisplayCustomAlert(this, "", DependencyService.Get<ITranslationManager>().GetText("ServerError"), DependencyService.Get<ITranslationManager>().GetText("OkMessage"));
+                                    await RenleDex.Forms.Helpers.PopUpHelper.DisplayCustomAlert(this, "", DependencyService.Get<ITranslationManager>().GetText("CommentValidationMsg"), DependencyService.Get<ITranslationManager>().GetText("OkMessage"));
                                 }
                             }
                             else
@@ -500,33 +498,38 @@ namespace RenleDex.Forms.Pages
                                     DependencyService.Get<IShowProgressDialog>().dissmissDialog();
 
                                 });
-                                await RenleDex.Forms.Helpers.PopUpHelper.DisplayCustomAlert(this, "", DependencyService.Get<ITranslationManager>().GetText("CommentValidationMsg"), DependencyService.Get<ITranslationManager>().GetText("OkMessage"));
+                                await RenleDex.Forms.Helpers.PopUpHelper.DisplayCustomAlert(this, "", DependencyService.Get<ITranslationManager>().GetText("ServerError"), DependencyService.Get<ITranslationManager>().GetText("OkMessage"));
                             }
                         }
                         else
                         {
-                            Device.BeginInvokeOnMainThread(() =>
-                            {
-                                ShowToast(DependencyService.Get<ITranslationManager>().GetText("NoInternet"));
-                            });
+                            await RenleDex.Forms.Helpers.PopUpHelper.DisplayCustomAlert(this, "", DependencyService.Get<ITranslationManager>().GetText("CommentValidationMsg"), DependencyService.Get<ITranslationManager>().GetText("OkMessage"));
                         }
-
-                        // This return is inside the IsCommentUpdate branch, so control falls
-                        // through to the edit-post and new-post flows when there is no comment
-                        // update.
-                        return;
                     }
+                    else
+                    {
+                        Device.BeginInvokeOnMainThread(() =>
+                        {
+                            ShowToast(DependencyService.Get<ITranslationManager>().GetText("NoInternet"));
+                        });
+                    }
+
+                    // Without a comment update, control goes on to the edit-post and new-post flows.
+                    return;
                 }
             }
             catch (Exception ex)
             {
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    DependencyService.Get<IShowProgressDialog>().dissmissDialog();
+                });
+                return;
             }
 
             try
             {
-                // This reads postModel, which OnAppearing sets, while the code above reads
-                // BindingContext directly.
-                IsEditPost = postModel.IsEditPost;
+                IsEditPost = ((PostPageModel)BindingContext).IsEditPost;
 
                 if (IsEditPost)
                 {
@@ -604,7 +607,7 @@ namespace RenleDex.Forms.Pages
                           DependencyService.Get<IShowProgressDialog>().dissmissDialog();
                       
                       });
-
+                return;
             }
 
 

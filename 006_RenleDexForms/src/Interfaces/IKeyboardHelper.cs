@@ -1,0 +1,8 @@
+namespace RenleDex.Forms.Interfaces
+{
+    public interface IKeyboardHelper
+    {
+        void OpenKeyboard();
+        void HideKeyboard();
+    }
+}
