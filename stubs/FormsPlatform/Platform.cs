@@ -117,7 +117,8 @@ namespace FormsPlatform
                 return new MemoryStream(await client.GetByteArrayAsync(uri, cancellationToken));
         }
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException("no isolated storage off a device");
+        /// <summary>The app's own store (image cache): a folder in the temp folder.</summary>
+        public IIsolatedStorageFile GetUserStoreForApplication() => new Store(Path.Combine(Path.GetTempPath(), "forms-store"));
 
         public void OpenUriAction(Uri uri) => Opened.Add(uri);
 
@@ -140,6 +141,31 @@ namespace FormsPlatform
         {
             protected override void EnableTimer() { }
             protected override void DisableTimer() { }
+        }
+    }
+
+    class Store : IIsolatedStorageFile
+    {
+        readonly string root;
+
+        public Store(string root) { this.root = root; }
+
+        string Full(string path) => Path.Combine(root, path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => OpenFileAsync(path, mode, access, FileShare.Read);
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+        {
+            Directory.CreateDirectory(Path.GetDirectoryName(Full(path)));
+            return Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
         }
     }
 

@@ -550,21 +550,11 @@ namespace RenleDex.Forms.Pages
                                     fbModel.PostText = editor.Text;
 
                                     // Navigation must run on the main thread because this code
-                                    // runs inside Task.Run.
+                                    // runs inside Task.Run. Back to the feed, which shows the new text.
                                     Device.BeginInvokeOnMainThread(() =>
                                     {
-                                        var page = new ActivityFeedPage();
-                                        page.BindingContext = new ActivityFeedPageModel()
-                                        {
-                                            Title = DependencyService.Get<ITranslationManager>().GetText("Slider_ActivityFeed"),
-                                            OverrideBackButton = false,
-                                            OverrideRightButton = 2
-                                        };
-                                        Navigation.PushAsync(page);
+                                        Navigation.PopAsync();
                                         DependencyService.Get<IShowProgressDialog>().dissmissDialog();
-                                        // The old page is removed after the feed page is pushed,
-                                        // so Back does not return to the edit screen.
-                                        Navigation.RemovePage(this);
 
                                         DependencyService.Get<IAccessibilityAnnouncement>().Announce(DependencyService.Get<ITranslationManager>().GetText("feededited_event"));
                                     });

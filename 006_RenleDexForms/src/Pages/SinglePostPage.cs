@@ -13,17 +13,21 @@ namespace RenleDex.Forms.Pages
     /// </summary>
     public class SinglePostPage : TemplatedBasePage
     {
+        bool built;
+
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
-            if (!(BindingContext is SinglePostPageModel model) || Content != null)
+            if (!(BindingContext is SinglePostPageModel model) || built)
                 return;
+            built = true;
             NavigationPage.SetHasNavigationBar(this, false);
             SetDynamicResource(BackgroundColorProperty, "backgroundColor");
             this.SetBinding(Page.TitleProperty, new Binding("Title"));
             this.SetBinding(RightButtonProperty, new Binding("RightButton"));
 
-            var post = new ActivityFeedCell { BindingContext = model.Post }.View;
+            var post = new ActivityFeedCell().View;
+            post.BindingContext = model.Post;
 
             var likes = new TextLabel { labelTYpe = "likestext", Margin = new Thickness(10, 5) };
             likes.SetBinding(Label.TextProperty, new Binding("LikesCount", source: model.Post));

@@ -8,7 +8,7 @@ namespace RenleDex.Forms.Pages
 {
     /// <summary>
     /// A page under BasePage's nav bar, built once its BindingContext (a BasePageModel) says back or
-    /// menu; the bar stays while the page swaps its Content. The bar's right holds the right button
+    /// menu, and again over each Content the page sets. The bar's right holds the right button
     /// (RightButton 2: new post) and the interactions bubble.
     /// </summary>
     public class TemplatedBasePage : BasePage
@@ -21,16 +21,32 @@ namespace RenleDex.Forms.Pages
         public string BubbleCountLabel { get => (string)GetValue(BubbleCountLabelProperty); set => SetValue(BubbleCountLabelProperty, value); }
         public bool IsVisibleBubbleCount { get => (bool)GetValue(IsVisibleBubbleCountProperty); set => SetValue(IsVisibleBubbleCountProperty, value); }
 
+        View wrapped;
+
         protected override void OnBindingContextChanged()
         {
             base.OnBindingContextChanged();
             if (NavBar != null || !(BindingContext is BasePageModel model))
                 return;
             OverrideBackButton = model.OverrideBackButton;
-            var content = Content;
-            InitBasePage(new ContentPresenter());
-            var bar = Content;
-            Content = content;
+            Wrap();
+        }
+
+        /// <summary>
+        /// A page that sets its Content gets it under the bar again.
+        /// </summary>
+        protected override void OnPropertyChanged(string propertyName = null)
+        {
+            base.OnPropertyChanged(propertyName);
+            if (propertyName == nameof(Content) && NavBar != null && wrapped != null && Content != wrapped)
+                Wrap();
+        }
+
+        void Wrap()
+        {
+            var content = Content ?? new StackLayout();
+            wrapped = null;
+            InitBasePage(content);
 
             var bubble = new FontAwesomeLabel { VerticalOptions = LayoutOptions.Center };
             bubble.SetBinding(Label.TextProperty, new Binding(nameof(BubbleCountLabel), source: this, stringFormat: "\uF0F3 {0}"));
@@ -43,7 +59,8 @@ namespace RenleDex.Forms.Pages
             right.VerticalOptions = LayoutOptions.Center;
             right.SetBinding(Label.TextProperty, new Binding(nameof(RightButton), source: this, converter: new RightGlyph()));
             right.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(RightIconTapped) });
-            ControlTemplate = new ControlTemplate(() => bar);
+            // Set from within a Content change, the page's Content becomes the bar's stack only after it.
+            wrapped = (View)NavBar.Parent;
         }
 
         /// <summary>
