@@ -67,7 +67,7 @@ namespace RenleDex.Forms.Example
         MediaImplementation Media => CrossMedia.Current as MediaImplementation;
 
         /// <summary>Signs in, shows the loading page, then the activity feed, and returns the screen.</summary>
-        public string Start()
+        public string Start() => OnUi(() =>
         {
             var signIn = Services.SignIn();
             while (!signIn.IsCompleted)
@@ -85,10 +85,25 @@ namespace RenleDex.Forms.Example
             });
             Application.Current = new App { MainPage = new LoadingPage() };
             return Screen(WaitIdle());
+        });
+
+        /// <summary>The calling thread is the UI thread while the host works.</summary>
+        T OnUi<T>(Func<T> work)
+        {
+            var caller = SynchronizationContext.Current;
+            platform.Ui.Attach();
+            try
+            {
+                return work();
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(caller);
+            }
         }
 
         /// <summary>Performs one action: tap N|TEXT, type TEXT, choose BUTTON, pick PATH, cancel, back, screen.</summary>
-        public string Do(string line)
+        public string Do(string line) => OnUi(() =>
         {
             var parts = line.Trim().Split(new[] { ' ' }, 2);
             string arg = parts.Length > 1 ? parts[1] : "";
@@ -121,7 +136,7 @@ namespace RenleDex.Forms.Example
                 default: error = "unknown action"; break;
             }
             return (error == null ? "" : "(" + error + ")\n") + Screen(WaitIdle());
-        }
+        });
 
         string Tap(string arg)
         {

@@ -486,9 +486,9 @@ namespace RenleDex.Forms.Controls {
                                 lv = (mainView.Parent.Parent.Parent.Parent.Parent) as ListView;
                             }
                             ((ObservableCollection<ActivityFeedViewModel>)lv.ItemsSource).Remove(feedModel);
-                            // Assumes the cell sits four levels below an ActivityFeedPage; any
-                            // other host makes this cast throw.
-                            var activityfeedpage = (ActivityFeedPage)this.Parent.Parent.Parent.Parent;
+                            // Assumes the cell sits three levels below an ActivityFeedPage (list,
+                            // content, page); any other host makes this cast throw.
+                            var activityfeedpage = (ActivityFeedPage)this.Parent.Parent.Parent;
 
                             // The dialog is dismissed and the list refreshed only on success. On
                             // an error response the progress dialog is never dismissed.
@@ -512,8 +512,7 @@ namespace RenleDex.Forms.Controls {
                 // The tap can come from the initials button or the name block; both inherit the
                 // cell's item as BindingContext.
                 int participantId = (((View)(sender)).BindingContext as ActivityFeedViewModel).ParticipantId;
-                // The page is reached three parents up, one fewer than in the delete path, because
-                // the cell and its view differ in depth.
+                // The page is reached three parents up, as in the delete path.
                 DependencyService.Get<IUserProfileInformationHelper>().OpenUserProfileInformation(participantId, (ActivityFeedPage)this.Parent.Parent.Parent);
             } catch (Exception) {
             }

@@ -33,19 +33,23 @@ namespace RenleDex.Forms.Pages
         }
 
         /// <summary>
-        /// A page that sets its Content gets it under the bar again.
+        /// A page that sets its Content gets it under the bar again, once its own change is done.
         /// </summary>
         protected override void OnPropertyChanged(string propertyName = null)
         {
             base.OnPropertyChanged(propertyName);
             if (propertyName == nameof(Content) && NavBar != null && wrapped != null && Content != wrapped)
-                Wrap();
+                Device.BeginInvokeOnMainThread(Wrap);
         }
 
         void Wrap()
         {
+            if (wrapped != null && Content == wrapped)
+                return;
             var content = Content ?? new StackLayout();
             wrapped = null;
+            // Off the page first, so that setting the bar's stack as Content leaves it in the stack.
+            Content = null;
             InitBasePage(content);
 
             var bubble = new FontAwesomeLabel { VerticalOptions = LayoutOptions.Center };
@@ -59,8 +63,7 @@ namespace RenleDex.Forms.Pages
             right.VerticalOptions = LayoutOptions.Center;
             right.SetBinding(Label.TextProperty, new Binding(nameof(RightButton), source: this, converter: new RightGlyph()));
             right.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(RightIconTapped) });
-            // Set from within a Content change, the page's Content becomes the bar's stack only after it.
-            wrapped = (View)NavBar.Parent;
+            wrapped = Content;
         }
 
         /// <summary>
