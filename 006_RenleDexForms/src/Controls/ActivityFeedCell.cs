@@ -490,8 +490,8 @@ namespace RenleDex.Forms.Controls {
                             // content, page); any other host makes this cast throw.
                             var activityfeedpage = (ActivityFeedPage)this.Parent.Parent.Parent;
 
-                            // The dialog is dismissed and the list refreshed only on success. On
-                            // an error response the progress dialog is never dismissed.
+                            // The dialog is dismissed and the list refreshed on success; an error
+                            // response only dismisses the dialog.
                             Device.BeginInvokeOnMainThread(async () => {
                                 DependencyService.Get<IShowProgressDialog>().dissmissDialog();
                                 if (activityfeedpage != null) {
@@ -499,6 +499,8 @@ namespace RenleDex.Forms.Controls {
                                 }
                             });
                             DependencyService.Get<IAccessibilityAnnouncement>().Announce(DependencyService.Get<ITranslationManager>().GetText("feeddeleted_event"));
+                        } else {
+                            Device.BeginInvokeOnMainThread(() => DependencyService.Get<IShowProgressDialog>().dissmissDialog());
                         }
                     });
 
