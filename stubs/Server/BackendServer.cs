@@ -18,6 +18,7 @@ namespace Server
             CmsApi.Map(app, data);
             RenleDexApi.Map(app, data);
             EventsApi.Map(app, data);
+            FeedApi.Map(app, data);
             return app;
         }
 
