@@ -17,6 +17,7 @@ namespace Server
             var data = new DataStore(builder.Configuration["data"] ?? DefaultDataFolder());
             CmsApi.Map(app, data);
             RenleDexApi.Map(app, data);
+            DialogueApi.Map(app, data);
             return app;
         }
 
