@@ -6,6 +6,7 @@ namespace RenleDex.Standard.Model
     public enum EntityType : int
     {
         Program = 0,
-        Information = 1
+        Information = 1,
+        CustomCategory = Information
     }
 }
