@@ -458,7 +458,7 @@ namespace EventApp.DialogueViews
 
         public async void PostStateEntityToServer()
         {
-            IUserStateManagement userState = new StateManager(new StateManagerParams(new UserStateLocalDB(), "https://statemanagement.example/", "YOUR_STATE_MANAGEMENT_KEY"));
+            IUserStateManagement userState = new StateManager(new StateManagerParams(new UserStateLocalDB(), Environment.GetEnvironmentVariable("STATE_MANAGEMENT_URL") ?? "https://statemanagement.example/", "YOUR_STATE_MANAGEMENT_KEY"));
             userState.PostStateEntityToServer(AuthToken, _eventId);
         }
 

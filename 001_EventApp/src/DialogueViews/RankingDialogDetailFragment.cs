@@ -899,7 +899,7 @@ namespace EventApp.DialogueViews
         {
             // The token is URL-encoded inside the path. It is also sent decoded as the
             // Authorization header through the WebView client.
-            var uri ="https://results.example/api/GetResultsClient/Dialogue/" + Dialogueitem.DialogueItemId.ToString() + "/" + System.Web.HttpUtility.UrlEncode(AuthToken);
+            var uri = (Environment.GetEnvironmentVariable("RESULTS_BASE_URL") ?? "https://results.example/") + "api/GetResultsClient/Dialogue/" + Dialogueitem.DialogueItemId.ToString() + "/" + System.Web.HttpUtility.UrlEncode(AuthToken);
             if (ExtensionHelper.IsValidString(uri))
             {
                 // UrlDecode reverses any encoding the stored token may already carry before it is

@@ -17,16 +17,4 @@ namespace EventApp.Models
         AnsweredSelectedInCorrect,
         AnsweredUnselectedCorrect2,
     }
-
-    enum DialoguesItemType : byte
-    {
-        NoAction,
-        ChoiceAction,
-        MultipleChoiceAction,
-        TextAction,
-        TextMultipleAnswersOption,
-        CorrectAnswerChoice,
-        RankingAction,
-        ScalingAction,
-    }
 }
