@@ -18,6 +18,7 @@ namespace Server
             CmsApi.Map(app, data);
             RenleDexApi.Map(app, data);
             DialogueApi.Map(app, data);
+            EventsApi.Map(app, data);
             return app;
         }
 
