@@ -56,5 +56,19 @@ namespace EventApp.HelperClasses
         {
             Store.InsertOrReplaceRecordWithChildren(participantInformation);
         }
+   
+
+        /// <summary>
+        /// The user state kept for the event, or null before the first one is stored.
+        /// </summary>
+        public UserStateStore getUserStateStore(int eventId)
+        {
+            return Store.GetRecordById<UserStateStore>(eventId).Result;
+        }
+
+        public void SetUserStateStore(UserStateStore userStateStore)
+        {
+            Store.InsertOrReplaceRecordWithChildren(userStateStore);
+        }
     }
 }
