@@ -56,7 +56,6 @@ namespace EventApp.HelperClasses
         {
             Store.InsertOrReplaceRecordWithChildren(participantInformation);
         }
-   
 
         /// <summary>
         /// The user state kept for the event, or null before the first one is stored.
