@@ -22,5 +22,29 @@ namespace EventApp
         {
             return Environment.GetEnvironmentVariable("RENLEDEX_LAUNCHER_APP") == "1";
         }
+   
+        public static bool ShowMoreBind;
+        /// <summary>
+        /// The app keeps the user state of its dialogues with the state-management server.
+        /// </summary>
+        public static bool SyncStateWithStateManagement = true;
+        /// <summary>
+        /// The top bar colours of the screens that have no ApplicationInformation at hand (the
+        /// dialogue filter sheet); the dialogue screen sets them from the app's colour profile.
+        /// </summary>
+        public static string topNavBackgroundColor = "#FFFFFF";
+        public static string topNavForegroundColor = "#000000";
+        /// <summary>
+        /// The dialogue folder whose items are listed.
+        /// </summary>
+        public static string FolderName;
+
+        /// <summary>
+        /// "dialogue FOLDERS" gives "Dialogue folders".
+        /// </summary>
+        public static string CapitalFirstLetterAndLowerOthers(string text)
+        {
+            return string.IsNullOrEmpty(text) ? text : char.ToUpper(text[0]) + text.Substring(1).ToLower();
+        }
     }
 }

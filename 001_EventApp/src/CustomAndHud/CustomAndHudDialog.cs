@@ -39,5 +39,21 @@ namespace EventApp.CustomAndHud
                 dialog = null;
             });
         }
+   
+
+        public enum MaskType
+        {
+            None,
+            Clear,
+            Black
+        }
+
+        /// <summary>
+        /// The HUD with a progress (-1: no progress known) over a mask; the mask is not drawn.
+        /// </summary>
+        public void Show(Context context, string status, int progress, MaskType maskType)
+        {
+            Show(context, status);
+        }
     }
 }

@@ -43,5 +43,15 @@ namespace EventApp.HelperClasses
             string start = startDate.ToString("d MMMM yyyy", culture);
             return startDate.Date == endDate.Date ? start : start + " - " + endDate.ToString("d MMMM yyyy", culture);
         }
+   
+
+        /// <summary>
+        /// The publishing time of a dialogue in local time: "5 March 2025 14:30", or with a 12-hour clock
+        /// "5 March 2025 2:30 PM".
+        /// </summary>
+        public string GetPublishDateTimeInDialog(bool is24HourFormat, DateTime publishedUtc)
+        {
+            return publishedUtc.ToLocalTime().ToString(is24HourFormat ? "d MMMM yyyy HH:mm" : "d MMMM yyyy h:mm tt", culture);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using Android.Content;
 using System;
 using Android.App;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
@@ -32,6 +33,22 @@ namespace EventApp.HelperClasses
                 .SetPositiveButton(retryText, (sender, e) => onChoice?.Invoke(true))
                 .SetNegativeButton(cancelText, (sender, e) => onChoice?.Invoke(false))
                 .Show());
+        }
+   
+
+        /// <summary>
+        /// How long ago a time was, short for display ("5 min") and in words for TalkBack.
+        /// </summary>
+        public static (string, string) DiffDateTime(Context context, DateTime utcTime)
+        {
+            var diff = DateTime.UtcNow - utcTime.ToUniversalTime();
+            if (diff.TotalMinutes < 1)
+                return ("now", "just now");
+            if (diff.TotalHours < 1)
+                return ((int)diff.TotalMinutes + " min", (int)diff.TotalMinutes + " minutes ago");
+            if (diff.TotalDays < 1)
+                return ((int)diff.TotalHours + " h", (int)diff.TotalHours + " hours ago");
+            return ((int)diff.TotalDays + " d", (int)diff.TotalDays + " days ago");
         }
     }
 }

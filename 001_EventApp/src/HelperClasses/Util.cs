@@ -2,7 +2,9 @@ using Android.App;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
+using Android.Util;
 using Android.Views;
+using Android.Widget;
 using AndroidX.Core.Content;
 using RenleDex.Standard.DB;
 
@@ -63,6 +65,32 @@ namespace EventApp.HelperClasses
         {
             int id = string.IsNullOrEmpty(apiCode) ? 0 : context.Resources.GetIdentifier("error_" + apiCode, "string", context.PackageName);
             return context.Resources.GetString(id != 0 ? id : Resource.String.generalErrorMessage);
+        }
+   
+
+        /// <summary>
+        /// Closes the soft keyboard that the field opened; there is none off a device, so the field only
+        /// gives up its focus.
+        /// </summary>
+        public static void HideKeyBoard(EditText editText, Activity activity)
+        {
+            editText.ClearFocus();
+        }
+
+        /// <summary>
+        /// A tablet has a screen at least 600 dp wide.
+        /// </summary>
+        public static bool IsTablet(Activity activity, DisplayMetrics metrics)
+        {
+            return metrics.WidthPixels / metrics.Density >= 600;
+        }
+
+        /// <summary>
+        /// The event's banner advertisement; ads are not shown off a device, so the banner stays hidden.
+        /// </summary>
+        public static void GenerateAdvertisement(Context context, object ad, int eventId, ImageView imageView, LinearLayout layout, string authToken)
+        {
+            layout.Visibility = ViewStates.Gone;
         }
     }
 }

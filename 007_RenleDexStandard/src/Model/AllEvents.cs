@@ -30,6 +30,7 @@ namespace RenleDex.Standard.Model
         public DateTime GamificationLastModifiedDate { get; set; }
         public bool NeedCustomMenuNames { get; set; }
         public string ParticipantstringGroups { get; set; }
+        public string IanaTimeZone { get; set; }
         [OneToMany(CascadeOperations = CascadeOperation.All)]
         public List<CustomMenuItemTranslations> CustomMenuItemTranslations { get; set; }
     }

@@ -1,3 +1,5 @@
+using RenleDex.Standard.ViewModels.Dialogues;
+using System.Collections.Generic;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -86,6 +88,26 @@ namespace EventApp.Core.Gamification
                     Store.UpdateRecord(point);
                 }
             }
+        }
+   
+
+        /// <summary>
+        /// Whether the participant's points in the event just reached a threshold: the last points
+        /// stored took the total past a multiple of 100.
+        /// </summary>
+        public bool IsAThresHoldAchieved(int eventId)
+        {
+            var points = Store.GetRecords<ParticipantGamificationPoint>(x => x.eventid == eventId).Result;
+            int total = points.Sum(x => x.Points);
+            return points.Any() && total / 100 > (total - points.Last().Points) / 100;
+        }
+
+        /// <summary>
+        /// The survey's points: the answer-survey rule, once per collected response.
+        /// </summary>
+        public void UpdateSurveyPoints(int eventId, int notificationId, List<Item> subItemsResponseList)
+        {
+            _ = SavePointsToDB((int)GamificationRule.AnswerSurvey, eventId, Convert.ToString(notificationId), true, Math.Max(1, subItemsResponseList?.Count ?? 0));
         }
     }
 }
