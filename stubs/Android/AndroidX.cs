@@ -31,12 +31,14 @@ namespace AndroidX.Fragment.App
 
 		internal int Style { get; private set; }
 
-		public int Theme { get; private set; }
+		int theme;
+
+		public virtual int Theme => theme;
 
 		public void SetStyle(int style, int theme)
 		{
 			Style = style;
-			Theme = theme;
+			this.theme = theme;
 		}
 
 		/// <summary>Adds the fragment (with no container) to the manager; its dialog shows once it starts.</summary>

@@ -30,6 +30,11 @@ namespace Java.Lang
 		}
 	}
 
+	public interface IRunnable
+	{
+		void Run();
+	}
+
 	public interface ICharSequence : IEnumerable<char>
 	{
 		string ToString();

@@ -17,6 +17,8 @@ namespace AndroidX.RecyclerView.Widget
 	public class RecyclerView : ViewGroup
 	{
 		readonly List<ViewHolder> holders = new List<ViewHolder>();
+		// The distance a touch moves before it counts as a drag (reached by reflection by apps).
+		int mTouchSlop = 8;
 		Adapter adapter;
 		bool layoutPending;
 

@@ -220,6 +220,8 @@ namespace Android.Util
 	public class DisplayMetrics : Java.Lang.Object
 	{
 		public float Density { get; set; }
+
+		public int WidthPixels { get; set; } = 720;
 	}
 
 	public interface IAttributeSet

@@ -22,8 +22,8 @@ namespace Android.Support.V4.App
 	[Register("android/support/v4/app/Fragment")]
 	public class Fragment : Java.Lang.Object
 	{
-		internal int State, ContainerId;
-		internal FragmentManager Manager;
+		internal int State, ContainerId, MaxState = FragmentManager.Resumed;
+		internal FragmentManager Manager, Children;
 
 		public Fragment()
 		{
@@ -44,6 +44,11 @@ namespace Android.Support.V4.App
 		public int Id => ContainerId;
 
 		public FragmentManager FragmentManager => Manager;
+
+		/// <summary>The fragments inside this one (such as a pager's pages) follow its lifecycle.</summary>
+		public FragmentManager ChildFragmentManager => Children ?? (Children = new FragmentManager(Activity, this));
+
+		public Fragment ParentFragment { get; internal set; }
 
 		public bool IsAdded => Manager != null;
 
@@ -83,6 +88,10 @@ namespace Android.Support.V4.App
 		{
 		}
 
+		public virtual void OnSaveInstanceState(Bundle outState)
+		{
+		}
+
 		public virtual void OnStop()
 		{
 		}
@@ -110,13 +119,15 @@ namespace Android.Support.V4.App
 	{
 		internal const int ViewCreated = 2, Started = 3, Resumed = 4;
 		readonly FragmentActivity host;
+		readonly Fragment parent;
 		readonly List<Fragment> added = new List<Fragment>();
 		readonly List<List<(bool Add, Fragment Fragment)>> backStack = new List<List<(bool, Fragment)>>();
 		int state;
 
-		internal FragmentManager(FragmentActivity host)
+		internal FragmentManager(FragmentActivity host, Fragment parent = null)
 		{
 			this.host = host;
+			this.parent = parent;
 		}
 
 		public IList<Fragment> Fragments => added.ToList();
@@ -155,7 +166,7 @@ namespace Android.Support.V4.App
 			if (add)
 			{
 				added.Add(fragment);
-				MoveTo(fragment, state);
+				MoveTo(fragment, Math.Min(state, fragment.MaxState));
 			}
 			else
 			{
@@ -170,7 +181,16 @@ namespace Android.Support.V4.App
 		{
 			state = newState;
 			foreach (var fragment in added.ToList())
-				MoveTo(fragment, newState);
+				MoveTo(fragment, Math.Min(newState, fragment.MaxState));
+		}
+
+		/// <summary>The furthest state the fragment may reach (a pager keeps its pages that are not
+		/// shown started, not resumed).</summary>
+		internal void SetMaxLifecycle(Fragment fragment, int maxState)
+		{
+			fragment.MaxState = maxState;
+			if (added.Contains(fragment))
+				MoveTo(fragment, Math.Min(state, maxState));
 		}
 
 		void MoveTo(Fragment f, int target)
@@ -184,15 +204,17 @@ namespace Android.Support.V4.App
 					{
 						case 1:
 							f.Manager = this;
+							f.ParentFragment = parent;
 							f.Activity = host;
 							f.OnAttach(host);
 							f.OnCreate(null);
 							break;
 						case ViewCreated:
-							var container = f.ContainerId == 0 ? null : host.FindViewById<ViewGroup>(f.ContainerId);
+							var container = f.ContainerId == 0 ? null : parent != null ? parent.View?.FindViewById<ViewGroup>(f.ContainerId) : host.FindViewById<ViewGroup>(f.ContainerId);
 							f.View = f.OnCreateView(host.LayoutInflater, container, null);
 							if (f.View != null)
 							{
+								f.View.IsFragmentView = true;
 								if (container != null && f.View.Parent == null)
 									container.AddView(f.View);
 								f.OnViewCreated(f.View, null);
@@ -206,9 +228,11 @@ namespace Android.Support.V4.App
 							f.OnResume();
 							break;
 					}
+					f.Children?.Dispatch(f.State);
 				}
 				else
 				{
+					f.Children?.Dispatch(f.State - 1);
 					switch (f.State--)
 					{
 						case Resumed:
@@ -274,6 +298,9 @@ namespace Android.Support.V4.App
 			steps.Add(ops => ops.Add((false, fragment)));
 			return this;
 		}
+
+		/// <summary>Animations end at once (nothing is drawn).</summary>
+		public FragmentTransaction SetCustomAnimations(int enter, int exit, int popEnter, int popExit) => this;
 
 		public FragmentTransaction AddToBackStack(string name)
 		{

@@ -99,7 +99,44 @@ namespace Android.Views
 		/// map's markers); the host prints it.</summary>
 		internal string HostState { get; set; }
 
+		/// <summary>The view of a fragment, which fills its container and covers what is beneath it.</summary>
+		internal bool IsFragmentView { get; set; }
+
+		internal bool ShowsFragment => IsFragmentView || this is ViewGroup group && Enumerable.Range(0, group.ChildCount).Any(i => group.GetChildAt(i).Visibility == ViewStates.Visible && group.GetChildAt(i).ShowsFragment);
+
 		public void SetBackgroundColor(Color color) => Background = new ColorDrawable(color);
+
+		public void SetBackgroundResource(int resid) => Background = Context.Resources.GetDrawable(resid);
+
+		public string ContentDescription { get; set; }
+
+		public float Alpha { get; set; } = 1;
+
+		public float Elevation { get; set; }
+
+		public bool VerticalScrollBarEnabled { get; set; }
+
+		public bool HorizontalScrollBarEnabled { get; set; }
+
+		ViewTreeObserver viewTreeObserver;
+
+		public ViewTreeObserver ViewTreeObserver => viewTreeObserver ?? (viewTreeObserver = new ViewTreeObserver());
+
+		/// <summary>No accessibility service listens off a device.</summary>
+		public void SendAccessibilityEvent(Accessibility.EventTypes eventType)
+		{
+		}
+
+		public void SetCameraDistance(float distance)
+		{
+		}
+
+		public void ClearFocus()
+		{
+		}
+
+		/// <summary>Nothing is laid out, so no view has more to scroll to.</summary>
+		public virtual bool CanScrollVertically(int direction) => false;
 
 		public event EventHandler Click;
 

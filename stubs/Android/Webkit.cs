@@ -19,6 +19,12 @@ namespace Android.Webkit
 
 		public string Url { get; private set; }
 
+		public WebSettings Settings { get; } = new WebSettings();
+
+		internal WebViewClient Client { get; private set; }
+
+		public void SetWebViewClient(WebViewClient client) => Client = client;
+
 		internal IDictionary<string, string> Headers { get; private set; }
 
 		public void LoadUrl(string url) => LoadUrl(url, null);

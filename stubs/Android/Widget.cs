@@ -51,11 +51,50 @@ namespace Android.Widget
 			{
 				var before = text;
 				text = value ?? "";
+				formatted = null;
 				TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(text, 0, before.Length, text.Length));
 			}
 		}
 
 		public virtual string Hint { get; set; }
+
+		public enum BufferType
+		{
+			Normal,
+			Spannable,
+			Editable,
+		}
+
+		Java.Lang.ICharSequence formatted;
+
+		/// <summary>Styled text: its plain text is the view's text, its spans are kept.</summary>
+		public Java.Lang.ICharSequence TextFormatted
+		{
+			get => formatted ?? new Java.Lang.String(Text);
+			set
+			{
+				Text = value?.ToString();
+				formatted = value;
+			}
+		}
+
+		public void SetText(Java.Lang.ICharSequence text, BufferType type) => TextFormatted = text;
+
+		public Android.Text.Method.IMovementMethod MovementMethod { get; set; }
+
+		public Android.Text.Layout Layout => new Android.Text.Layout(Text);
+
+		public int LineCount => Layout.LineCount;
+
+		public Android.Text.TextUtils.TruncateAt Ellipsize { get; set; }
+
+		public void SetSingleLine(bool singleLine)
+		{
+		}
+
+		public void SetMaxLines(int maxLines)
+		{
+		}
 
 		internal Color? TextColor { get; private set; }
 
@@ -224,6 +263,15 @@ namespace Android.Widget
 			Source = uri?.ToString();
 		}
 
+		public enum ScaleType
+		{
+			FitCenter = 3,
+		}
+
+		public void SetScaleType(ScaleType scaleType)
+		{
+		}
+
 		public void SetColorFilter(Color color) => ColorFilter = color;
 
 		public void SetColorFilter(ColorFilter cf) => ColorFilter = (cf as PorterDuffColorFilter)?.Color;
@@ -232,6 +280,8 @@ namespace Android.Widget
 	[Register("android/widget/ProgressBar")]
 	public class ProgressBar : View
 	{
+		public Android.Content.Res.ColorStateList IndeterminateTintList { get; set; }
+
 		public ProgressBar(Context context)
 			: base(context)
 		{
@@ -271,9 +321,18 @@ namespace Android.Widget
 		}
 	}
 
+	/// <summary>Later children lie on top: a child is covered by a later one that shows a fragment.</summary>
 	[Register("android/widget/FrameLayout")]
 	public class FrameLayout : ViewGroup
 	{
+		internal override bool IsChildShown(View child)
+		{
+			for (int i = IndexOfChild(child) + 1; i < ChildCount; i++)
+				if (GetChildAt(i).Visibility == ViewStates.Visible && GetChildAt(i).ShowsFragment)
+					return false;
+			return true;
+		}
+
 		public FrameLayout(Context context)
 			: base(context)
 		{
