@@ -13,10 +13,10 @@ using EventApp.Adapter.Common;
 using EventApp.Core.HelperClasses.APICalls;
 using EventApp.HelperClasses;
 using EventApp.Models;
-using Essentials = Xamarin.Essentials;
 using RenleDex.Standard.DB;
 using RenleDex.Standard.HelperClasses;
 using RenleDex.Standard.Model;
+using RenleDex.Standard.Analytics;
 using AndroidX.RecyclerView.Widget;
 
 namespace EventApp.DialogueViews

@@ -6,7 +6,6 @@ using Android.Views;
 using Android.Views.Accessibility;
 using Android.Widget;
 using AndroidX.ConstraintLayout.Widget;
-using AndroidX.Core.View;
 using AndroidX.Fragment.App;
 using EventApp.HelperClasses;
 using RenleDex.Standard.DB;

@@ -14,8 +14,7 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using EventApp.Adapter.Common;
-using EventApp.CustomAndHud.CustomAndHudDialog;
-using EventApp.Fonts;
+using EventApp.CustomAndHud;
 using EventApp.HelperClasses;
 using EventApp.Models;
 using RenleDex.Standard;
@@ -24,12 +23,9 @@ using RenleDex.Standard.DB;
 using RenleDex.Standard.HelperClasses;
 using RenleDex.Standard.Model;
 using Newtonsoft.Json;
-using Xamarin.Auth;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 using AndroidX.ConstraintLayout.Widget;
 using EventApp.Core.HelperClasses;
-using Util = EventApp.Utilities.Util;
-using EventApp.Core.Model;
 namespace EventApp.DialogueViews
 {
     public class DialogueMainListingFragment : Fragment

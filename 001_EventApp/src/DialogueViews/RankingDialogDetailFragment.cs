@@ -22,6 +22,7 @@ using EventApp.Models;
 using RenleDex.Standard.DB;
 using RenleDex.Standard.HelperClasses;
 using RenleDex.Standard.Model;
+using RenleDex.Standard.Analytics;
 using Newtonsoft.Json;
 
 namespace EventApp.DialogueViews

@@ -18,15 +18,9 @@ using Square.Picasso;
 using Color = Android.Graphics.Color;
 using EventApp.Adapter.Common;
 using EventApp.Core.HelperClasses;
-using RenleDex.Standard.Model.Document;
 using Android.App;
 using System.Linq;
-using EventApp.Resources;
-using EventApp.Extensions.Fragments;
 using ImageViews.Rounded;
-using Rg.Plugins.Popup.Interfaces;
-using EventApp.Extensions.Dialogs;
-using Rg.Plugins.Popup.Services;
 using AndroidX.CardView.Widget;
 
 using Object = Java.Lang.Object;

@@ -7,7 +7,6 @@ using AndroidX.RecyclerView.Widget;
 using EventApp.HelperClasses;
 using RenleDex.Standard.Model;
 
-using DialogSpace = EventApp.Extensions.Dialogs;
 using AndroidX.CardView.Widget;
 using AndroidX.ConstraintLayout.Widget;
 using Android.Content.Res;

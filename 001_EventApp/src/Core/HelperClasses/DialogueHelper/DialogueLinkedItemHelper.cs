@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using EventApp.Core.HelperClasses;
+using EventApp.HelperClasses;
 using RenleDex.Standard;
 using RenleDex.Standard.Api;
 using RenleDex.Standard.DB;
@@ -273,13 +274,13 @@ namespace EventApp.Core.HelperClasses.DialogueHelper
         ProgramItems? GetProgramById(int entityId)
         {
             // The second argument is passed as 0; its meaning is set by ProgramSQLClient.
-            return ProgramSQLClient.GetInstance(DBFactory.DBManagerParams).GetItemFromProgramList(entityId, 0);
+            return ProgramSQLClient.GetInstance(Util.DBManagerParams).GetItemFromProgramList(entityId, 0);
         }
 
         // Get Custom Category by Id.
         CustomCategoryItem? GetCustomCategoryId(int entityId)
         {
-            return CustomCategorySQLClient.GetInstance(DBFactory.DBManagerParams).GetItemFromCustomCategoryList(entityId);
+            return CustomCategorySQLClient.GetInstance(Util.DBManagerParams).GetItemFromCustomCategoryList(entityId);
         }
 
         // Converts a ProgramItem to a DialogueLinkedItemModel for representation in UI
@@ -317,27 +318,27 @@ namespace EventApp.Core.HelperClasses.DialogueHelper
         {
             // The API list is filtered to the user's participant groups with the same group string
             // that the database queries use.
-            return (await CustomCategoryAPI.GetInstance(DBFactory.DBManagerParams).GetCustomCategories(AuthToken, eventId.ToString()))
+            return (await CustomCategoryAPI.GetInstance(Util.DBManagerParams).GetCustomCategories(AuthToken, eventId.ToString()))
                                     .FilterListForParticipantGroups(_participantGroups);
         }
 
         // Fetch the list of programs from API.
         async Task<List<ProgramItems>> FetchProgramsFromAPI(string AuthToken, int eventId)
         {
-            return (await ProgramsAPI.GetInstance(DBFactory.DBManagerParams).GetPrograms(AuthToken, eventId.ToString()))
+            return (await ProgramsAPI.GetInstance(Util.DBManagerParams).GetPrograms(AuthToken, eventId.ToString()))
                                             .FilterListForParticipantGroups(_participantGroups);
         }
 
         //Custom Category items with participants
         List<CustomCategoryItem> GetCustomCategoriesFromDB(int eventId)
         {
-            return CustomCategorySQLClient.GetInstance(DBFactory.DBManagerParams).GetCustomCategoryListWithParticipantGroups(eventId, _participantGroups);
+            return CustomCategorySQLClient.GetInstance(Util.DBManagerParams).GetCustomCategoryListWithParticipantGroups(eventId, _participantGroups);
         }
 
         //Program items with participants
         List<ProgramItems> GetProgramsFromDB(int eventId)
         {
-            return ProgramSQLClient.GetInstance(DBFactory.DBManagerParams).GetProgramListWithParticipantGroups(eventId, _participantGroups);
+            return ProgramSQLClient.GetInstance(Util.DBManagerParams).GetProgramListWithParticipantGroups(eventId, _participantGroups);
         }
     }
 
