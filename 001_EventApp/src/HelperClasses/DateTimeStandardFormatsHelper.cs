@@ -43,15 +43,14 @@ namespace EventApp.HelperClasses
             string start = startDate.ToString("d MMMM yyyy", culture);
             return startDate.Date == endDate.Date ? start : start + " - " + endDate.ToString("d MMMM yyyy", culture);
         }
-   
 
         /// <summary>
-        /// The publishing time of a dialogue in local time: "5 March 2025 14:30", or with a 12-hour clock
-        /// "5 March 2025 2:30 PM".
+        /// The local date and time of a publish time (UTC), in the 24 or 12 hour clock.
         /// </summary>
         public string GetPublishDateTimeInDialog(bool is24HourFormat, DateTime publishedUtc)
         {
-            return publishedUtc.ToLocalTime().ToString(is24HourFormat ? "d MMMM yyyy HH:mm" : "d MMMM yyyy h:mm tt", culture);
+            DateTime local = DateTime.SpecifyKind(publishedUtc, DateTimeKind.Utc).ToLocalTime();
+            return local.ToString(is24HourFormat ? "d MMM yyyy, HH:mm" : "d MMM yyyy, h:mm tt", culture);
         }
     }
 }

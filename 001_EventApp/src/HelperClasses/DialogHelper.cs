@@ -1,6 +1,6 @@
-using Android.Content;
 using System;
 using Android.App;
+using Android.Content;
 using AlertDialog = AndroidX.AppCompat.App.AlertDialog;
 
 namespace EventApp.HelperClasses
@@ -23,6 +23,33 @@ namespace EventApp.HelperClasses
         }
 
         /// <summary>
+        /// How long ago a time (UTC) was: short for display ("5m") and in words for TalkBack ("5 minutes
+        /// ago"); a week or more gives the date.
+        /// </summary>
+        public static (string, string) DiffDateTime(Context context, DateTime utcTime)
+        {
+            TimeSpan ago = DateTime.UtcNow - DateTime.SpecifyKind(utcTime, DateTimeKind.Utc);
+            if (ago.TotalMinutes < 1)
+            {
+                return ("now", "just now");
+            }
+            if (ago.TotalHours < 1)
+            {
+                return ((int)ago.TotalMinutes + "m", (int)ago.TotalMinutes + " minutes ago");
+            }
+            if (ago.TotalDays < 1)
+            {
+                return ((int)ago.TotalHours + "h", (int)ago.TotalHours + " hours ago");
+            }
+            if (ago.TotalDays < 7)
+            {
+                return ((int)ago.TotalDays + "d", (int)ago.TotalDays + " days ago");
+            }
+            string date = DateTimeStandardFormatsHelper.Instance.GetPublishDateTimeInDialog(true, utcTime);
+            return (date, date);
+        }
+
+        /// <summary>
         /// A message with a retry and a cancel button; onChoice gets true for retry, false for cancel.
         /// </summary>
         public static void RetryOrCancel(Activity activity, string message, string retryText, string cancelText, Action<bool> onChoice, bool cancelable = false)
@@ -33,22 +60,6 @@ namespace EventApp.HelperClasses
                 .SetPositiveButton(retryText, (sender, e) => onChoice?.Invoke(true))
                 .SetNegativeButton(cancelText, (sender, e) => onChoice?.Invoke(false))
                 .Show());
-        }
-   
-
-        /// <summary>
-        /// How long ago a time was, short for display ("5 min") and in words for TalkBack.
-        /// </summary>
-        public static (string, string) DiffDateTime(Context context, DateTime utcTime)
-        {
-            var diff = DateTime.UtcNow - utcTime.ToUniversalTime();
-            if (diff.TotalMinutes < 1)
-                return ("now", "just now");
-            if (diff.TotalHours < 1)
-                return ((int)diff.TotalMinutes + " min", (int)diff.TotalMinutes + " minutes ago");
-            if (diff.TotalDays < 1)
-                return ((int)diff.TotalHours + " h", (int)diff.TotalHours + " hours ago");
-            return ((int)diff.TotalDays + " d", (int)diff.TotalDays + " days ago");
         }
     }
 }

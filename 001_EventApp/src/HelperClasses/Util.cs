@@ -1,12 +1,17 @@
+using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.Content;
 using Android.Content.Res;
 using Android.Graphics;
 using Android.Util;
 using Android.Views;
+using Android.Views.InputMethods;
 using Android.Widget;
 using AndroidX.Core.Content;
+using Bumptech.Glide;
 using RenleDex.Standard.DB;
+using RenleDex.Standard.Model;
 
 namespace EventApp.HelperClasses
 {
@@ -58,6 +63,43 @@ namespace EventApp.HelperClasses
             return intent;
         }
 
+        public static void HideKeyBoard(EditText editText, Activity activity)
+        {
+            var inputMethodManager = (InputMethodManager)activity.GetSystemService(Context.InputMethodService);
+            inputMethodManager?.HideSoftInputFromWindow(editText.WindowToken, HideSoftInputFlags.None);
+        }
+
+        /// <summary>
+        /// A tablet has a smallest screen width of 600 dp or more.
+        /// </summary>
+        public static bool IsTablet(Activity activity, DisplayMetrics metrics)
+        {
+            return activity.Resources.Configuration.SmallestScreenWidthDp >= 600;
+        }
+
+        /// <summary>
+        /// Shows the first banner of the adverts (null: the event's own) in the advert bar, which a tap
+        /// opens; the bar is hidden when there is none.
+        /// </summary>
+        public static void GenerateAdvertisement(Context context, List<EventAdvertisements> advertisements, int eventId, ImageView imageView, LinearLayout advertLayout, string authToken)
+        {
+            advertisements = advertisements ?? EventSQLClient.GetInstance(DBManagerParams).GetEventFromEventList(eventId).Result?.Advertisements;
+            var advert = advertisements?.FirstOrDefault(a => !string.IsNullOrWhiteSpace(a.BannerUrl));
+            advertLayout.Visibility = advert == null ? ViewStates.Gone : ViewStates.Visible;
+            if (advert == null)
+            {
+                return;
+            }
+            Glide.With(context).Load(advert.BannerUrl).Into(imageView);
+            imageView.Click += (sender, e) =>
+            {
+                if (!string.IsNullOrWhiteSpace(advert.PageUrl))
+                {
+                    context.StartActivity(new Intent(Intent.ActionView, Android.Net.Uri.Parse(advert.PageUrl)));
+                }
+            };
+        }
+
         /// <summary>
         /// The text of a server error code (string error_CODE), else the general error text.
         /// </summary>
@@ -65,32 +107,6 @@ namespace EventApp.HelperClasses
         {
             int id = string.IsNullOrEmpty(apiCode) ? 0 : context.Resources.GetIdentifier("error_" + apiCode, "string", context.PackageName);
             return context.Resources.GetString(id != 0 ? id : Resource.String.generalErrorMessage);
-        }
-   
-
-        /// <summary>
-        /// Closes the soft keyboard that the field opened; there is none off a device, so the field only
-        /// gives up its focus.
-        /// </summary>
-        public static void HideKeyBoard(EditText editText, Activity activity)
-        {
-            editText.ClearFocus();
-        }
-
-        /// <summary>
-        /// A tablet has a screen at least 600 dp wide.
-        /// </summary>
-        public static bool IsTablet(Activity activity, DisplayMetrics metrics)
-        {
-            return metrics.WidthPixels / metrics.Density >= 600;
-        }
-
-        /// <summary>
-        /// The event's banner advertisement; ads are not shown off a device, so the banner stays hidden.
-        /// </summary>
-        public static void GenerateAdvertisement(Context context, object ad, int eventId, ImageView imageView, LinearLayout layout, string authToken)
-        {
-            layout.Visibility = ViewStates.Gone;
         }
     }
 }

@@ -33,5 +33,7 @@ namespace RenleDex.Standard.Model
         public string IanaTimeZone { get; set; }
         [OneToMany(CascadeOperations = CascadeOperation.All)]
         public List<CustomMenuItemTranslations> CustomMenuItemTranslations { get; set; }
+        [OneToMany(CascadeOperations = CascadeOperation.All)]
+        public List<EventAdvertisements> Advertisements { get; set; }
     }
 }

@@ -1,20 +1,22 @@
-using RenleDex.Standard.ViewModels.Dialogues;
-using System.Collections.Generic;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using EventApp.HelperClasses;
 using RenleDex.Standard.Api;
 using RenleDex.Standard.DB;
+using RenleDex.Standard.DB.IndexedDB.interfaces;
 using RenleDex.Standard.Model;
+using RenleDex.Standard.ViewModels.Dialogues;
 
 namespace EventApp.Core.Gamification
 {
     /// <summary>
     /// Points of the participant: the event's rules and points are kept in the local store, new
-    /// points are stored and sent to the server.
+    /// points are stored and sent to the server. It is the app's IGamification; the app's own
+    /// screens ask it synchronously.
     /// </summary>
-    public class GamificationClass
+    public class GamificationClass : IGamification
     {
         public static GamificationClass Instance { get; } = new GamificationClass();
 
@@ -23,12 +25,29 @@ namespace EventApp.Core.Gamification
         /// </summary>
         public static bool ShowWelcomePoints;
 
+        private int pointsGivenInEvent;
+
+        /// <summary>
+        /// Whether the last points saved gave the participant points in the event (so the reward is
+        /// shown once); asking clears it.
+        /// </summary>
+        public bool IsAThresHoldAchieved(int eventId)
+        {
+            bool achieved = pointsGivenInEvent == eventId && eventId != 0;
+            pointsGivenInEvent = 0;
+            return achieved;
+        }
+
         private static IRenleDexDBRepo Store => RenleDexSQLClient.GetInstance(Util.DBManagerParams);
 
         public bool GetIfGamificationEnabled(int eventId)
         {
             return EventSQLClient.GetInstance(Util.DBManagerParams).GetEventFromEventList(eventId).Result?.EnableGamification == true;
         }
+
+        Task<bool> IGamification.GetIfGamificationEnabled(int eventId) => Task.FromResult(GetIfGamificationEnabled(eventId));
+
+        Task<bool> IGamification.IsAThresHoldAchieved(int eventId) => Task.FromResult(IsAThresHoldAchieved(eventId));
 
         /// <summary>
         /// Fetches the event's rules and the participant's points when the event's gamification
@@ -78,6 +97,7 @@ namespace EventApp.Core.Gamification
             }
             var point = new ParticipantGamificationPoint { eventid = eventId, RuleId = ruleId, ItemId = itemId, Points = rule.Points * Math.Max(1, multiplierCount) };
             Store.AddRecord(point);
+            pointsGivenInEvent = eventId;
             if (syncWithServer)
             {
                 var response = await GamificationAPI.GetInstance(Util.DBManagerParams).SubmitGamificationRule(authToken,
@@ -90,17 +110,6 @@ namespace EventApp.Core.Gamification
             }
         }
    
-
-        /// <summary>
-        /// Whether the participant's points in the event just reached a threshold: the last points
-        /// stored took the total past a multiple of 100.
-        /// </summary>
-        public bool IsAThresHoldAchieved(int eventId)
-        {
-            var points = Store.GetRecords<ParticipantGamificationPoint>(x => x.eventid == eventId).Result;
-            int total = points.Sum(x => x.Points);
-            return points.Any() && total / 100 > (total - points.Last().Points) / 100;
-        }
 
         /// <summary>
         /// The survey's points: the answer-survey rule, once per collected response.
