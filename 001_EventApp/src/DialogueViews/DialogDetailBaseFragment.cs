@@ -21,6 +21,7 @@ using EventApp.CustomView.RewardsToastMessages;
 using EventApp.HelperClasses;
 using EventApp.Models;
 using Android.Views;
+using Android.Views.InputMethods;
 using RenleDex.Standard;
 using RenleDex.Standard.DB;
 using RenleDex.Standard.HelperClasses;
