@@ -47,11 +47,8 @@ namespace EventApp
             SlidingMenu = FindViewById<SlidingMenu>(Resource.Id.slidingMenu);
             int appId = AndroidSecureStorage.GetInstance().GetCurrentAppId().Result;
             var colors = RenleDexSQLClient.GetInstance(Util.DBManagerParams).GetRecordById<ApplicationInformation>(appId).Result?.colorProfile;
-            if (colors != null)
-            {
-                Utils.topNavBackgroundColor = colors.TopNavBackgroundColor;
-                Utils.topNavForegroundColor = colors.TopNavForegroundColor;
-            }
+            Utils.topNavBackgroundColor = colors?.TopNavBackgroundColor ?? "#FFFFFF";
+            Utils.topNavForegroundColor = colors?.TopNavForegroundColor ?? "#000000";
             SupportFragmentManager.BeginTransaction()
                 .Replace(Resource.Id.root_frame, new DialogueMainListingFragment(Intent.GetStringExtra(PUSH_EVENT), Intent.GetIntExtra(DIALOGUE_ID, 0)))
                 .Commit();

@@ -33,6 +33,7 @@ namespace Android.Webkit
 		{
 			Url = url;
 			Headers = additionalHttpHeaders;
+			HostState = "url=" + url;
 		}
 	}
 

@@ -254,11 +254,13 @@ namespace Device
 						return "no refresh view " + arg;
 					swipe.Pull();
 					return null;
+				case "drag":
+					return Drag(arg);
 				case "network":
 					Android.Net.ConnectivityManager.Connected = arg != "off";
 					return "network " + (arg == "off" ? "off" : "on");
 				default:
-					return "unknown action " + parts[0] + " (tap, type, back, menu, refresh, network, screen, quit)";
+					return "unknown action " + parts[0] + " (tap, type, back, menu, refresh, network, drag, screen, quit)";
 			}
 		}
 
@@ -307,6 +309,19 @@ namespace Device
 				}
 			}
 			return "nothing happens";
+		}
+
+		/// <summary>drag ID|TEXT POSITION: moves the list item holding that view to the position, as a finger
+		/// does on a list that takes drags.</summary>
+		static string Drag(string arg)
+		{
+			var cut = arg.LastIndexOf(' ');
+			if (cut < 0 || !int.TryParse(arg.Substring(cut + 1), out var to))
+				return "drag ID|TEXT POSITION";
+			for (var v = Find(arg.Substring(0, cut)); v != null; v = v.Parent as View)
+				if (v.Parent is AndroidX.RecyclerView.Widget.RecyclerView list)
+					return list.Drag(list.IndexOfChild(v), to) ? null : "the list takes no drag there";
+			return "no list item " + arg.Substring(0, cut);
 		}
 
 		static Android.Views.Menu OptionsMenu(Activity activity)

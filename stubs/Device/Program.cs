@@ -1,6 +1,7 @@
 // The host runner's console: Device APP.dll [--data DIR] [--activity NAME] [--extra KEY=VALUE]... [--dialog NAME]
 // prints the first screen (with the named dialog fragment shown over the activity), then reads one action a
-// line from stdin (tap ID|TEXT, type ID TEXT, back, menu ITEM|home, refresh [ID], network on|off, screen,
+// line from stdin (tap ID|TEXT, type ID TEXT, back, menu ITEM|home, refresh [ID], network on|off, drag ID|TEXT POSITION,
+// screen,
 // quit) and prints the screen after each.
 using System;
 using System.Collections.Generic;

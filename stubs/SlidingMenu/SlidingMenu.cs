@@ -26,6 +26,10 @@ namespace SlidingMenuSharp
 		public bool IsMenuShowing { get; private set; }
 
 		/// <summary>Opens the menu, or closes it when it shows; a disabled menu stays closed.</summary>
-		public void Toggle() => IsMenuShowing = IsSlidingEnabled && !IsMenuShowing;
+		public void Toggle()
+		{
+			IsMenuShowing = IsSlidingEnabled && !IsMenuShowing;
+			HostState = IsMenuShowing ? "menu open" : null;
+		}
 	}
 }

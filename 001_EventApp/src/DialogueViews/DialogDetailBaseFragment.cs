@@ -429,7 +429,7 @@ namespace EventApp.DialogueViews
         }
         public void NextBtnClick()
         {
-            if (ViewPager.CurrentItem < DialogueTopLevelList.Count)
+            if (ViewPager.CurrentItem < DialogueTopLevelList.Count - 1)
             {
                 // Position is kept in step with the pager here, because a swipe does not update it
                 // and GetTextCount reads only this field.

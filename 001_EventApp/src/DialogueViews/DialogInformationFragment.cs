@@ -545,7 +545,7 @@ namespace EventApp.DialogueViews
             {
                 // With no network, the user can retry. HandleSendSurveyResponse runs the whole
                 // send again.
-                DialogHelper.RetryOrCancel(Ctx, Resources.GetString(Resource.String.EventApp_Error_Title), Resources.GetString(Resource.String.NetworkErrorDialogMessage), Resources.GetString(Resource.String.retry_button_title), this.HandleSendSurveyResponse, false);
+                DialogHelper.RetryOrCancel(Ctx, Resources.GetString(Resource.String.NetworkErrorDialogMessage), Resources.GetString(Resource.String.retry_button_title), Resources.GetString(Resource.String.cancel), this.HandleSendSurveyResponse, false);
             }
         }
 
@@ -612,6 +612,7 @@ namespace EventApp.DialogueViews
             base.OnResume();
             if (Dialogueitem.ParentQuestionnaireId > 0)
             {
+                RemoveClicks();
                 CountLayout.Visibility = ViewStates.Visible;
                 BottomLayout.Visibility = ViewStates.Visible;
                 ButtonsLayout.Visibility = ViewStates.Visible;
