@@ -7,6 +7,7 @@ using System.Threading.Tasks;
 using Device;
 using Microsoft.AspNetCore.Builder;
 using RenleDex.Standard.DB;
+using RenleDex.Standard.HelperClasses;
 using RenleDex.Standard.Model;
 using Xunit;
 
@@ -19,11 +20,12 @@ namespace EventApp.Tests
 
     /// <summary>
     /// The backend stand-in with event 3's dialogues: two top-level cards with a ranking, three folders, a
-    /// survey of a ranking step and a card, a ranking behind an access code; Anna and Bo have sessions.
+    /// survey of a ranking step and a card, a ranking behind an access code; five participants have sessions.
     /// </summary>
     public class DialogueBackend : IAsyncLifetime
     {
-        const string Sessions = "{'Sessions': [ { 'Auth': 'anna', 'ParticipantId': 1, 'EventId': 3 }, { 'Auth': 'bo', 'ParticipantId': 2, 'EventId': 3 } ]}";
+        const string Sessions = "{'Sessions': [ { 'Auth': 'anna', 'ParticipantId': 1, 'EventId': 3 }, { 'Auth': 'bo', 'ParticipantId': 2, 'EventId': 3 }, "
+            + "{ 'Auth': 'cy', 'ParticipantId': 3, 'EventId': 3 }, { 'Auth': 'dan', 'ParticipantId': 4, 'EventId': 3 }, { 'Auth': 'eve', 'ParticipantId': 5, 'EventId': 3 } ]}";
         const string Dialogues = @"{
  'Notifications': [
   { 'Id': 1, 'EventId': 3, 'Title': 'Welcome', 'NotificationType': 'NoAction', 'SortOrder': 1, 'PublishedUTCDate': '2024-05-01T09:00:00Z', 'Description': 'Doors open at 9.',
@@ -33,7 +35,7 @@ namespace EventApp.Tests
   { 'Id': 3, 'EventId': 3, 'Title': 'Lunch', 'NotificationType': 'NoAction', 'Group': 'Food', 'SortOrder': 3, 'PublishedUTCDate': '2024-05-01T11:00:00Z' },
   { 'Id': 4, 'EventId': 3, 'Title': 'Parking', 'NotificationType': 'NoAction', 'Group': 'Venue', 'SortOrder': 4, 'PublishedUTCDate': '2024-05-02T08:00:00Z' },
   { 'Id': 5, 'EventId': 3, 'Title': 'Trains', 'NotificationType': 'NoAction', 'Group': 'Travel', 'SortOrder': 5, 'PublishedUTCDate': '2024-05-04T08:00:00Z' },
-  { 'Id': 7, 'EventId': 3, 'Title': 'Locked poll', 'NotificationType': 'RankingAction', 'Group': 'Venue', 'SortOrder': 7, 'Code': '1234',
+  { 'Id': 7, 'EventId': 3, 'Title': 'Locked poll', 'NotificationType': 'RankingAction', 'Group': 'Venue', 'SortOrder': 7, 'Code': '1234', 'PublishedUTCDate': '2024-05-01T07:00:00Z',
     'Options': [ { 'Id': 71, 'Text': 'North', 'NotificationItemInitialRank': 1 }, { 'Id': 72, 'Text': 'South', 'NotificationItemInitialRank': 2 } ] },
   { 'Id': 10, 'EventId': 3, 'Title': 'Feedback', 'NotificationType': 'Questionnaire', 'SortOrder': 6, 'PublishedUTCDate': '2024-05-02T10:00:00Z' },
   { 'Id': 11, 'EventId': 3, 'Title': 'Rank the days', 'NotificationType': 'RankingAction', 'ParentQuestionnaireId': 10, 'SortOrder': 1,
@@ -96,6 +98,7 @@ namespace EventApp.Tests
             File.WriteAllText(Path.Combine(DataDir, "shared_prefs", "AndroidSecureStorage.xml"),
                 $"<map><string name=\"CurrentAppId\">5</string><string name=\"5_AuthToken\">{authToken}</string><string name=\"5_GlobalEventId\">3</string></map>");
             Store.InsertOrReplaceRecordWithChildren(new AllEvents { Id = 3, EventCode = "three", Name = "Design Days", IanaTimeZone = "Europe/Amsterdam" });
+            Store.InsertOrReplaceRecordWithChildren(new ApplicationInformation { appid = 5, colorProfile = new ColorProfile { TopNavBackgroundColor = "#1A237E", TopNavForegroundColor = "#FFFFFF" } });
             Host = new Host(typeof(MyApp).Assembly, DataDir);
         }
 
@@ -126,12 +129,290 @@ namespace EventApp.Tests
             _backend = backend;
         }
 
-        [Fact]
-        public void Explore()
+        static string Screen(DialogueDevice device, int wait = 0)
         {
-            using (var device = new DialogueDevice(_backend))
+            System.Threading.Thread.Sleep(wait);
+            return device.Host.Do("screen");
+        }
+
+        [Fact]
+        public void MainList_ShowsItemsAndTwoFoldersWithViewAll_AndFetchesOnlyWhenOlderThan15Minutes()
+        {
+            using (var device = new DialogueDevice(_backend, "anna"))
             {
-                Console.WriteLine(device.Start());
+                int fetched = _backend.Count("/Dialogue/GetNotifications");
+                var list = device.Start();
+                Assert.Contains("TextView #txtHeading \"Dialogue\"", list);
+                Assert.Contains("TextView #ItemTitle \"Welcome\"", list);
+                Assert.Contains("TextView #ItemTitle \"Feedback\"", list);
+                Assert.DoesNotContain("Thank you", list);
+                Assert.Contains("TextView #txtShowFolderLevel \"Folders (2 of 3)\"", list);
+                Assert.Contains("TextView #FolderTitle \"Venue\"", list);
+                Assert.DoesNotContain("Travel", list);
+                Assert.Contains("TextView #txtViewAll \"View all\"", list);
+                Assert.Contains("SlidingMenu #slidingMenu menu open", device.Host.Do("tap txtSliderIcon"));
+                Assert.Equal(fetched + 1, _backend.Count("/Dialogue/GetNotifications"));
+
+                device.Host.Do("back");
+                device.Start();
+                Assert.Equal(fetched + 1, _backend.Count("/Dialogue/GetNotifications"));
+
+                var time = device.Store.GetRecordById<RequestedTimeUtility>(3).Result;
+                time.LastNotificationRequestTime = DateTime.UtcNow.AddMinutes(-16);
+                device.Store.UpdateRecord(time);
+                device.Host.Do("back");
+                Assert.Contains("Welcome", device.Start());
+                Assert.Equal(fetched + 2, _backend.Count("/Dialogue/GetNotifications"));
+            }
+        }
+
+        [Fact]
+        public void MainList_PullToRefresh_ShowsWhatWasAnsweredElsewhere_AndOfflineOffersRetry()
+        {
+            using (var other = new DialogueDevice(_backend, "bo"))
+            {
+                other.Host.Do("network off");
+                var offline = other.Start();
+                Assert.Contains("TextView \"No internet connection.\"", offline);
+                Assert.DoesNotContain("Welcome", offline);
+                other.Host.Do("network on");
+                Assert.Contains("TextView #ItemTitle \"Rank the talks\"", other.Host.Do("tap Retry"));
+            }
+            using (var device = new DialogueDevice(_backend, "bo"))
+            {
+                Assert.DoesNotContain("TextView #ItemState \"Answered\"", device.Start());
+                Assert.Equal(ResponseStatus.Success, EventApp.HelperClasses.DialogueHelper.SubmitOptionsDialogueReponse("bo", DialoguesItemType.RankingAction,
+                    new List<NotificationOption> { new NotificationOption { Id = 21, NotificationId = 2, NotificationItemGivenRank = 1 } }, new DBManagerParams { BaseUrl = _backend.Url, DatabasePath = Path.Combine(device.DataDir, "other.db3") }).Result);
+                var refreshed = device.Host.Do("refresh swipeRefresher");
+                Assert.Contains("TextView #ItemTitle \"Rank the talks\"\n            TextView #ItemTime \"3 May 2024, 09:00\"\n            TextView #ItemState \"Answered\"", refreshed);
+            }
+        }
+
+        [Fact]
+        public void FilterAndSortSheet_FiltersSorts_ResetsAndCrossRestores_WithRedDotAndClearFilter()
+        {
+            using (var device = new DialogueDevice(_backend, "cy"))
+            {
+                device.Start();
+                device.Host.Do("tap Welcome");
+                device.Host.Do("back");
+                var sheet = device.Host.Do("tap txtFilter");
+                Assert.Contains("RadioButton #filter_all \"All\" checked", sheet);
+                device.Host.Do("tap Answered");
+                var answered = device.Host.Do("tap apply_button");
+                Assert.Contains("ImageView #filterRedDot", answered);
+                Assert.Contains("TextView #txtClearFilter \"Clear filter\"", answered);
+                Assert.Contains("TextView #ItemTitle \"Welcome\"", answered);
+                Assert.DoesNotContain("Rank the talks", answered);
+                Assert.DoesNotContain("FolderTitle", answered);
+
+                device.Host.Do("tap txtFilter");
+                device.Host.Do("tap Not answered");
+                device.Host.Do("tap Newest first");
+                var newest = device.Host.Do("tap apply_button");
+                Assert.DoesNotContain("\"Welcome\"", newest);
+                Assert.True(newest.IndexOf("Rank the talks") < newest.IndexOf("Feedback"));
+
+                device.Host.Do("tap txtFilter");
+                device.Host.Do("tap All");
+                var restored = device.Host.Do("tap crossImage");
+                Assert.DoesNotContain("\"Welcome\"", restored);
+                Assert.Contains("RadioButton #filter_unanswered \"Not answered\" checked", device.Host.Do("tap txtFilter"));
+                var reset = device.Host.Do("tap reset_button");
+                Assert.Contains("TextView #ItemTitle \"Welcome\"", reset);
+                Assert.DoesNotContain("filterRedDot", reset);
+
+                device.Host.Do("tap txtFilter");
+                device.Host.Do("tap Answered");
+                device.Host.Do("tap apply_button");
+                var cleared = device.Host.Do("tap txtClearFilter");
+                Assert.Contains("TextView #ItemTitle \"Rank the talks\"", cleared);
+                Assert.DoesNotContain("txtClearFilter", cleared);
+                Assert.DoesNotContain("filterRedDot", cleared);
+            }
+        }
+
+        [Fact]
+        public void Folders_ListAllFoldersAndTheirItems_AndAPushOpensItsFolderItemOrTopLevelItem()
+        {
+            using (var device = new DialogueDevice(_backend, "dan"))
+            {
+                device.Start();
+                var folders = device.Host.Do("tap View all");
+                Assert.Contains("TextView #FolderTitle \"Travel\"\n          TextView #FolderCount \"(1)\"", folders);
+                var venue = device.Host.Do("tap Venue");
+                Assert.Contains("TextView #TxtViewTitle \"Venue\"", venue);
+                Assert.Contains("TextView #ItemTitle \"Parking\"", venue);
+                Assert.Contains("TextView #ItemTitle \"Locked poll\"", venue);
+                Assert.DoesNotContain("Travel", venue);
+                Assert.Contains("TextView #FolderTitle \"Travel\"", device.Host.Do("tap TxtBackIcon"));
+                Assert.Contains("TextView #txtViewAll", device.Host.Do("tap TxtBackIcon"));
+            }
+            foreach (var (pushed, title) in new[] { (3, "Lunch"), (5, "Trains"), (1, "Welcome") })
+                using (var device = new DialogueDevice(_backend, "dan"))
+                {
+                    var opened = device.Start(pushed);
+                    Assert.Contains("TextView #TitleTxt \"" + title + "\"", opened);
+                    Assert.Contains("ViewPager2 #ViewPager", opened);
+                }
+        }
+
+        [Fact]
+        public async Task InformationCard_IsMarkedReadAndAnswered_OpensItsLinkedItems_AndItsImage()
+        {
+            using (var device = new DialogueDevice(_backend, "eve"))
+            {
+                device.Start();
+                var card = device.Host.Do("tap Welcome");
+                Assert.Contains("TextView #DescriptionView \"Doors open at 9.\"", card);
+                Assert.Contains("TextView #LinkedTitle \"Opening keynote\"\n                TextView #LinkedTime \"1 May 2024, 09:30\"", card);
+                Assert.Contains("TextView #LinkedTitle \"Venue map\"", card);
+                Assert.True(device.Stored(1).IsRead && device.Stored(1).IsAnswered);
+                using (var http = new HttpClient())
+                    Assert.Contains("\"readIds\":[1]", await http.GetStringAsync(_backend.Url + "/UserState/GetUserState?auth=eve"));
+
+                Assert.StartsWith("[ProgramDetailsSingleActivity]", device.Host.Do("tap Opening keynote"));
+                Assert.Equal(40, device.Host.Activity.Intent.GetIntExtra("ProgramId", 0));
+                device.Host.Do("back");
+                Assert.StartsWith("[InformationDetailsSingleActivity]", device.Host.Do("tap Venue map"));
+                var intent = device.Host.Activity.Intent;
+                Assert.Equal((50, "Venue map", "http://map.test/"), (intent.GetIntExtra("subId", 0), intent.GetStringExtra("InfoTitle"), intent.GetStringExtra("ExternalUrl")));
+                device.Host.Do("back");
+
+                var image = device.Host.Do("tap MainImageView");
+                Assert.Contains("TouchImageView #dialogImageDetailScreenImageView image=http://img.test/welcome.png", image);
+                Assert.DoesNotContain("DescriptionView", image);
+                Assert.Contains("TextView #DescriptionView", device.Host.Do("tap dialogCrossButton"));
+                Assert.Contains("TextView #ItemTitle \"Welcome\"\n            TextView #ItemTime \"1 May 2024, 09:00\"\n            TextView #ItemState \"Answered\"", device.Host.Do("tap TxtBackIcon"));
+            }
+        }
+
+        [Fact]
+        public async Task RankingCard_ReordersSubmitsEditsAndCancels_ShowsResults_AndAsksForItsAccessCode()
+        {
+            using (var device = new DialogueDevice(_backend, "anna"))
+            {
+                device.Start();
+                device.Host.Do("tap Rank the talks");
+                var moved = device.Host.Do("drag Workshop 1");
+                Assert.True(moved.IndexOf("\"Workshop\"") < moved.IndexOf("\"Keynote\""));
+                Assert.Contains("Your response was recorded.", device.Host.Do("tap submitButton"));
+                var results = Screen(device, 1200);
+                Assert.Contains("WebView #mainWeb url=" + _backend.Url + "/api/GetResultsClient/Dialogue/2/anna", results);
+                Assert.DoesNotContain("cardview_front", results);
+                using (var http = new HttpClient())
+                    Assert.Matches("Workshop: 1\\.0.*Keynote", await http.GetStringAsync(_backend.Url + "/api/GetResultsClient/Dialogue/2/anna"));
+                Assert.Equal(new[] { 23, 21, 22 }, device.Store.GetRecords<NotificationOption>(x => x.NotificationId == 2).Result.OrderBy(x => x.NotificationItemGivenRank).Select(x => x.Id));
+
+                device.Host.Do("tap View question");
+                var question = Screen(device, 1200);
+                Assert.Contains("Button #submitButton \"Edit\"", question);
+                Assert.DoesNotContain("cardview_back", question);
+                device.Host.Do("tap Edit");
+                device.Host.Do("drag Panel 1");
+                var cancelled = device.Host.Do("tap CANCEL");
+                Assert.True(cancelled.IndexOf("\"Workshop\"") < cancelled.IndexOf("\"Keynote\"") && cancelled.IndexOf("\"Keynote\"") < cancelled.IndexOf("\"Panel\""));
+                Assert.Contains("WebView #mainWeb", device.Host.Do("tap View results"));
+                Assert.Contains("TextView #ItemState \"Answered\"", Back(device, 1200));
+
+                device.Host.Do("tap View all");
+                device.Host.Do("tap Venue");
+                device.Host.Do("tap Locked poll");
+                device.Host.Do("type accessCodeEditText 4321");
+                var wrong = device.Host.Do("tap accessCodeSubmitButton");
+                Assert.Contains("toast: The access code is not correct.", wrong);
+                Assert.DoesNotContain("North", wrong);
+                device.Host.Do("type accessCodeEditText 1234");
+                var open = device.Host.Do("tap accessCodeSubmitButton");
+                Assert.Contains("TextView #TitleTextView \"North\"", open);
+                Assert.DoesNotContain("accessCodeLayout", open);
+                Assert.True(device.Stored(7).IsRead);
+            }
+        }
+
+        static string Back(DialogueDevice device, int wait)
+        {
+            System.Threading.Thread.Sleep(wait);
+            return device.Host.Do("tap TxtBackIcon");
+        }
+
+        [Fact]
+        public void Survey_StepsBackAndForth_AndFinishSubmitsTheResponses_RetryingWhenOffline()
+        {
+            using (var device = new DialogueDevice(_backend, "bo"))
+            {
+                device.Start();
+                var first = device.Host.Do("tap Feedback");
+                Assert.Contains("TextView #TxtHeading \"Feedback\"", first);
+                Assert.Contains("TextView #txtPosition \"1\"", first);
+                Assert.Contains("TextView #txtCount \"/2\"", first);
+                Assert.DoesNotContain("viewResponseButton", first);
+                device.Host.Do("drag Day two 1");
+                var second = device.Host.Do("tap NEXT");
+                Assert.Contains("TextView #TitleTxt \"Thank you\"", second);
+                Assert.Contains("TextView #TxtPosition \"2\"", second);
+                Assert.Contains("Button #SubmitButton \"FINISH\"", second);
+                Assert.Contains("TextView #TittleTextView \"Rank the days\"", device.Host.Do("tap Previous"));
+                device.Host.Do("tap NEXT");
+
+                int sent = _backend.Count("/Dialogue/SubmitSurveyResponse");
+                device.Host.Do("network off");
+                Assert.Contains("TextView \"No internet connection. Please try again.\"", device.Host.Do("tap FINISH"));
+                device.Host.Do("network on");
+                var done = device.Host.Do("tap Retry");
+                Assert.Contains("Your responses were sent.", done);
+                Assert.Contains("TextView #ItemTitle \"Feedback\"", done);
+                Assert.Equal(sent + 1, _backend.Count("/Dialogue/SubmitSurveyResponse"));
+                Screen(device, 3300);
+                Assert.True(device.Stored(10).IsAnswered);
+                Assert.Equal(new[] { 112, 111 }, device.Store.GetRecords<NotificationOption>(x => x.NotificationId == 11).Result.OrderBy(x => x.NotificationItemGivenRank).Select(x => x.Id));
+            }
+        }
+
+        [Fact]
+        public void ReadOnOneDevice_IsReadOnAnother_ThroughTheStateServer()
+        {
+            using (var first = new DialogueDevice(_backend, "cy"))
+            {
+                first.Start();
+                first.Host.Do("tap View all");
+                first.Host.Do("tap Venue");
+                first.Host.Do("tap Parking");
+            }
+            using (var second = new DialogueDevice(_backend, "cy"))
+            {
+                second.Start();
+                second.Host.Do("tap View all");
+                Assert.Contains("TextView #ItemTitle \"Parking\"\n        TextView #ItemTime \"2 May 2024, 08:00\"\n        TextView #ItemState \"Answered\"", second.Host.Do("tap Venue"));
+                Assert.True(second.Stored(4).IsRead);
+            }
+        }
+
+        [Fact]
+        public async Task Survey_OnlyItsOwnStepsAreTaken_AndAResponseWithoutASessionIsRefused()
+        {
+            var store = new DBManagerParams { BaseUrl = _backend.Url, DatabasePath = Path.Combine(Directory.CreateTempSubdirectory("survey").FullName, "s.db3") };
+            var options = new List<NotificationOption> { new NotificationOption { Id = 21, NotificationId = 2, NotificationItemGivenRank = 1 } };
+            var survey = new RenleDex.Standard.ViewModels.Dialogues.SurveyManager(10, store);
+            survey.AddOrUpdateResponse(2, DialoguesItemType.RankingAction, options);
+            Assert.Equal(ResponseStatus.Failed, await survey.SubmitSurveyResponse("dan"));
+            Assert.Equal(ResponseStatus.UnAuthorized, await new RenleDex.Standard.ViewModels.Dialogues.SurveyManager(10, store).SubmitSurveyResponse("nobody"));
+            Assert.Equal(ResponseStatus.UnAuthorized, await EventApp.HelperClasses.DialogueHelper.SubmitOptionsDialogueReponse("nobody", DialoguesItemType.RankingAction, options, store));
+        }
+
+        [Fact]
+        public void Survey_GoingBackAndForth_FinishSendsTheResponsesOnce()
+        {
+            using (var device = new DialogueDevice(_backend, "eve"))
+            {
+                device.Start();
+                device.Host.Do("tap Feedback");
+                foreach (var step in new[] { "tap NEXT", "tap Previous", "tap NEXT", "tap Previous", "tap NEXT" })
+                    device.Host.Do(step);
+                int sent = _backend.Count("/Dialogue/SubmitSurveyResponse");
+                Assert.Contains("Your responses were sent.", device.Host.Do("tap FINISH"));
+                Screen(device, 500);
+                Assert.Equal(sent + 1, _backend.Count("/Dialogue/SubmitSurveyResponse"));
             }
         }
     }
