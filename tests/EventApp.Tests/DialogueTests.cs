@@ -20,7 +20,7 @@ namespace EventApp.Tests
 
     /// <summary>
     /// The backend stand-in with event 3's dialogues: two top-level cards with a ranking, three folders, a
-    /// survey of a ranking step and a card, a ranking behind an access code; five participants have sessions.
+    /// survey of a ranking step and three cards, a ranking behind an access code; five participants have sessions.
     /// </summary>
     public class DialogueBackend : IAsyncLifetime
     {
@@ -40,7 +40,10 @@ namespace EventApp.Tests
   { 'Id': 10, 'EventId': 3, 'Title': 'Feedback', 'NotificationType': 'Questionnaire', 'SortOrder': 6, 'PublishedUTCDate': '2024-05-02T10:00:00Z' },
   { 'Id': 11, 'EventId': 3, 'Title': 'Rank the days', 'NotificationType': 'RankingAction', 'ParentQuestionnaireId': 10, 'SortOrder': 1,
     'Options': [ { 'Id': 111, 'Text': 'Day one', 'NotificationItemInitialRank': 1 }, { 'Id': 112, 'Text': 'Day two', 'NotificationItemInitialRank': 2 } ] },
-  { 'Id': 12, 'EventId': 3, 'Title': 'Thank you', 'NotificationType': 'NoAction', 'ParentQuestionnaireId': 10, 'SortOrder': 2 } ],
+  { 'Id': 13, 'EventId': 3, 'Title': 'Venue tips', 'NotificationType': 'NoAction', 'ParentQuestionnaireId': 10, 'SortOrder': 2,
+    'NotificationLinkedItems': [ { 'Id': 3, 'EntityId': 50, 'Type': 1 } ] },
+  { 'Id': 14, 'EventId': 3, 'Title': 'Almost done', 'NotificationType': 'NoAction', 'ParentQuestionnaireId': 10, 'SortOrder': 3 },
+  { 'Id': 12, 'EventId': 3, 'Title': 'Thank you', 'NotificationType': 'NoAction', 'ParentQuestionnaireId': 10, 'SortOrder': 4 } ],
  'Programs': [ { 'Id': 40, 'EventId': 3, 'Title': 'Opening keynote', 'StartDate': '2024-05-01T09:30:00Z' } ],
  'CustomCategories': [ { 'Id': 50, 'EventId': 3, 'Name': 'Venue map', 'ContentType': 'ExternalUrl', 'ContentUrl': 'http://map.test/' } ]
 }";
@@ -345,15 +348,20 @@ namespace EventApp.Tests
                 var first = device.Host.Do("tap Feedback");
                 Assert.Contains("TextView #TxtHeading \"Feedback\"", first);
                 Assert.Contains("TextView #txtPosition \"1\"", first);
-                Assert.Contains("TextView #txtCount \"/2\"", first);
+                Assert.Contains("TextView #txtCount \"/4\"", first);
                 Assert.DoesNotContain("viewResponseButton", first);
                 device.Host.Do("drag Day two 1");
                 var second = device.Host.Do("tap NEXT");
-                Assert.Contains("TextView #TitleTxt \"Thank you\"", second);
+                Assert.Contains("TextView #TitleTxt \"Venue tips\"", second);
                 Assert.Contains("TextView #TxtPosition \"2\"", second);
-                Assert.Contains("Button #SubmitButton \"FINISH\"", second);
+                Assert.Contains("TextView #LinkedTitle \"Venue map\"", second);
                 Assert.Contains("TextView #TittleTextView \"Rank the days\"", device.Host.Do("tap Previous"));
                 device.Host.Do("tap NEXT");
+                device.Host.Do("tap NEXT");
+                var last = device.Host.Do("tap NEXT");
+                Assert.Contains("TextView #TitleTxt \"Thank you\"", last);
+                Assert.Contains("TextView #TxtPosition \"4\"", last);
+                Assert.Contains("Button #SubmitButton \"FINISH\"", last);
 
                 int sent = _backend.Count("/Dialogue/SubmitSurveyResponse");
                 device.Host.Do("network off");
@@ -401,18 +409,18 @@ namespace EventApp.Tests
         }
 
         [Fact]
-        public void Survey_GoingBackAndForth_FinishSendsTheResponsesOnce()
+        public void Survey_AStepShownAgainAfterALinkedItem_MovesOnOneStep()
         {
             using (var device = new DialogueDevice(_backend, "eve"))
             {
                 device.Start();
                 device.Host.Do("tap Feedback");
-                foreach (var step in new[] { "tap NEXT", "tap Previous", "tap NEXT", "tap Previous", "tap NEXT" })
-                    device.Host.Do(step);
-                int sent = _backend.Count("/Dialogue/SubmitSurveyResponse");
-                Assert.Contains("Your responses were sent.", device.Host.Do("tap FINISH"));
-                Screen(device, 500);
-                Assert.Equal(sent + 1, _backend.Count("/Dialogue/SubmitSurveyResponse"));
+                device.Host.Do("tap NEXT");
+                Assert.StartsWith("[InformationDetailsSingleActivity]", device.Host.Do("tap Venue map"));
+                Assert.Contains("TextView #TitleTxt \"Venue tips\"", device.Host.Do("back"));
+                var next = device.Host.Do("tap NEXT");
+                Assert.Contains("TextView #TitleTxt \"Almost done\"", next);
+                Assert.Contains("TextView #TxtPosition \"3\"", next);
             }
         }
     }

@@ -198,7 +198,8 @@ namespace EventApp.DialogueViews
                     ParentQuestionnaireId = item.ParentQuestionnaireId,
                     ShowCorrectFeedbackToClients = item.ShowCorrectFeedbackToClients,
                     NotificationCorrectOption = item.NotificationCorrectOption,
-                    UserEnteredText = item.TextAnswer
+                    UserEnteredText = item.TextAnswer,
+                    NotificationLinkedItems = item.NotificationLinkedItems
                 };
 
                 if (item.PublishedUTCDate.HasValue)
