@@ -34,10 +34,6 @@ namespace AndroidX.RecyclerView.Widget
 
 		public bool HasFixedSize { get; set; }
 
-		public LayoutManager GetLayoutManager() => layoutManager;
-
-		LayoutManager layoutManager;
-
 		internal ItemTouchHelper TouchHelper { get; set; }
 
 		public Adapter GetAdapter() => adapter;
@@ -55,7 +51,6 @@ namespace AndroidX.RecyclerView.Widget
 
 		public void SetLayoutManager(LayoutManager manager)
 		{
-			layoutManager = manager;
 			if (manager != null)
 				manager.List = this;
 		}
@@ -139,8 +134,6 @@ namespace AndroidX.RecyclerView.Widget
 			public void NotifyDataSetChanged() => Lists.ForEach(l => l.RequestItemLayout());
 
 			public void NotifyItemMoved(int fromPosition, int toPosition) => NotifyDataSetChanged();
-
-			public void NotifyItemChanged(int position) => NotifyDataSetChanged();
 		}
 
 		public abstract class ViewHolder : Java.Lang.Object
@@ -155,8 +148,6 @@ namespace AndroidX.RecyclerView.Widget
 			public int Position { get; internal set; }
 
 			public int AdapterPosition => Position;
-
-			public int LayoutPosition => Position;
 
 			public int ItemViewType { get; internal set; }
 		}
@@ -185,7 +176,7 @@ namespace AndroidX.RecyclerView.Widget
 
 	public class ItemTouchHelper : Java.Lang.Object
 	{
-		public const int Up = 1, Down = 2, Left = 4, Right = 8;
+		public const int Up = 1, Down = 2;
 		RecyclerView list;
 
 		public ItemTouchHelper(Callback callback)
@@ -215,8 +206,6 @@ namespace AndroidX.RecyclerView.Widget
 			public abstract bool OnMove(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder, RecyclerView.ViewHolder target);
 
 			public abstract void OnSwiped(RecyclerView.ViewHolder viewHolder, int direction);
-
-			public virtual bool IsLongPressDragEnabled => true;
 
 			public virtual void ClearView(RecyclerView recyclerView, RecyclerView.ViewHolder viewHolder)
 			{
