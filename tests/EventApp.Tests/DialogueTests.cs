@@ -210,19 +210,22 @@ namespace EventApp.Tests
                 Assert.DoesNotContain("FolderTitle", answered);
 
                 device.Host.Do("tap txtFilter");
-                device.Host.Do("tap Not answered");
+                device.Host.Do("tap All");
                 device.Host.Do("tap Newest first");
                 var newest = device.Host.Do("tap apply_button");
-                Assert.DoesNotContain("\"Welcome\"", newest);
-                Assert.True(newest.IndexOf("Rank the talks") < newest.IndexOf("Feedback"));
+                Assert.True(newest.IndexOf("\"Rank the talks\"") < newest.IndexOf("\"Feedback\"") && newest.IndexOf("\"Feedback\"") < newest.IndexOf("\"Welcome\""));
+                Assert.Contains("ImageView #filterRedDot", newest);
+                Assert.DoesNotContain("txtClearFilter", newest);
 
                 device.Host.Do("tap txtFilter");
-                device.Host.Do("tap All");
+                device.Host.Do("tap Not answered");
                 var restored = device.Host.Do("tap crossImage");
-                Assert.DoesNotContain("\"Welcome\"", restored);
-                Assert.Contains("RadioButton #filter_unanswered \"Not answered\" checked", device.Host.Do("tap txtFilter"));
+                Assert.True(restored.IndexOf("\"Feedback\"") < restored.IndexOf("\"Welcome\""));
+                var sheet2 = device.Host.Do("tap txtFilter");
+                Assert.Contains("RadioButton #filter_all \"All\" checked", sheet2);
+                Assert.Contains("RadioButton #sort_published \"Newest first\" checked", sheet2);
                 var reset = device.Host.Do("tap reset_button");
-                Assert.Contains("TextView #ItemTitle \"Welcome\"", reset);
+                Assert.True(reset.IndexOf("\"Welcome\"") < reset.IndexOf("\"Rank the talks\""));
                 Assert.DoesNotContain("filterRedDot", reset);
 
                 device.Host.Do("tap txtFilter");
