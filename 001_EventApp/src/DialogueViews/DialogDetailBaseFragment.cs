@@ -22,16 +22,15 @@ using EventApp.HelperClasses;
 using EventApp.Models;
 using Android.Views;
 using Android.Views.InputMethods;
-using Java.Lang.Ref;
 using RenleDex.Standard;
 using RenleDex.Standard.DB;
 using RenleDex.Standard.HelperClasses;
 using RenleDex.Standard.Model;
+using RenleDex.Standard.Analytics;
 using RenleDex.Standard.ViewModels.EventHub;
 using RenleDex.Standard.ViewModels.Dialogues;
 using System.Net.Http;
 using Square.Picasso;
-using RenleDex.Standard.ViewModels.Auth;
 using AndroidX.AppCompat.App;
 using AndroidX.CardView.Widget;
 using Android;
@@ -43,20 +42,12 @@ using AndroidX.RecyclerView.Widget;
 using EventApp.Core.HelperClasses.UserStateAPI;
 using AndroidX.ConstraintLayout.Widget;
 using Object = Java.Lang.Object;
-using ActionBar = AndroidX.AppCompat.App.ActionBar;
 using Notification = RenleDex.Standard.Model.Notification;
 using Android.Views.Accessibility;
 using static Android.Widget.TextView;
-using Xamarin.Essentials;
 using Android.Animation;
-using EventApp.DialogueViews.MultipleChoiceDialogue.MultipleChoices;
-using EventApp.DialogueViews.MCQDialogues;
-using EventApp.DialogueViews.OpenEndedDialogues;
-using EventApp.DialogueViews.MediaDialogues;
-using EventApp.DialogueViews.FilesDialogues;
 using Newtonsoft.Json.Converters;
 using Android.Graphics.Drawables.Shapes;
-using EventApp.DialogueViews.SurveysDialogues;
 
 namespace EventApp.DialogueViews
 {
@@ -207,7 +198,8 @@ namespace EventApp.DialogueViews
                     ParentQuestionnaireId = item.ParentQuestionnaireId,
                     ShowCorrectFeedbackToClients = item.ShowCorrectFeedbackToClients,
                     NotificationCorrectOption = item.NotificationCorrectOption,
-                    UserEnteredText = item.TextAnswer
+                    UserEnteredText = item.TextAnswer,
+                    NotificationLinkedItems = item.NotificationLinkedItems
                 };
 
                 if (item.PublishedUTCDate.HasValue)
@@ -438,7 +430,7 @@ namespace EventApp.DialogueViews
         }
         public void NextBtnClick()
         {
-            if (ViewPager.CurrentItem < DialogueTopLevelList.Count)
+            if (ViewPager.CurrentItem < DialogueTopLevelList.Count - 1)
             {
                 // Position is kept in step with the pager here, because a swipe does not update it
                 // and GetTextCount reads only this field.
@@ -458,7 +450,7 @@ namespace EventApp.DialogueViews
 
         public async void PostStateEntityToServer()
         {
-            IUserStateManagement userState = new StateManager(new StateManagerParams(new UserStateLocalDB(), "https://statemanagement.example/", "YOUR_STATE_MANAGEMENT_KEY"));
+            IUserStateManagement userState = new StateManager(new StateManagerParams(new UserStateLocalDB(), Environment.GetEnvironmentVariable("STATE_MANAGEMENT_URL") ?? "https://statemanagement.example/", "YOUR_STATE_MANAGEMENT_KEY"));
             userState.PostStateEntityToServer(AuthToken, _eventId);
         }
 

@@ -20,16 +20,14 @@ using EventApp.Core.HelperClasses.APICalls;
 using EventApp.Core.HelperClasses.DialogueHelper;
 using EventApp.CustomAndHud;
 using EventApp.CustomView.RewardsToastMessages;
-using EventApp.DB.StoreUDF;
 using EventApp.HelperClasses;
-using EventApp.HelperClasses.Views;
 using EventApp.Models;
-using FFImageLoading;
 using ImageViews.Rounded;
 using RenleDex.Standard;
 using RenleDex.Standard.DB;
 using RenleDex.Standard.HelperClasses;
 using RenleDex.Standard.Model;
+using RenleDex.Standard.Analytics;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -547,7 +545,7 @@ namespace EventApp.DialogueViews
             {
                 // With no network, the user can retry. HandleSendSurveyResponse runs the whole
                 // send again.
-                DialogHelper.RetryOrCancel(Ctx, Resources.GetString(Resource.String.EventApp_Error_Title), Resources.GetString(Resource.String.NetworkErrorDialogMessage), Resources.GetString(Resource.String.retry_button_title), this.HandleSendSurveyResponse, false);
+                DialogHelper.RetryOrCancel(Ctx, Resources.GetString(Resource.String.NetworkErrorDialogMessage), Resources.GetString(Resource.String.retry_button_title), Resources.GetString(Resource.String.cancel), this.HandleSendSurveyResponse, false);
             }
         }
 
@@ -614,6 +612,7 @@ namespace EventApp.DialogueViews
             base.OnResume();
             if (Dialogueitem.ParentQuestionnaireId > 0)
             {
+                RemoveClicks();
                 CountLayout.Visibility = ViewStates.Visible;
                 BottomLayout.Visibility = ViewStates.Visible;
                 ButtonsLayout.Visibility = ViewStates.Visible;

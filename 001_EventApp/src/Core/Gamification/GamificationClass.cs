@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using EventApp.HelperClasses;
@@ -6,6 +7,7 @@ using RenleDex.Standard.Api;
 using RenleDex.Standard.DB;
 using RenleDex.Standard.DB.IndexedDB.interfaces;
 using RenleDex.Standard.Model;
+using RenleDex.Standard.ViewModels.Dialogues;
 
 namespace EventApp.Core.Gamification
 {
@@ -106,6 +108,15 @@ namespace EventApp.Core.Gamification
                     Store.UpdateRecord(point);
                 }
             }
+        }
+   
+
+        /// <summary>
+        /// The survey's points: the answer-survey rule, once per collected response.
+        /// </summary>
+        public void UpdateSurveyPoints(int eventId, int notificationId, List<Item> subItemsResponseList)
+        {
+            _ = SavePointsToDB((int)GamificationRule.AnswerSurvey, eventId, Convert.ToString(notificationId), true, Math.Max(1, subItemsResponseList?.Count ?? 0));
         }
     }
 }
