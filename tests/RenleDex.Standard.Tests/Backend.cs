@@ -19,7 +19,7 @@ namespace RenleDex.Standard.Tests
     {
         public const string Data = @"{
  'Sessions': [ { 'Auth': 'anna+1/=', 'ParticipantId': 1, 'EventId': 7 }, { 'Auth': 'bo', 'ParticipantId': 2, 'EventId': 7 },
-               { 'Auth': 'cy', 'ParticipantId': 3, 'EventId': 7 } ],
+               { 'Auth': 'cy', 'ParticipantId': 3, 'EventId': 7 }, { 'Auth': 'di', 'ParticipantId': 5, 'EventId': 8 } ],
  'Participants': [
   { 'Id': 1, 'EventId': 7, 'FirstName': 'Anna', 'LastName': 'Berg', 'Interests': [ 'Design' ], 'ParticipantGroups': [ 'G1', 'G2' ], 'Modified': '2024-01-01T00:00:00Z' },
   { 'Id': 2, 'EventId': 7, 'FirstName': 'Bo', 'LastName': 'Ek', 'Interests': [ 'Music' ], 'Modified': '2024-01-01T00:00:00Z' },

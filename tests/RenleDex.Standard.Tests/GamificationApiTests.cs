@@ -13,10 +13,13 @@ namespace RenleDex.Standard.Tests
         {
             await using var backend = await Backend.Start();
             var api = GamificationAPI.GetInstance(backend.Params);
+            await api.GetAllGamificationRulesForEvent("di", 8);
 
             await api.GetAllGamificationRulesForEvent("anna+1/=", 7);
             var rules = await api.GetAllGamificationRulesForEvent("anna+1/=", 7);
             Assert.Equal(new[] { (7, 6, "0", 5), (7, 9, "1", 10) }, rules.Select(r => (r.EventId, r.RuleId, r.Frequency, r.Points)).OrderBy(r => r.RuleId));
+            // Another event's cached rules stay.
+            Assert.Equal(9, Assert.Single(await backend.Store.GetRecords<EventGamificationRule>(r => r.EventId == 8)).RuleId);
         }
 
         [Fact]

@@ -49,6 +49,12 @@ namespace RenleDex.Standard.Tests
             Assert.Equal(120, queued.Count);
             Assert.Equal(("List", "Program", "7", 3), (queued[119].Action, queued[119].Type, queued[119].ItemId, queued[119].AppId));
 
+            // A failed post keeps its batch queued.
+            analytics.Init(backend.Down(), 3);
+            await analytics.SyncUsageDataToServer();
+            Assert.Equal(120, (await backend.Store.GetRecords<UsageData>()).Count);
+
+            analytics.Init(backend.Params, 3);
             await analytics.SyncUsageDataToServer();
             var posts = backend.Posted("/Analytics/ReportUsageData");
             Assert.Equal(new[] { 50, 50, 20 }, posts.Select(f => f.Keys.Count(k => k.EndsWith("].Action"))));

@@ -101,8 +101,7 @@ namespace RenleDex.Standard.Analytics
                         var top50UsageDataItems = usageData.Take(50).ToList();
                         UsageDataContainer usageDataContainer = new UsageDataContainer();
                         usageDataContainer.UsageData = top50UsageDataItems;
-                        // A failed post is caught inside PostAnalyticsUsageData, so control still
-                        // reaches the delete below.
+                        // A failed post throws, so its batch is not deleted and stays queued.
                         await UsageDataAPI.GetInstance(DBParams).PostAnalyticsUsageData(usageDataContainer);
                         var ids = top50UsageDataItems.Select(x => x.Id).ToList();
                         // Delete The Records That Are Synced

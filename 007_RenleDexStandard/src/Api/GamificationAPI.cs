@@ -76,9 +76,8 @@ namespace RenleDex.Standard.Api
                 List<EventGamificationRule> allGamificationRules = await DBClient.GetRecords<EventGamificationRule>(x => x.EventId == eventId, ConstantsHelper.EventGamificationRuleStoreName);
                 if (allGamificationRules != null && allGamificationRules.Count > 0)
                 {
-                    // This clears the whole rule store, not just this event's rows, so rules
-                    // cached for other events are dropped too.
-                    DBClient.DeleteRecords<EventGamificationRule>(ConstantsHelper.EventGamificationRuleStoreName);
+                    // Only this event's rows are replaced; rules cached for other events stay.
+                    DBClient.DeleteRecordsWithChildren<EventGamificationRule>(allGamificationRules, ConstantsHelper.EventGamificationRuleStoreName);
                 }
                 DBClient.InsertOrReplaceAllRecordsWithChildren<EventGamificationRule>(eventGamificationRules, ConstantsHelper.EventGamificationRuleStoreName);
             }
@@ -138,6 +137,7 @@ namespace RenleDex.Standard.Api
                 var list = unsyncedpoints.Where(x => !x.SynchedWithServer).ToList();
                 if(list != null && list.Count > 0)
                 {
+                    myGamificationRank.MyRank.ParticipantGamificationPoints = myGamificationRank.MyRank.ParticipantGamificationPoints ?? new List<ParticipantGamificationPoint>();
                     myGamificationRank.MyRank.ParticipantGamificationPoints.AddRange(list);
                 }
             }

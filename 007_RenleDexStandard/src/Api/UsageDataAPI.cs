@@ -36,8 +36,7 @@ namespace RenleDex.Standard.Api
         #region Method Declaraions
 
         /// <summary>
-        /// Errors are logged and swallowed, so callers cannot tell a failed post from a successful
-        /// one.
+        /// Errors are logged and thrown on, so callers keep the records of a failed post.
         /// </summary>
         public async Task PostAnalyticsUsageData(UsageDataContainer usageDataRecords)
         {
@@ -49,6 +48,7 @@ namespace RenleDex.Standard.Api
             catch (Exception ex)
             {
                 Console.WriteLine("An Exception occured in PostAnalyticsUsageData " + ex.Message);
+                throw;
             }
         }
 

@@ -8,9 +8,8 @@ namespace EventApp.Core.Droid.Infrastructure.Dependencies.Brightness
     {
         public float Get()
         {
-            var brightness = -1f;
-
-            Device.BeginInvokeOnMainThread(() => brightness = MainActivity.ThisStatic.Window.Attributes.ScreenBrightness);
+            // Reading the attributes needs no UI thread, so the value is there before returning.
+            var brightness = MainActivity.ThisStatic.Window.Attributes.ScreenBrightness;
 
             return brightness;
         }
