@@ -10,17 +10,42 @@ namespace EventApp.Core.HelperClasses
         {
             using (SQLiteConnection db = new SQLiteConnection(dbPath))
             {
+                // Each ALTER has its own try, so a column that already exists after a partial
+                // earlier upgrade skips neither the other columns nor the two new tables.
                 try
                 {
-                    // ALTERs run before table creation, so any failure here also skips creating
-                    // both new tables.
                     db.Query<CustomCategories>("ALTER TABLE CustomCategories ADD COLUMN VirtualMeetingType TEXT");
+                }
+                catch (Exception e)
+                {
+                    Console.Write(e.Message);
+                }
+                try
+                {
                     db.Query<CustomCategories>("ALTER TABLE CustomCategories ADD COLUMN VirtualMeetingLink TEXT");
+                }
+                catch (Exception e)
+                {
+                    Console.Write(e.Message);
+                }
+                try
+                {
                     db.Query<CustomCategories>("ALTER TABLE CustomCategories ADD COLUMN VirtualMeetingCode TEXT");
+                }
+                catch (Exception e)
+                {
+                    Console.Write(e.Message);
+                }
+                try
+                {
                     db.Query<CustomCategories>("ALTER TABLE CustomCategories ADD COLUMN VirtualMeetingAdminBaseUrl TEXT");
-                    
-                    // Creating the tables after the ALTERs means a rerun on a partly upgraded
-                    // database fails on the first duplicate column before reaching them.
+                }
+                catch (Exception e)
+                {
+                    Console.Write(e.Message);
+                }
+                try
+                {
                     db.CreateTable<InfoVirtualMeetingDetails>();
                     db.CreateTable<InfoVODDetails>();
                 }

@@ -10,11 +10,18 @@ namespace EventApp.Core.HelperClasses
         {
             using (SQLiteConnection db = new SQLiteConnection(dbPath))
             {
+                // Each ALTER has its own try, so a start-date column that already exists does not
+                // keep the end-date column from being added.
                 try
                 {
-                    // If the first ALTER throws, the end-date column is never added, and the error
-                    // is only written to the console.
                     db.Query<LiveStreaming>("ALTER TABLE LiveStreaming ADD COLUMN LiveStreamingStartDateUtc DATETIME DEFAULT NULL");
+                }
+                catch (Exception e)
+                {
+                    Console.Write(e.Message);
+                }
+                try
+                {
                     db.Query<LiveStreaming>("ALTER TABLE LiveStreaming ADD COLUMN LiveStreamingEndDateUtc DATETIME DEFAULT NULL");
                 }
                 catch (Exception e)

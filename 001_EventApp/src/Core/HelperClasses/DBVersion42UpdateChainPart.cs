@@ -10,16 +10,37 @@ namespace EventApp.Core.HelperClasses
         {
             using (SQLiteConnection db = new SQLiteConnection(dbPath))
             {
+                // Each statement has its own try, so a column that already exists skips neither
+                // the other columns nor the Utility update. The ORM stores DateTime as ticks, so
+                // 1 Jan 2000 is written as its ticks, 630822816000000000.
                 try
                 {
-                    // Statements share one try with no transaction, so the first failure, such as
-                    // a column that already exists, skips every later step while earlier ones stay
-                    // applied.
-                    db.Query<Dialogue>("ALTER TABLE Dialogue ADD COLUMN PublishedUTCDate DATETIME DEFAULT 20000101");
+                    db.Query<Dialogue>("ALTER TABLE Dialogue ADD COLUMN PublishedUTCDate DATETIME DEFAULT 630822816000000000");
+                }
+                catch (Exception e)
+                {
+                    Console.Write(e.Message);
+                }
+                try
+                {
                     db.Query<Dialogue>("ALTER TABLE Dialogue ADD COLUMN ShowCorrectFeedbackToClients INTEGER DEFAULT 0");
+                }
+                catch (Exception e)
+                {
+                    Console.Write(e.Message);
+                }
+                try
+                {
                     db.Query<Dialogue>("ALTER TABLE Dialogue ADD COLUMN NotificationCorrectOption TEXT");
-                    // Sets every Utility row; this runs only if all three ALTERs succeeded.
-                    db.Execute("UPDATE Utility SET NotificationDatetime = 20000101");   
+                }
+                catch (Exception e)
+                {
+                    Console.Write(e.Message);
+                }
+                try
+                {
+                    // Sets every Utility row.
+                    db.Execute("UPDATE Utility SET NotificationDatetime = ?", new DateTime(2000, 1, 1).Ticks);
                 }
                 catch (Exception e)
                 {

@@ -19,19 +19,32 @@ namespace EventApp.Core.HelperClasses
         {
             using (var conn = new SQLiteConnection(dbPath))
             {
+                // NOT NULL is allowed here only because a DEFAULT is given; SQLite rejects adding a
+                // NOT NULL column without one. Existing rows get 1 Jan 2000, an early value, as the
+                // ticks the ORM reads. Each ALTER has its own try: an existing column is printed
+                // and the other columns are still added.
                 try
                 {
-                    // NOT NULL is allowed here only because a DEFAULT is given; SQLite rejects
-                    // adding a NOT NULL column without one. Existing rows get 20000101, an early
-                    // value.
-                    conn.Query<RequestedTimeUtility>(@"ALTER TABLE RequestedTimeUtility ADD COLUMN LastProgramRequestTime DATETIME NOT NULL DEFAULT 20000101");
-                    conn.Query<RequestedTimeUtility>(@"ALTER TABLE RequestedTimeUtility ADD COLUMN LastCustomCategoryRequestTime DATETIME NOT NULL DEFAULT 20000101");
-                    conn.Query<RequestedTimeUtility>(@"ALTER TABLE RequestedTimeUtility ADD COLUMN LastNotificationRequestTime DATETIME NOT NULL DEFAULT 20000101");
+                    conn.Query<RequestedTimeUtility>(@"ALTER TABLE RequestedTimeUtility ADD COLUMN LastProgramRequestTime DATETIME NOT NULL DEFAULT 630822816000000000");
                 }
                 catch (Exception ex)
                 {
-                    // An existing column aborts the rest of the batch; the error is printed and
-                    // the upgrade continues.
+                    ex.Print();
+                }
+                try
+                {
+                    conn.Query<RequestedTimeUtility>(@"ALTER TABLE RequestedTimeUtility ADD COLUMN LastCustomCategoryRequestTime DATETIME NOT NULL DEFAULT 630822816000000000");
+                }
+                catch (Exception ex)
+                {
+                    ex.Print();
+                }
+                try
+                {
+                    conn.Query<RequestedTimeUtility>(@"ALTER TABLE RequestedTimeUtility ADD COLUMN LastNotificationRequestTime DATETIME NOT NULL DEFAULT 630822816000000000");
+                }
+                catch (Exception ex)
+                {
                     ex.Print();
                 }
             }
