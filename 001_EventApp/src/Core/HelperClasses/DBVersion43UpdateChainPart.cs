@@ -29,6 +29,8 @@ namespace EventApp.Core.HelperClasses
             {
                 try
                 {
+                    // One transaction: a failure rolls the drops back, so no old data is lost.
+                    conn.BeginTransaction();
                     // Only the first row is kept; it must be read before the table is dropped.
                     var oldapplicationinformation = conn.Table<ApplicationInfo>().FirstOrDefault();
                     conn.DropTable<ApplicationInfo>();
@@ -38,7 +40,8 @@ namespace EventApp.Core.HelperClasses
                     if (oldapplicationinformation != null)
                     {
                         // The colour values that used to sit flat in the old row now go into a
-                        // child ColorProfile, which InsertWithChildren stores in its own table.
+                        // child ColorProfile, which the recursive InsertWithChildren stores in its
+                        // own table.
                         var nai = new ApplicationInformation
                         {
                             appid = oldapplicationinformation.AppId,
@@ -72,7 +75,7 @@ namespace EventApp.Core.HelperClasses
                             EnableGamification = true,
                             EnableAppRatingFeature = oldapplicationinformation.EnableAppRatingFeature
                         };
-                        conn.InsertWithChildren(nai);
+                        conn.InsertWithChildren(nai, true);
                     }
 
                     // Each old table is read into memory before it is dropped, so its rows are not
@@ -102,14 +105,15 @@ namespace EventApp.Core.HelperClasses
                     var alleventlist = conn.Table<EventApp.Models.AllEvents>().ToList();
                     conn.DropTable<EventApp.Models.AllEvents>();
                     // For menu events and the streaming tables only the first row is read. Any
-                    // other rows are lost when the tables are dropped.
+                    // other rows are lost when the tables are dropped. Live streaming is read
+                    // with its virtual meeting and VOD children, before their tables are dropped.
                     var iallEvents = conn.Table<MenuEvents>().FirstOrDefault();
                     conn.DropTable<MenuEvents>();
+                    var iliveStreaming = conn.GetAllWithChildren<LiveStreaming>(null, true).FirstOrDefault();
                     var ivodEvents = conn.Table<VODEventDetails>().FirstOrDefault();
                     conn.DropTable<VODEventDetails>();
                     var ivirtualmeetingEvents = conn.Table<VirtualMeetingEventDetails>().FirstOrDefault();
                     conn.DropTable<VirtualMeetingEventDetails>();
-                    var iliveStreaming = conn.Table<LiveStreaming>().FirstOrDefault();
                     conn.DropTable<LiveStreaming>();
                     var iPinnedFolders = conn.Table<EventApp.Models.PinnedFolder>().ToList();
                     conn.DropTable<EventApp.Models.PinnedFolder>();
@@ -273,8 +277,8 @@ namespace EventApp.Core.HelperClasses
                             };
 
                             // The virtual meeting and VOD rows are used only as flags. The values
-                            // are read from the navigation properties on the loaded live streaming
-                            // row, which a plain Table query does not fill.
+                            // are read from the navigation properties on the live streaming row,
+                            // which the recursive read above fills.
                             if (ivirtualmeetingEvents != null)
                             {
                                 NewAllEvent.LiveStreamingDto.VirtualMeetingDetails = new EventVirtualMeetingDetails
@@ -329,19 +333,22 @@ namespace EventApp.Core.HelperClasses
                         var isExist = alleventlist.Exists(x => x.ListApplicationId == NewAllEvent.Id);
                         if (isExist)
                         {
-                            conn.InsertOrReplaceWithChildren(NewAllEvent);
+                            conn.InsertOrReplaceWithChildren(NewAllEvent, true);
                         }
                         else
                         {
-                            conn.InsertWithChildren(NewAllEvent);
+                            conn.InsertWithChildren(NewAllEvent, true);
                         }
                     }
+                    conn.Commit();
                 }
                 catch (Exception e)
                 {
-                    // Any failure is only written to the console, and the tables dropped before it
-                    // stay dropped.
+                    // Any failure rolls the whole step back, so the dropped tables are restored,
+                    // and is thrown on, so the caller does not take the upgrade as done.
+                    conn.Rollback();
                     Console.Write(e.Message);
+                    throw;
                 }
             }
         }

@@ -22,6 +22,8 @@ namespace EventApp.Core.HelperClasses
             {
                 try
                 {
+                    // One transaction: a failure rolls the drops back, so no dialogue data is lost.
+                    conn.BeginTransaction();
                     // The rows must be read before the drop below; after the drop they are gone.
                     var x1 = conn.Table<Dialogue>().ToList();
                     conn.DropTable<Dialogue>();
@@ -115,9 +117,9 @@ namespace EventApp.Core.HelperClasses
 
                         if (notifications.Any())
                         {
-                            // The children are inserted too, so options and dimensions are written
-                            // along with their notifications.
-                            conn.InsertAllWithChildren(notifications);
+                            // The recursive insert writes the children too, so options and
+                            // dimensions are written along with their notifications.
+                            conn.InsertAllWithChildren(notifications, true);
                         }
                     }
 
@@ -147,9 +149,14 @@ namespace EventApp.Core.HelperClasses
                             conn.InsertAll(rutitlities);
                         }
                     }
+                    conn.Commit();
                 }
                 catch (Exception e)
                 {
+                    // Any failure rolls the whole step back and is thrown on, so the caller does
+                    // not take the upgrade as done.
+                    conn.Rollback();
+                    throw;
                 }
             }
         }

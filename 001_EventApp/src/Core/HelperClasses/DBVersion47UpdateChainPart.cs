@@ -27,6 +27,8 @@ namespace EventApp.Core.HelperClasses
             {
                 try
                 {
+                    // One transaction: a failure rolls the drops back, so no old data is lost.
+                    connection.BeginTransaction();
 
                     // Categories must be read with their children before the InfoVODDetails and
                     // InfoVirtualMeetingDetails tables are dropped below, because the nested
@@ -574,7 +576,7 @@ namespace EventApp.Core.HelperClasses
                         {
                             // InsertAll throws on a duplicate primary key. Track rows that share a
                             // trackId but count as distinct in the set would reach the catch below
-                            // and stop the rest of the migration.
+                            // and roll the whole migration back.
                             connection.InsertAll(trackItems);
                         }
                     }
@@ -659,10 +661,15 @@ namespace EventApp.Core.HelperClasses
 
                     }
                     #endregion
+                    connection.Commit();
                 }
                 catch (Exception Ex)
                 {
+                    // Any failure rolls the whole step back, so the dropped tables are restored,
+                    // and is thrown on, so the caller does not take the upgrade as done.
+                    connection.Rollback();
                     ExtensionHelper.Print(Ex);
+                    throw;
                 }
             }
         }
