@@ -127,8 +127,8 @@ namespace EventApp.Adapter.ViewHolder
             var participantInfo = SQLClient.getInstance().GetParticipantInformation();
             var customCategoryList = CustomCategorySQLClient.GetInstance(Util.DBManagerParams).GetCustomCategoryListWithParticipantGroupsForFolderId(categoryFolder.Id, _eventId, participantInfo.ParticipantGroups);
             var customCategoryCount = customCategoryList.Count;
-            // With zero categories nothing here runs, so the slot visibility set by an earlier
-            // bind of this recycled holder stays as it was.
+            // With zero categories every slot is hidden, so a recycled holder shows none of an
+            // earlier folder's slots.
             if (customCategoryCount > 0)
             {
                 if (customCategoryCount == 1)
@@ -285,6 +285,10 @@ namespace EventApp.Adapter.ViewHolder
                   
                 }
 
+            }
+            else
+            {
+                SetVisiblityForImageItems(false, false, false, false);
             }
         }
 

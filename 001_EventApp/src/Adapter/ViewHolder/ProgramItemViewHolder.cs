@@ -68,8 +68,8 @@ namespace EventApp.Adapter.ViewHolder
         }
 
         /// <summary>
-        /// tagsList may be null, in which case the tag views keep whatever the previous item bound
-        /// to this recycled holder left in them.
+        /// tagsList may be null, in which case the tag wrapper is hidden, so a recycled holder
+        /// shows none of the previous item's tags.
         /// </summary>
         public void BindText(ProgramItemVM programItemVM, string[] tagsList)
         {
@@ -84,6 +84,10 @@ namespace EventApp.Adapter.ViewHolder
             if (tagsList != null)
             {
                 SetProgramTags(tagsList);
+            }
+            else
+            {
+                tagsWrapper.Visibility = ViewStates.Gone;
             }
             if (programItemVM.IsFavourite)
             {
@@ -184,8 +188,9 @@ namespace EventApp.Adapter.ViewHolder
                 prgItemCardView.Radius = Util.DipToPixels(ItemView.Context, 8.0f);
                 prgItemCardView.CardElevation = Util.DipToPixels(ItemView.Context, 5); // overall elevation
                 prgItemCardView.Elevation = Util.DipToPixels(ItemView.Context, 3);
+                prgItemCardView.StrokeWidth = 0;
 
-                prgItemCardView.SetPadding(0, 0, 0, 0);
+                prgItemCardView.SetContentPadding(0, 0, 0, 0);
                 prgItemCardView.PreventCornerOverlap = false;
                 prgItemCardView.Invalidate();
                 viewTrackVerticalLine.Visibility = ViewStates.Gone;

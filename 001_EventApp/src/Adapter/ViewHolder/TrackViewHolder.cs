@@ -54,10 +54,12 @@ namespace EventApp.Adapter.ViewHolder
 
             programTracktxtView.Text = programItemVM.title;
 
-            // Time comes from the first sub-item only; with no sub-items the text is left as is,
-            // so a recycled row can keep a previous track's time.
+            // Time comes from the first sub-item only; with no sub-items the text is cleared, so
+            // a recycled row does not keep a previous track's time.
             if (programItemVM.subProgramItems?.Any() == true)
                 prgTrackDateTimeTxtView.Text = DateTimeStandardFormatsHelper.Instance.GetProgramListTime(programItemVM.subProgramItems[0].startDate);
+            else
+                prgTrackDateTimeTxtView.Text = string.Empty;
 
             programTracktxtView.SetTypeface(FontFactory.GetFontBold(ItemView.Context), TypefaceStyle.Normal);
 
