@@ -44,6 +44,8 @@ namespace EventApp.Android
 
 			if (HomeViewModel != null)
 			{
+				// Removed first, so a view made again for the same fragment leaves one handler.
+				HomeViewModel.PropertyChanged -= HomeViewModel_PropertyChanged;
 				HomeViewModel.PropertyChanged += HomeViewModel_PropertyChanged;
 
 				// The continuation only discards the task result; load errors are not handled
@@ -133,7 +135,8 @@ namespace EventApp.Android
 		{
 			base.OnDestroy ();
 
-			HomeViewModel.PropertyChanged -= HomeViewModel_PropertyChanged;
+			if (HomeViewModel != null)
+				HomeViewModel.PropertyChanged -= HomeViewModel_PropertyChanged;
 
 			this.StopTimer();
 

@@ -131,6 +131,19 @@ namespace EventApp.Android.Tests
         }
 
         [Fact]
+        public void HomeView_WithoutItsViewModel_IsCreatedAndDestroyed()
+        {
+            using (var host = StartDemo(out _))
+            {
+                // As the system makes a fragment again after the app's process ended: no view model is set.
+                var manager = ((global::Android.Support.V4.App.FragmentActivity)host.Activity).SupportFragmentManager;
+                var home = new HomeView();
+                host.OnUi(() => { manager.BeginTransaction().Add(home, "restored").CommitNow(); return home; });
+                host.OnUi(() => { manager.BeginTransaction().Remove(home).CommitNow(); return home; });
+            }
+        }
+
+        [Fact]
         public void InfoTab_ShowsItsGroupsAndAboutThisApp_TheMenuOpensPersonal()
         {
             using (var host = StartDemo(out _))
