@@ -135,9 +135,9 @@ namespace EventApp.Android
 					};
 				tabLayout.SetupWithViewPager(viewPager);
 
-				for (var i = 0; i < tabNames.Length; i++) {
+				for (var i = 0; i < fragmentInfos.Count; i++) {
 					// Tab names are view model class names, which TabbarHelper receives as keys.
-					tabNames[i] = MainViewModel.SubViewModels[i].GetType().Name;
+					tabNames[i] = fragmentInfos[i].ViewModelType.Name;
 				}
 
 				TabbarHelper.SetTabs(this, tabLayout, tabNames);
