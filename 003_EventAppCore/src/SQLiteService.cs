@@ -21,13 +21,11 @@ namespace EventApp.Core
             var dbPath = System.IO.Path.Combine(
                 nativeService.DataFolderPath, "fenvolia.db");
 
-            // A new locked connection is built each time the factory runs, so every access is
-            // serialised through SQLiteConnectionWithLock.
-            _connection = new SQLiteAsyncConnection(() =>
-            {
-                return new SQLiteConnectionWithLock(sqlitePlatform,
-                                                    new SQLiteConnectionString(dbPath, storeDateTimeAsTicks: true));
-            });
+            // One locked connection is built here and the factory hands it out each time it runs, so
+            // every access is serialised through SQLiteConnectionWithLock.
+            var connection = new SQLiteConnectionWithLock(sqlitePlatform,
+                                                          new SQLiteConnectionString(dbPath, storeDateTimeAsTicks: true));
+            _connection = new SQLiteAsyncConnection(() => connection);
         }
 
         public async Task InitializeDatabaseAsync()

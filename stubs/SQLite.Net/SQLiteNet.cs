@@ -51,18 +51,18 @@ namespace SQLite.Net
 namespace SQLite.Net.Async
 {
     /// <summary>
-    /// Runs each call off the caller's thread on one connection (made by the factory on first use), one call
-    /// at a time and in the order the calls were made.
+    /// Runs each call off the caller's thread on the connection that the factory gives for that call (as
+    /// SQLite.Net-PCL asks its factory on every call), one call at a time and in the order the calls were made.
     /// </summary>
     public class SQLiteAsyncConnection
     {
-        readonly Lazy<SQLiteConnectionWithLock> _connection;
+        readonly Func<SQLiteConnectionWithLock> _connectionFactory;
         readonly object _queueLock = new object();
         Task _last = Task.CompletedTask;
 
         public SQLiteAsyncConnection(Func<SQLiteConnectionWithLock> connectionFactory)
         {
-            _connection = new Lazy<SQLiteConnectionWithLock>(connectionFactory);
+            _connectionFactory = connectionFactory;
         }
 
         public Task CreateTableAsync<T>() where T : class
@@ -96,7 +96,7 @@ namespace SQLite.Net.Async
             {
                 var task = _last.ContinueWith(_ =>
                 {
-                    var connection = _connection.Value;
+                    var connection = _connectionFactory();
                     lock (connection)
                         return work(connection);
                 }, TaskScheduler.Default);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using EventApp.Core.Lib.ViewModels;
@@ -173,6 +174,25 @@ namespace EventApp.Core.Tests
             block.HandleBlockClick(1);
             var artist = app.Load<ArtistDetailViewModel>(await app.ShownAsync<ArtistDetailViewModel>());
             Assert.Equal("De Nachtzwaluwen", artist.Artist.Title);
+        }
+
+        [Fact]
+        public async Task Database_IsOpenedOnceForAllCalls()
+        {
+            var app = new TestApp();
+            await app.LoadEventAsync("demo");
+            var artists = app.Load<ArtistsViewModel>();
+            await artists.LoadDataIfNeededAsync();
+            for (var i = 0; i < 4; i++)
+                ((ArtistViewModel)artists.Items[0]).FavoriteCommand.Execute();
+            await artists.LoadItems();
+            var db = Path.Combine(app.Native.DataFolderPath, "fenvolia.db");
+            // The process's open files: each connection keeps the database file open.
+            Assert.Single(Directory.GetFiles("/proc/self/fd"), fd =>
+            {
+                try { return new FileInfo(fd).LinkTarget == db; }
+                catch (IOException) { return false; }
+            });
         }
 
         [Fact]
