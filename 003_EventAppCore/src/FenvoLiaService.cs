@@ -220,7 +220,7 @@ namespace EventApp.Core
         public async Task<string> GetSelectedTeam()
         {
             var programItems = await _sqliteService.QueryAsync<SelectedTeam>("Select * from SelectedTeam");
-            // If the query failed, QueryAsync returned null and this call throws.
+            // A failed query gives an empty list, read as no stored team.
             if (programItems.Any())
                 return programItems.First().Code;
             else return "";

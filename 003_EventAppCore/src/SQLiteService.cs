@@ -60,9 +60,8 @@ namespace EventApp.Core
             }
             catch (Exception)
             {
-                // Any failure yields null instead of an empty list, so callers must check for
-                // null.
-                return null;
+                // Any failure yields an empty list, as when nothing matches.
+                return new List<T>();
             }
         }
 

@@ -177,6 +177,17 @@ namespace EventApp.Core.Tests
         }
 
         [Fact]
+        public async Task Program_LoadsWhenTheFavouritesQueryFails()
+        {
+            // Without LoadEvent the database gets no tables, so the favourites query fails.
+            var app = new TestApp();
+            Mvx.Resolve<IEventService>().Event = (await Mvx.Resolve<IFenvoLiaService>().GetEventAsync("demo", false)).Item1;
+            var program = app.Load<ProgramViewModel>();
+            await program.LoadDataIfNeededAsync();
+            Assert.Equal(new[] { false, false, false }, program.Items.Cast<ProgramItemViewModel>().Select(p => p.IsFavorite));
+        }
+
+        [Fact]
         public async Task Database_IsOpenedOnceForAllCalls()
         {
             var app = new TestApp();
