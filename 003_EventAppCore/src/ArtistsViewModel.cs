@@ -98,7 +98,7 @@ namespace EventApp.Core
 			if (sectionArtistResults.Item2)
 				_sectionArtists = sectionArtistResults.Item1;
 
-			if (sectionArtistResults != null)
+			if (_sectionArtists != null)
 				await LoadItems ();
 
 			if (sectionArtistResults.Item2)

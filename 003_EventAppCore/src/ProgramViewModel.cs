@@ -133,7 +133,7 @@ namespace EventApp.Core
                 _sectionProgram = sectionProgramResult.Item1;
             }
 
-            if (sectionProgramResult != null)
+            if (_sectionProgram != null)
             {
                 IsBlockProgramVisible = _sectionProgram.IsBlockProgramVisible;
                 await LoadItems();
