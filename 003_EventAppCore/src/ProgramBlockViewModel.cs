@@ -37,7 +37,7 @@ namespace EventApp.Core
 			{
 				LoadDays(sectionProgram);
 				LoadPrograms(sectionProgram);
-				LoadProgramForDay(SelectedDay);
+				LoadProgramForDay(SelectedDay < Days.Count ? SelectedDay : 0);
 				RaisePropertyChanged(() => HasMultipleDays);
 			});
 			return true;
