@@ -65,7 +65,12 @@ namespace EventApp.Core
 			var sectionInfoResults = await _fenvoLiaService.GetSectionInfoAsync (false);
 
 			if (sectionInfoResults.Item1 == null)
+			{
+				// With nothing cached either, the list still gets the about group.
+				if (Items == null)
+					await LoadItemsAsync ();
 				return RefreshResult.UpdateFailed;
+			}
 
 			if (sectionInfoResults.Item2)
 			{
