@@ -61,7 +61,8 @@ namespace EventApp.Core
 			if (!SupressLoadingDialog)
 				UserDialogs.Instance.ShowLoading (TextSource.GetText ("Loading"));
 			
-			// The first attempt lets exceptions surface; the retry suppresses them.
+			// The first attempt asks the server, whose failures come back as a null event; the retry
+			// below reads the event kept in the cache.
 			var eventResults = await Mvx.Resolve<IFenvoLiaService> ().GetEventAsync (eventCode, supressException: false);
 			eventItem = eventResults.Item1;
 			
