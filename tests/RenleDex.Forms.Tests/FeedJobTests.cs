@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Plugin.Connectivity;
+using Xamarin.Forms;
 using Xunit;
 
 namespace RenleDex.Forms.Tests
@@ -134,13 +136,34 @@ namespace RenleDex.Forms.Tests
             var (backend, _) = await Backend.Start();
             await using (backend)
             {
+                bool offUiThread = false;
+                var feed = (INotifyCollectionChanged)Find<ListView>(backend.Host.Navigation.RootPage).ItemsSource;
+                feed.CollectionChanged += (s, e) => offUiThread |= Device.IsInvokeRequired;
                 var screen = backend.Do("tap (...)", "choose Delete post");
                 Assert.DoesNotContain("Anna asks", screen);
                 Assert.DoesNotContain("progress:", screen);
                 Assert.Contains("announced: Post deleted", screen);
+                Assert.False(offUiThread);
                 Assert.DoesNotContain("Anna asks", backend.Do("tap (interactions)", "back"));
             }
         }
+
+        [Fact]
+        public async Task ProfileAndDeleteOnAPostOpenedFromRecentActivity()
+        {
+            var (backend, _) = await Backend.Start();
+            await using (backend)
+            {
+                var screen = backend.Do("tap (interactions)", "tap liked your post", "tap Anna Berg");
+                Assert.Contains("profile opened: participant 1", screen);
+                screen = backend.Do("tap (...)", "choose Delete post");
+                Assert.Single(backend.Posted("/ActivityFeed/DeletePost"));
+                Assert.DoesNotContain("progress:", screen);
+            }
+        }
+
+        static T Find<T>(Element element) where T : Element =>
+            element as T ?? ((IElementController)element).LogicalChildren.Select(Find<T>).FirstOrDefault(e => e != null);
 
         [Fact]
         public async Task RecentActivityListAndOpeningAPostFromIt()

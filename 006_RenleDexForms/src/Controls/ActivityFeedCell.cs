@@ -318,9 +318,11 @@ namespace RenleDex.Forms.Controls {
                         DependencyService.Get<IAccessibilityAnnouncement>().Announce(DependencyService.Get<ITranslationManager>().GetText("postliked_event"));
                     }
                     // The server call is started and not awaited, so the local state is not rolled
-                    // back if it fails; the outcome is never shown to the user.
+                    // back if it fails; the outcome is never shown to the user. It sends the state
+                    // of this tap, not that of a later one.
+                    var isLiked = fbIdModel.IsLiked;
                     Task.Run(async () => {
-                        await DependencyService.Get<IFeedClient>().LikeUnlikePost(fbIdModel.FirebaseId, fbIdModel.IsLiked);
+                        await DependencyService.Get<IFeedClient>().LikeUnlikePost(fbIdModel.FirebaseId, isLiked);
                     });
 
                 } catch (Exception) {
@@ -480,19 +482,21 @@ namespace RenleDex.Forms.Controls {
                             // The ListView is found by walking up the visual tree. Its depth above
                             // the tapped view differs by one level depending on which view raised
                             // the tap, so both depths are tried. If neither matches, lv is null
-                            // and the removal throws inside the task.
+                            // and reading its items throws inside the task.
                             var lv = (mainView.Parent.Parent.Parent.Parent.Parent.Parent) as ListView;
                             if (lv == null) {
                                 lv = (mainView.Parent.Parent.Parent.Parent.Parent) as ListView;
                             }
-                            ((ObservableCollection<ActivityFeedViewModel>)lv.ItemsSource).Remove(feedModel);
+                            // The list's items change on the UI thread, below.
+                            var feedItems = (ObservableCollection<ActivityFeedViewModel>)lv.ItemsSource;
                             // Assumes the cell sits three levels below an ActivityFeedPage (list,
                             // content, page); any other host makes this cast throw.
                             var activityfeedpage = (ActivityFeedPage)this.Parent.Parent.Parent;
 
                             // The dialog is dismissed and the list refreshed on success; an error
-                            // response only dismisses the dialog.
+                            // response, or a failure here, only dismisses the dialog.
                             Device.BeginInvokeOnMainThread(async () => {
+                                feedItems.Remove(feedModel);
                                 DependencyService.Get<IShowProgressDialog>().dissmissDialog();
                                 if (activityfeedpage != null) {
                                     await activityfeedpage.ActivityListRefresh();
@@ -506,6 +510,7 @@ namespace RenleDex.Forms.Controls {
 
                 }
             } catch (Exception) {
+                Device.BeginInvokeOnMainThread(() => DependencyService.Get<IShowProgressDialog>().dissmissDialog());
             }
         }
 
@@ -514,8 +519,9 @@ namespace RenleDex.Forms.Controls {
                 // The tap can come from the initials button or the name block; both inherit the
                 // cell's item as BindingContext.
                 int participantId = (((View)(sender)).BindingContext as ActivityFeedViewModel).ParticipantId;
-                // The page is reached three parents up, as in the delete path.
-                DependencyService.Get<IUserProfileInformationHelper>().OpenUserProfileInformation(participantId, (ActivityFeedPage)this.Parent.Parent.Parent);
+                // The page is reached three parents up, as in the delete path; a page that shows
+                // the cell's view outside a list (one post) is the top of the navigation stack.
+                DependencyService.Get<IUserProfileInformationHelper>().OpenUserProfileInformation(participantId, this.Parent?.Parent?.Parent as ActivityFeedPage ?? NavStack.GetNavigationStackTop());
             } catch (Exception) {
             }
         }
