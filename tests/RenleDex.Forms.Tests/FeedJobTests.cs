@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Plugin.Connectivity;
+using RenleDex.Forms.Models;
 using Xamarin.Forms;
 using Xunit;
 
@@ -193,6 +194,12 @@ namespace RenleDex.Forms.Tests
                 Assert.Contains("Likes on this post:", screen);
                 Assert.True(screen.IndexOf("Bo Ek") < screen.IndexOf("Cy Dal"));
                 screen = backend.Do("tap Close");
+                Assert.DoesNotContain("popup:", screen);
+                Assert.Contains("SinglePostPage: Post", screen);
+                // The closed popup no longer answers the app's ClosePopUp; the open one does.
+                backend.Do("tap 2 Likes");
+                MessagingCenter.Send(new ChatStartMessage(), "ClosePopUp");
+                screen = backend.Do("screen");
                 Assert.DoesNotContain("popup:", screen);
                 Assert.Contains("SinglePostPage: Post", screen);
             }

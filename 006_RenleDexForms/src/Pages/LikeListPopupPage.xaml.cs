@@ -119,8 +119,8 @@ namespace RenleDex.Forms.Pages
             likeListView.ItemTemplate = lvDataTemplate;
             likeListView.SetBinding(ListView.ItemsSourceProperty, "LikeList");
             
-            // The subscription is never removed here, so a later "ClosePopUp" message still
-            // reaches this page after it closes.
+            // The subscription ends when the popup closes (OnDisappearing), so a later "ClosePopUp"
+            // message no longer reaches this page.
             MessagingCenter.Subscribe<ChatStartMessage>(this, "ClosePopUp", (message) =>
             {
                 Device.BeginInvokeOnMainThread(() =>
@@ -136,12 +136,14 @@ namespace RenleDex.Forms.Pages
         }
 
         /// <summary>
-        /// On iOS, disappearing also pops the popup stack, so leaving the page by any route closes
-        /// the popup.
+        /// A popup disappears when it is removed from the popup stack; it stops answering
+        /// "ClosePopUp". On iOS, disappearing also pops the popup stack, so leaving the page by any
+        /// route closes the popup.
         /// </summary>
         protected override void OnDisappearing()
         {
             base.OnDisappearing();
+            MessagingCenter.Unsubscribe<ChatStartMessage>(this, "ClosePopUp");
             if( Device.RuntimePlatform == "iOS")
             {
                 Navigation.PopPopupAsync(true);
