@@ -221,6 +221,8 @@ namespace RenleDex.Forms.Tests
                 Assert.Single(backend.Posted("/ActivityFeed/PostComment"));
                 Assert.Empty(backend.Posted("/ActivityFeed/CreatePost"));
                 Assert.DoesNotContain("progress:", screen);
+                Assert.Contains("alert:  Something went wrong, please try again [OK]", screen);
+                Assert.Contains("text field: Count me in", screen);
             }
         }
 

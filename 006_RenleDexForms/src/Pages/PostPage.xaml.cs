@@ -346,14 +346,15 @@ namespace RenleDex.Forms.Pages
                             {
                                 DependencyService.Get<IShowProgressDialog>().showDialog(DependencyService.Get<ITranslationManager>().GetText("postingTxt"));
                             });
+                            ResponseModel resp = null;
                             await Task.Run(async () =>
                             {
-                                var resp = await DependencyService.Get<IFeedClient>().PostComments(fbModel.FirebaseId, PostPage.FeedPostType.Comment.ToString(), editor.Text.ToString());
+                                resp = await DependencyService.Get<IFeedClient>().PostComments(fbModel.FirebaseId, PostPage.FeedPostType.Comment.ToString(), editor.Text.ToString());
                                 // CommentsCount is a formatted string whose first space-separated
                                 // part must be an integer, or Int32.Parse throws.
                                 var commentValues = fbModel.CommentsCount.Split(' ');
 
-                                if (resp != null)
+                                if (resp != null && resp.ErrorOccured == false)
                                 {
                                     fbModel.CommentsCount = FeedHelper.GetCommentsCountFormatted(Int32.Parse(commentValues[0]) + 1);
                                     model.CommentList.Add(new LikeCommentViewModel()
@@ -369,6 +370,17 @@ namespace RenleDex.Forms.Pages
                                     });
                                 }
                             });
+
+                            // A comment the server did not take stays in the editor.
+                            if (resp == null || resp.ErrorOccured)
+                            {
+                                Device.BeginInvokeOnMainThread(() =>
+                                {
+                                    DependencyService.Get<IShowProgressDialog>().dissmissDialog();
+                                });
+                                await RenleDex.Forms.Helpers.PopUpHelper.DisplayCustomAlert(this, "", DependencyService.Get<ITranslationManager>().GetText("ServerError"), DependencyService.Get<ITranslationManager>().GetText("OkMessage"));
+                                return;
+                            }
 
                             var singlePostPage = new SinglePostPage()
                             {
@@ -401,6 +413,7 @@ namespace RenleDex.Forms.Pages
                             // This page is removed after the push so Back from SinglePostPage
                             // skips the editor.
                             Navigation.RemovePage(this);
+                            DependencyService.Get<IAccessibilityAnnouncement>().Announce(DependencyService.Get<ITranslationManager>().GetText("cmntposted_event"));
                         }
                         else
                         {
@@ -415,9 +428,6 @@ namespace RenleDex.Forms.Pages
                         });
                     }
 
-                    // This runs on every comment-branch exit, including validation failure and no
-                    // connection.
-                    DependencyService.Get<IAccessibilityAnnouncement>().Announce(DependencyService.Get<ITranslationManager>().GetText("cmntposted_event"));
                     return;
                 }
 
@@ -625,8 +635,8 @@ namespace RenleDex.Forms.Pages
 
                         DependencyService.Get<IShowProgressDialog>().showDialog(DependencyService.Get<ITranslationManager>().GetText("postingTxt"));
 
-                        // StartNew with an async lambda returns a Task<Task>, so this await
-                        // finishes at the lambda's first await, not after the upload.
+                        // StartNew with an async lambda returns a Task<Task>; Unwrap makes this
+                        // await end after the upload, so its failure reaches the catch below.
                         await Task.Factory.StartNew(async() =>
                         {
                             var fp = new FeedPost();
@@ -703,7 +713,7 @@ namespace RenleDex.Forms.Pages
                             // Listeners get the server response only through this message, because
                             // the page is gone by the time the upload ends.
                             MessagingCenter.Send<PostPage, BaseResponseModel>(this, "SubmitPostCompleted", model);
-                        });
+                        }).Unwrap();
                     }
                     else
                     {
@@ -809,12 +819,12 @@ namespace RenleDex.Forms.Pages
                             storagePermissions = await CrossPermissions.Current.RequestPermissionAsync<StoragePermission>();
                         }
 
-                        // Without permission, app settings open, and the flow then continues to
-                        // the picker.
+                        // Without permission, app settings open and the picker is not shown.
                         if (photosPermissions != Plugin.Permissions.Abstractions.PermissionStatus.Granted ||
                             storagePermissions != Plugin.Permissions.Abstractions.PermissionStatus.Granted)
                         {
                             DependencyService.Get<IDeviceInfo>().OpenAppSettings(DependencyService.Get<ITranslationManager>().GetText("PermissionPhotos"));
+                            return;
                         }
 
                         if (!CrossMedia.Current.IsPickPhotoSupported)
