@@ -43,11 +43,14 @@ namespace RenleDex.Forms.Tests
         public Host Host { get; private set; }
         public string Folder => folder;
 
-        /// <summary>The server started, and the example's first screen.</summary>
-        public static async Task<(Backend, string)> Start()
+        /// <summary>Requests to this path are answered half a second late.</summary>
+        public string Slow { get; set; }
+
+        /// <summary>The server started (its participants changed by people, if given), and the example's first screen.</summary>
+        public static async Task<(Backend, string)> Start(Func<string, string> people = null)
         {
             var backend = new Backend();
-            File.WriteAllText(Path.Combine(backend.folder, "renledex.json"), People.Replace('\'', '"'));
+            File.WriteAllText(Path.Combine(backend.folder, "renledex.json"), (people?.Invoke(People) ?? People).Replace('\'', '"'));
             File.WriteAllText(Path.Combine(backend.folder, "feed.json"), Feed.Replace('\'', '"'));
             backend.app = Server.BackendServer.Build(new[] { "--urls", "http://127.0.0.1:0", "--data", backend.folder, "--Logging:LogLevel:Default", "Warning" });
             backend.app.Use(async (context, next) =>
@@ -55,6 +58,8 @@ namespace RenleDex.Forms.Tests
                 var form = context.Request.HasFormContentType ? await context.Request.ReadFormAsync() : null;
                 lock (backend.Requests)
                     backend.Requests.Add((context.Request.Path, form?.ToDictionary(x => x.Key, x => x.Value.ToString())));
+                if (context.Request.Path == backend.Slow)
+                    await Task.Delay(500);
                 await next();
             });
             await backend.app.StartAsync();

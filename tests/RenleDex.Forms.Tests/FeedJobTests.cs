@@ -184,6 +184,21 @@ namespace RenleDex.Forms.Tests
         }
 
         [Fact]
+        public async Task RecentActivityBeforeParticipantsAreStoredAndWithABlankLastName()
+        {
+            var (backend, _) = await Backend.Start(people => people.Replace("'LastName': 'Ek'", "'LastName': ''"));
+            await using (backend)
+            {
+                backend.Slow = "/Participant/Index";
+                backend.Host.Services.Participants.Clear();
+                var screen = backend.Do("tap (interactions)");
+                Assert.Contains("commented on your post", screen);
+                Assert.Contains("Cy Dal and 1 other liked your post", screen);
+                Assert.Equal(3, backend.Host.Services.InteractionsCount.Count);
+            }
+        }
+
+        [Fact]
         public async Task LikeListPopupAndClosingIt()
         {
             var (backend, _) = await Backend.Start();

@@ -23,6 +23,7 @@ namespace RenleDex.Forms.Pages
         ObservableCollection<RecentActivityViewModel> recentList;
         ParticipantInfo myInfo;
         Thickness iOSThickness;
+        Task participantsLoaded;
 
         public RecentActivityPage ()
         {
@@ -39,11 +40,11 @@ namespace RenleDex.Forms.Pages
             this.SetBinding(TemplatedBasePage.BubbleCountLabelProperty, new Binding("BubbleCountLabel"));
             this.SetBinding(TemplatedBasePage.IsVisibleBubbleCountProperty, new Binding("IsVisibleBubbleCount"));
 
-            // Participant loading starts in the background and is not awaited. The lookups further
-            // down read whatever participants are already stored locally when they run.
-            Task.Factory.StartNew(() => {
-                DependencyService.Get<IFeedClient>().LoadParticipants();
-            });
+            // Participant loading starts in the background. The lookups further down wait for it,
+            // so a participant not stored yet is not taken for a removed one.
+            participantsLoaded = Task.Factory.StartNew(() => {
+                return DependencyService.Get<IFeedClient>().LoadParticipants();
+            }).Unwrap();
            
             SetUI();
         }
@@ -55,7 +56,7 @@ namespace RenleDex.Forms.Pages
 
         /// <summary>
         /// This method is async void, so nothing awaits it. The catch below keeps an exception from
-        /// escaping to the UI thread, and the page then keeps its initial label.
+        /// escaping to the UI thread; the page then keeps its initial label and shows the server error.
         /// </summary>
         async void SetUI()
         {
@@ -157,6 +158,7 @@ namespace RenleDex.Forms.Pages
                 List<RecentActivityModel> recentResults = null;
 
                 recentResults = await DependencyService.Get<IFeedClient>().GetFeedInteractions();
+                await participantsLoaded;
 
                 List<int> deletedParticipantIds = new List<int>();
 
@@ -233,7 +235,7 @@ namespace RenleDex.Forms.Pages
                                                 TimeSinceLastPost = FeedHelper.GetTimeSinceLastPost(lastInteraction.TimeStamp.ToLocalTime()),
                                                 PostId = lastInteraction.ActivityFeedId,
                                                 HasNoParticipantImage = string.IsNullOrWhiteSpace(participantInteractions.IconUrl) ? true : false,
-                                                ParticipantInitials = participantInteractions.FirstName.ToUpper().Substring(0, 1) + participantInteractions.LastName.ToUpper().Substring(0, 1)
+                                                ParticipantInitials = FeedHelper.GetParticipantNameInitials(participantInteractions, null, myInfo)
                                             });
                                         }
                                     }
@@ -291,7 +293,7 @@ namespace RenleDex.Forms.Pages
             }
             catch (Exception e)
             {
-               
+                await RenleDex.Forms.Helpers.PopUpHelper.DisplayCustomAlert(this, "", DependencyService.Get<ITranslationManager>().GetText("ServerError"), DependencyService.Get<ITranslationManager>().GetText("OkMessage"));
             }
         }
 
