@@ -1,8 +1,11 @@
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
 using Plugin.Connectivity;
+using RenleDex.Forms.Models;
+using Xamarin.Forms;
 using Xunit;
 
 namespace RenleDex.Forms.Tests
@@ -134,13 +137,34 @@ namespace RenleDex.Forms.Tests
             var (backend, _) = await Backend.Start();
             await using (backend)
             {
+                bool offUiThread = false;
+                var feed = (INotifyCollectionChanged)Find<ListView>(backend.Host.Navigation.RootPage).ItemsSource;
+                feed.CollectionChanged += (s, e) => offUiThread |= Device.IsInvokeRequired;
                 var screen = backend.Do("tap (...)", "choose Delete post");
                 Assert.DoesNotContain("Anna asks", screen);
                 Assert.DoesNotContain("progress:", screen);
                 Assert.Contains("announced: Post deleted", screen);
+                Assert.False(offUiThread);
                 Assert.DoesNotContain("Anna asks", backend.Do("tap (interactions)", "back"));
             }
         }
+
+        [Fact]
+        public async Task ProfileAndDeleteOnAPostOpenedFromRecentActivity()
+        {
+            var (backend, _) = await Backend.Start();
+            await using (backend)
+            {
+                var screen = backend.Do("tap (interactions)", "tap liked your post", "tap Anna Berg");
+                Assert.Contains("profile opened: participant 1", screen);
+                screen = backend.Do("tap (...)", "choose Delete post");
+                Assert.Single(backend.Posted("/ActivityFeed/DeletePost"));
+                Assert.DoesNotContain("progress:", screen);
+            }
+        }
+
+        static T Find<T>(Element element) where T : Element =>
+            element as T ?? ((IElementController)element).LogicalChildren.Select(Find<T>).FirstOrDefault(e => e != null);
 
         [Fact]
         public async Task RecentActivityListAndOpeningAPostFromIt()
@@ -160,6 +184,21 @@ namespace RenleDex.Forms.Tests
         }
 
         [Fact]
+        public async Task RecentActivityBeforeParticipantsAreStoredAndWithABlankLastName()
+        {
+            var (backend, _) = await Backend.Start(people => people.Replace("'LastName': 'Ek'", "'LastName': ''"));
+            await using (backend)
+            {
+                backend.Slow = "/Participant/Index";
+                backend.Host.Services.Participants.Clear();
+                var screen = backend.Do("tap (interactions)");
+                Assert.Contains("commented on your post", screen);
+                Assert.Contains("Cy Dal and 1 other liked your post", screen);
+                Assert.Equal(3, backend.Host.Services.InteractionsCount.Count);
+            }
+        }
+
+        [Fact]
         public async Task LikeListPopupAndClosingIt()
         {
             var (backend, _) = await Backend.Start();
@@ -170,6 +209,12 @@ namespace RenleDex.Forms.Tests
                 Assert.Contains("Likes on this post:", screen);
                 Assert.True(screen.IndexOf("Bo Ek") < screen.IndexOf("Cy Dal"));
                 screen = backend.Do("tap Close");
+                Assert.DoesNotContain("popup:", screen);
+                Assert.Contains("SinglePostPage: Post", screen);
+                // The closed popup no longer answers the app's ClosePopUp; the open one does.
+                backend.Do("tap 2 Likes");
+                MessagingCenter.Send(new ChatStartMessage(), "ClosePopUp");
+                screen = backend.Do("screen");
                 Assert.DoesNotContain("popup:", screen);
                 Assert.Contains("SinglePostPage: Post", screen);
             }
@@ -191,6 +236,8 @@ namespace RenleDex.Forms.Tests
                 Assert.Single(backend.Posted("/ActivityFeed/PostComment"));
                 Assert.Empty(backend.Posted("/ActivityFeed/CreatePost"));
                 Assert.DoesNotContain("progress:", screen);
+                Assert.Contains("alert:  Something went wrong, please try again [OK]", screen);
+                Assert.Contains("text field: Count me in", screen);
             }
         }
 
