@@ -261,6 +261,13 @@ namespace EventApp.Tests
                     Assert.Contains("TextView #TitleTxt \"" + title + "\"", opened);
                     Assert.Contains("ViewPager2 #ViewPager", opened);
                 }
+            using (var device = new DialogueDevice(_backend, "dan"))
+            {
+                device.Store.InsertOrReplaceRecordWithChildren(new Notification { Id = 99, eventId = 4, Title = "Old event's note", NotificationType = "NoAction", Group = "Venue" });
+                var folder = device.Start(99);
+                Assert.Contains("TextView #TxtViewTitle \"Venue\"", folder);
+                Assert.Contains("TextView #ItemTitle \"Parking\"", folder);
+            }
         }
 
         [Fact]

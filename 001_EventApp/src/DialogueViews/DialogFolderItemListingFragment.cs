@@ -216,12 +216,16 @@ namespace EventApp.DialogueViews
         /// <summary>
         /// Opens the item a push notification named. The list is reloaded here without the sort,
         /// because this runs from BindViews, before GetValuesFromDataBase. If the id is not in the
-        /// list, Find returns null and the next line throws.
+        /// list (deleted, or not one of this folder's items), the folder's list stays shown.
         /// </summary>
         public void NotificationProceed()
         {
             DialogueFolderItemList = Ctx.GetFolderItemsFromDataBase();
             DialogueItemModel dialogueItem = DialogueFolderItemList.Find(x => x.DialogueItemId == dialogueId);
+            if (dialogueItem == null)
+            {
+                return;
+            }
 
             if (dialogueItem.DialogueType == "Questionnaire")
             {
