@@ -298,6 +298,12 @@ namespace EventApp.Tests
                 Assert.Contains("TextView #DescriptionView", device.Host.Do("tap dialogCrossButton"));
                 Assert.Contains("TextView #ItemTitle \"Welcome\"\n            TextView #ItemTime \"1 May 2024, 09:00\"\n            TextView #ItemState \"Answered\"", device.Host.Do("tap TxtBackIcon"));
             }
+            using (var device = new DialogueDevice(_backend, "eve"))
+            {
+                device.Store.DeleteRecordById<AllEvents>(3);
+                device.Start();
+                Assert.Contains("TextView #LinkedTitle \"Opening keynote\"", device.Host.Do("tap Welcome"));
+            }
         }
 
         [Fact]

@@ -349,9 +349,9 @@ namespace EventApp.DialogueViews
         {
             var entityAccessList = SQLClient.getInstance().GetParticipantInformation();
             var evntDetail = EventSQLClient.GetInstance(Util.DBManagerParams).GetEventFromEventList(_eventId).Result;
-            // The event's IANA time zone is passed to the helper. evntDetail is used without a
-            // null check.
-            var dialogueLinkedItemHelper = new DialogueLinkedItemHelper(entityAccessList?.ParticipantGroups, evntDetail.IanaTimeZone);
+            // The event's IANA time zone is passed to the helper; with the event not in the local
+            // list (or event id 0) it is null.
+            var dialogueLinkedItemHelper = new DialogueLinkedItemHelper(entityAccessList?.ParticipantGroups, evntDetail?.IanaTimeZone);
             var linkedEntitiesStatus = dialogueLinkedItemHelper.GetAllLinkedEntitiesStatus(entities);
             //check that every linked entity exists locally
             if (!linkedEntitiesStatus.Any(x => x.EntityStatus == EntityStatus.NotExists))

@@ -117,7 +117,7 @@ namespace EventApp.DialogueViews
             currentEventInfo = EventSQLClient.GetInstance(Util.DBManagerParams).GetEventFromEventList(_eventId).Result;
             // The heading uses the event's custom menu name for dialogues when one exists, and
             // otherwise the built-in string.
-            TxtHeading.Text = EventHelper.GetBaseMenuName(currentEventInfo.CustomMenuItemTranslations, CustomMenuItemType.Dialogue) ?? Resources.GetString(Resource.String.Dialogue);
+            TxtHeading.Text = EventHelper.GetBaseMenuName(currentEventInfo?.CustomMenuItemTranslations, CustomMenuItemType.Dialogue) ?? Resources.GetString(Resource.String.Dialogue);
             SetColors();
             BindTopLevelViews();
             BindFolderViews();
@@ -432,7 +432,7 @@ namespace EventApp.DialogueViews
             if (Ctx.FilterSelectedIndex == 0) //all
             {
                 TxtFilterIcon.Visibility = DialogueTopLevelList.Count > 0 || FolderCount > 0 ? ViewStates.Visible : ViewStates.Gone;
-                TxtEmptyList.Text = string.IsNullOrEmpty(EventHelper.GetBaseMenuName(currentEventInfo.CustomMenuItemTranslations, CustomMenuItemType.Dialogue)) ? Resources.GetString(Resource.String.di_list_empty_all) : Resources.GetString(Resource.String.empty_list_search);
+                TxtEmptyList.Text = string.IsNullOrEmpty(EventHelper.GetBaseMenuName(currentEventInfo?.CustomMenuItemTranslations, CustomMenuItemType.Dialogue)) ? Resources.GetString(Resource.String.di_list_empty_all) : Resources.GetString(Resource.String.empty_list_search);
                 TxtEmptyList.ContentDescription = TxtEmptyList.Text;
             }
             else
