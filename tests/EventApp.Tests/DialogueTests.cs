@@ -35,7 +35,7 @@ namespace EventApp.Tests
   { 'Id': 3, 'EventId': 3, 'Title': 'Lunch', 'NotificationType': 'NoAction', 'Group': 'Food', 'SortOrder': 3, 'PublishedUTCDate': '2024-05-01T11:00:00Z' },
   { 'Id': 4, 'EventId': 3, 'Title': 'Parking', 'NotificationType': 'NoAction', 'Group': 'Venue', 'SortOrder': 4, 'PublishedUTCDate': '2024-05-02T08:00:00Z' },
   { 'Id': 5, 'EventId': 3, 'Title': 'Trains', 'NotificationType': 'NoAction', 'Group': 'Travel', 'SortOrder': 5, 'PublishedUTCDate': '2024-05-04T08:00:00Z' },
-  { 'Id': 7, 'EventId': 3, 'Title': 'Locked poll', 'NotificationType': 'RankingAction', 'Group': 'Venue', 'SortOrder': 7, 'Code': '1234', 'PublishedUTCDate': '2024-05-01T07:00:00Z',
+  { 'Id': 7, 'EventId': 3, 'Title': 'Locked poll', 'NotificationType': 'RankingAction', 'Group': 'Venue', 'SortOrder': 7, 'Code': '1234', 'PublishedUTCDate': '2024-05-01T07:00:00Z', 'Description': 'One\nTwo\nSix\nTen',
     'Options': [ { 'Id': 71, 'Text': 'North', 'NotificationItemInitialRank': 1 }, { 'Id': 72, 'Text': 'South', 'NotificationItemInitialRank': 2 } ] },
   { 'Id': 10, 'EventId': 3, 'Title': 'Feedback', 'NotificationType': 'Questionnaire', 'SortOrder': 6, 'PublishedUTCDate': '2024-05-02T10:00:00Z' },
   { 'Id': 11, 'EventId': 3, 'Title': 'Rank the days', 'NotificationType': 'RankingAction', 'ParentQuestionnaireId': 10, 'SortOrder': 1,
@@ -344,6 +344,7 @@ namespace EventApp.Tests
                 device.Host.Do("type accessCodeEditText 1234");
                 var open = device.Host.Do("tap accessCodeSubmitButton");
                 Assert.Contains("TextView #TitleTextView \"North\"", open);
+                Assert.Contains("TextView #InfoTextView \"One\\nTwo\\n ...show more\"", open);
                 Assert.DoesNotContain("accessCodeLayout", open);
                 Assert.True(device.Stored(7).IsRead);
             }

@@ -116,6 +116,7 @@ namespace EventApp.Adapter.ViewHolder
         /// </summary>
         public bool OnPreDraw()
         {
+            InfoTextView.ViewTreeObserver.RemoveOnPreDrawListener(this);
             if (IsQuestionLayout)
             {
                 try
@@ -125,7 +126,6 @@ namespace EventApp.Adapter.ViewHolder
 
                     Android.Text.SpannableStringBuilder ssb = new Android.Text.SpannableStringBuilder(Android.Text.Html.FromHtml(Description));
                     string showmore = "..." + Application.Context.Resources.GetString(Resource.String.showMore);
-                    InfoTextView.ViewTreeObserver.RemoveOnPreDrawListener(this);
                     LineCount = InfoTextView.LineCount;
 
                     // With four or more lines, the text is cut at the end of line three and the
@@ -137,9 +137,10 @@ namespace EventApp.Adapter.ViewHolder
                         LineEndIndex = InfoTextView.Layout.GetLineEnd(LineCount - 1);
                         int end = LineEndIndex;
                         // Cut offsets come from the laid-out plain text yet are applied to the raw
-                        // Description, so any HTML markup moves the cut point.
+                        // Description, so any HTML markup moves the cut point. A third line shorter
+                        // than the label is dropped whole, never more.
                         string text = Description.Substring(start, end);
-                        text = text.Substring(0, text.Length - (showmore.Length + 1)) + " " + showmore;
+                        text = text.Substring(0, Math.Max(InfoTextView.Layout.GetLineEnd(LineCount - 2), text.Length - (showmore.Length + 1))) + " " + showmore;
                         string htmlText = text.Replace("\n", "<br>");
                         InfoTextView.Text = htmlText;
 
