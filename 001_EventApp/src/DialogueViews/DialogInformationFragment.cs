@@ -368,7 +368,16 @@ namespace EventApp.DialogueViews
                 CustomAndHudDialog.Shared.Show((Context), "Please wait...", -1, CustomAndHudDialog.MaskType.Black);
                 Task.Run(async () =>
                 {
-                    var linkedItems = await dialogueLinkedItemHelper.GetLinkedItemsFromAPI(_authToken, _eventId, linkedEntitiesStatus);
+                    List<DialogueLinkedItemModel> linkedItems = null;
+                    try
+                    {
+                        linkedItems = await dialogueLinkedItemHelper.GetLinkedItemsFromAPI(_authToken, _eventId, linkedEntitiesStatus);
+                    }
+                    catch (Exception ex)
+                    {
+                        // A failed fetch binds nothing; the HUD is still dismissed below.
+                        System.Console.WriteLine("Exception stackTrace: " + ex.StackTrace);
+                    }
                     if (linkedItems?.Any() == true)
                     {
                         // The adapter and the HUD belong to the UI, so the background result is
@@ -509,9 +518,9 @@ namespace EventApp.DialogueViews
                              {
                                  this.SimpleProgressBar.Visibility = ViewStates.Invisible;
                                  SubmitButton.Visibility = ViewStates.Visible;
-                                 // response.Result is read inside ContinueWith, so a faulted
-                                 // submit task throws here instead of returning a status.
-                                 if (response.Result == ResponseStatus.Success)
+                                 // A faulted submit task has no status, so it is shown as a
+                                 // failure like any other status but Success.
+                                 if (response.IsCompletedSuccessfully && response.Result == ResponseStatus.Success)
                                  {
                                      RemoveClicks();
                                      CustomToastMessageRewards.DisplayDialogueToast(Ctx, "\uf00c", Resources.GetString(Resource.String.dialog_survey_response_sent));
@@ -663,8 +672,9 @@ namespace EventApp.DialogueViews
                         }
 
                         /*No need to submit response if user have no respone to submit as this will lead to many empty response. 
-                          i.e. if a card(Question without response Item) comes in questionaire and user either filled response in previous card or not */
-                        if (!((DialogDetailBaseFragment)Fragment).SurveyManager.HasResponseItems)
+                          i.e. if a card(Question without response Item) comes in questionaire and user either filled response in previous card or not.
+                          Once the step is answered, a later resume sends nothing again. */
+                        if (!((DialogDetailBaseFragment)Fragment).SurveyManager.HasResponseItems && !Dialogueitem.IsAnswered)
                         {
                             Dialogueitem.IsAnswered = true;
                             SubmitButtonLayout.Visibility = ViewStates.Invisible;
