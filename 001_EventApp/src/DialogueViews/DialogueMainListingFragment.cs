@@ -495,12 +495,14 @@ namespace EventApp.DialogueViews
                 if (Networking.IsNetworkAvailable(Context))
                 {
                     // The API calls run off the UI thread; the list reload is then posted back
-                    // with RunOnUiThread because it touches views and adapters.
+                    // with RunOnUiThread because it touches views and adapters. It reloads from the
+                    // local database whether the calls succeed or fail, unless the user has left
+                    // this screen meanwhile.
                     Task.Run(async () =>
                     {
-                        List<RenleDex.Standard.Model.Notification> result = await DialogueAPI.GetInstance(Util.DBManagerParams).GetNotifications(_authToken, Convert.ToString(_eventId));
                         try
                         {
+                            List<RenleDex.Standard.Model.Notification> result = await DialogueAPI.GetInstance(Util.DBManagerParams).GetNotifications(_authToken, Convert.ToString(_eventId));
                             if (result != null && result.Any())
                             {
                                 CustomAndHudDialog.Shared.Dismiss();
@@ -513,17 +515,19 @@ namespace EventApp.DialogueViews
                             {
                                 CustomAndHudDialog.Shared.Dismiss();
                             }
-                            Ctx.RunOnUiThread(() =>
-                            {
-                                GetValuesFromDataBase();
-                            });
-
                         }
                         catch (Exception ex)
                         {
                             CustomAndHudDialog.Shared.Dismiss();
                             Console.WriteLine(ex.Message);
                         }
+                        Ctx.RunOnUiThread(() =>
+                        {
+                            if (IsAdded)
+                            {
+                                GetValuesFromDataBase();
+                            }
+                        });
                     });
                 }
                 else
