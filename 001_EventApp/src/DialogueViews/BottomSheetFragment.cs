@@ -26,6 +26,7 @@ namespace EventApp.DialogueViews
         RadioButton PublishedRadioButton, DefaultRadioButton;
         private int TempFilterIndex;
         private int TempSortIndex;
+        private bool IsClosed;
         public event EventHandler BottomSheetClosed;
 
         public BottomSheetFragment()
@@ -185,10 +186,11 @@ namespace EventApp.DialogueViews
 
         /// <summary>
         /// Handlers are unhooked before dismissing, so a second click cannot close the sheet twice.
-        /// Listeners still get BottomSheetClosed after the sheet is dismissed.
+        /// Listeners still get BottomSheetClosed after the sheet is dismissed, once.
         /// </summary>
         public void onBottomSheetClosed()
         {
+            IsClosed = true;
             RemoveClick();
             this.Dismiss();
             BottomSheetClosed?.Invoke(this, EventArgs.Empty);
@@ -206,8 +208,12 @@ namespace EventApp.DialogueViews
         public override void OnDestroy()
         {
             base.OnDestroy();
-            // Destroying the sheet also raises BottomSheetClosed, even if a button already did so.
-            onBottomSheetClosed();
+            // Destroying the sheet (swiped away or backed out of) raises BottomSheetClosed too,
+            // unless a button already did so.
+            if (!IsClosed)
+            {
+                onBottomSheetClosed();
+            }
         }
     }
 }
