@@ -208,6 +208,7 @@ namespace Android.Webkit
 	public enum MixedContentHandling
 	{
 		AlwaysAllow = 0,
+		NeverAllow = 1,
 	}
 
 	public class WebSettings : Java.Lang.Object

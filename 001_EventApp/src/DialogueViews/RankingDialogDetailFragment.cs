@@ -147,10 +147,11 @@ namespace EventApp.DialogueViews
             MainWebView.Settings.LoadWithOverviewMode = true;
             MainWebView.Settings.UseWideViewPort = true;
 
-            // Mixed content mode is only set above API level 21.
+            // Mixed content mode is only set above API level 21: a secure results page loads no
+            // insecure sub-resources.
             if ((int)Build.VERSION.SdkInt > 21)
             {
-                MainWebView.Settings.MixedContentMode = Android.Webkit.MixedContentHandling.AlwaysAllow;
+                MainWebView.Settings.MixedContentMode = Android.Webkit.MixedContentHandling.NeverAllow;
             }
             MainWebView.SetBackgroundColor(Util.GetColorEx(Context,Resource.Color.white ));
 
