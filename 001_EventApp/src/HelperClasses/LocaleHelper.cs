@@ -54,11 +54,13 @@ namespace EventApp.HelperClasses
         }
 
         /// <summary>
-        /// Reads the stored language using the app and event IDs kept from the last changeLanguage
-        /// call. Before any such call they are still 0 and null.
+        /// Reads the stored language of the current app and joined event, the key changeLanguage
+        /// stores it under.
         /// </summary>
         public static Context onAttach(Context context)
         {
+            _appId = AndroidSecureStorage.GetInstance().GetCurrentAppId().Result;
+            _eventId = AndroidSecureStorage.GetInstance().GetString(AndroidSecureStorage.GetFormattedAppString(_appId, "GlobalEventId")).Result;
             string lang = AndroidSecureStorage.GetInstance().GetString(AndroidSecureStorage.GetFormattedEventString(_appId, _eventId, "EventLang")).Result;
             if (lang.IsValidString())
             {
@@ -152,8 +154,9 @@ namespace EventApp.HelperClasses
         }
 
         /// <summary>
-        /// Same-origin navigations are loaded again by hand so the extra headers go with them.
-        /// Returning false also lets the WebView load the request as it normally would.
+        /// Same-origin navigations are loaded again by hand so the extra headers go with them, and
+        /// true tells the WebView not to load them itself. Returning false lets the WebView load any
+        /// other request as it normally would.
         /// </summary>
         public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
         {
@@ -161,6 +164,7 @@ namespace EventApp.HelperClasses
             if (IsSameOrigin(view.Url, request.Url))
             {
                 view.LoadUrl(request.Url.ToString(), headerMap);
+                return true;
             }
 
             return false;
