@@ -52,24 +52,20 @@ using Android.Graphics.Drawables.Shapes;
 namespace EventApp.DialogueViews
 {
     /// <summary>
-    /// Wraps an Action in a Java IRunnable while holding it only through a weak reference, so
-    /// queuing the runnable does not keep the action's owner alive. If the action has already been
-    /// collected, Run does nothing.
+    /// Wraps an Action in a Java IRunnable. The runnable holds the action itself: a delegate made
+    /// from a lambda has no other owner, so a weak hold would lose it at the next collection.
     /// </summary>
     public class MyRunnable : Java.Lang.Object, Java.Lang.IRunnable
     {
-        private readonly WeakReference<Action> actionRef;
+        private readonly Action action;
 
         public MyRunnable(Action action)
         {
-            actionRef = new WeakReference<Action>(action);
+            this.action = action;
         }
 
         public void Run()
         {
-            // TryGetTarget leaves action null when the target is gone, and the null-conditional
-            // call turns that into a no-op.
-            actionRef.TryGetTarget(out Action action);
             action?.Invoke();
         }
     }
