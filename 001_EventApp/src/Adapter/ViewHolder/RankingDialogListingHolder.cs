@@ -25,6 +25,9 @@ namespace EventApp.Adapter.ViewHolder
         public TextView NumberTextView { get; internal set; }
         public TextView TitleTextView { get; internal set; }
 
+        // The card's elevation from its layout, which an enabled card gets back.
+        private readonly float EnabledElevation;
+
         public RankingDialogListingHolder(View itemView) : base(itemView)
         {
             ConstraintLayoutCardView = itemView.FindViewById<ConstraintLayout>(Resource.Id.ConstraintLayoutCardView);
@@ -32,6 +35,7 @@ namespace EventApp.Adapter.ViewHolder
             SwapTextView = itemView.FindViewById<TextView>(Resource.Id.SwapTextView);
             NumberTextView = itemView.FindViewById<TextView>(Resource.Id.NumberTextView);
             TitleTextView = itemView.FindViewById<TextView>(Resource.Id.TitleTextView);
+            EnabledElevation = CardView.Elevation;
 
             // FontAwesome glyph used as the drag handle; it needs the typeface set on the next
             // line to display.
@@ -52,14 +56,14 @@ namespace EventApp.Adapter.ViewHolder
                 TitleTextView.SetTextColor(Util.GetColorEx(ItemView.Context, Resource.Color.secondaryColor));
                 NumberTextView.SetTextColor(Util.GetColorEx(ItemView.Context, Resource.Color.secondaryColor));
                 SwapTextView.SetTextColor(Util.GetColorEx(ItemView.Context, Resource.Color.grey));
+                CardView.Elevation = EnabledElevation;
             }
             else if (!isCardEnabled)
             {
                 TitleTextView.SetTextColor(Util.GetColorEx(ItemView.Context, Resource.Color.primaryColorLight));
                 NumberTextView.SetTextColor(Util.GetColorEx(ItemView.Context, Resource.Color.primaryColorLight));
                 SwapTextView.SetTextColor(Util.GetColorEx(ItemView.Context, Resource.Color.primaryColorLight));
-                // Only disabled cards set elevation, so an enabled card that reuses this holder
-                // keeps the elevation left from before.
+                // A disabled card is raised; an enabled one gets its layout's elevation back.
                 CardView.Elevation = 4;
             }
             // TalkBack reads the answer text for the whole card.
