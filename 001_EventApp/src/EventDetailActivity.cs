@@ -319,11 +319,12 @@ namespace EventApp
                                 .ChangeEvent(_authToken, Convert.ToString(_selectedEventId), _selectedEventCode, DeviceType.android.ToString());
                             try
                             {
-                                // A null response returns silently. The finally block still
-                                // dismisses the progress dialog, and the user stays on this
-                                // screen.
+                                // A null response (the server could not be reached) shows the
+                                // general error. The finally block still dismisses the progress
+                                // dialog, and the user stays on this screen to join again.
                                 if (changeEvent == null)
                                 {
+                                    DialogHelper.ShowSuccessMsg(this, "OK", Util.GetErrorMessage(this, null), null, false);
                                     return;
                                 }
                                 // The session identifier from the response replaces the old token
@@ -462,6 +463,7 @@ namespace EventApp
                         catch (Exception exc)
                         {
                             Console.WriteLine("Exception stackTrace3: " + exc.StackTrace);
+                            DialogHelper.ShowSuccessMsg(this, "OK", Util.GetErrorMessage(this, null), null, false);
                         }
                         finally
                         {
