@@ -89,23 +89,23 @@ namespace RenleDex.Standard.Api
 
         public async Task<EventLeaderboard> GetEventLeaderboard(string authToken, int eventId)
         {
-            EventLeaderboard myGamificationRank = new EventLeaderboard();
+            EventLeaderboard eventLeaderboard = new EventLeaderboard();
             try
             {
                 Dictionary<string, string> postParams = new Dictionary<string, string>();
                 postParams.Add("auth", authToken);
-                myGamificationRank = await MakeRequest<EventLeaderboard>($"{ BaseUrl}/Gamification/GetTopParticipantRanksinEvent?auth={Uri.EscapeDataString(authToken)}", "GET", null);
+                eventLeaderboard = await MakeRequest<EventLeaderboard>($"{ BaseUrl}/Gamification/GetTopParticipantRanksinEvent?auth={Uri.EscapeDataString(authToken)}", "GET", null);
                 // Both the board and MyRank carry the event id because they are deleted from
                 // separate stores by that id when the next sync runs.
-                myGamificationRank.eventid = eventId;
-                myGamificationRank.MyRank.eventid = eventId;
-                if(myGamificationRank.MyRank.ParticipantGamificationPoints != null && myGamificationRank.MyRank.ParticipantGamificationPoints.Count > 0)
+                eventLeaderboard.eventid = eventId;
+                eventLeaderboard.MyRank.eventid = eventId;
+                if(eventLeaderboard.MyRank.ParticipantGamificationPoints != null && eventLeaderboard.MyRank.ParticipantGamificationPoints.Count > 0)
                 {
                     // Points that came from the server are flagged as synced, so only locally
                     // recorded points stay unsynced and get merged back in on the next sync.
-                    myGamificationRank.MyRank.ParticipantGamificationPoints = myGamificationRank.MyRank.ParticipantGamificationPoints.Select(x => { x.SynchedWithServer = true; return x; }).ToList();
+                    eventLeaderboard.MyRank.ParticipantGamificationPoints = eventLeaderboard.MyRank.ParticipantGamificationPoints.Select(x => { x.SynchedWithServer = true; return x; }).ToList();
                 }
-                await SyncEventLeaderBoardToDB(myGamificationRank, eventId);
+                await SyncEventLeaderBoardToDB(eventLeaderboard, eventId);
             }
             catch(Exception ex)
             {
@@ -122,7 +122,7 @@ namespace RenleDex.Standard.Api
             }
         }
 
-        private async Task SyncEventLeaderBoardToDB(EventLeaderboard myGamificationRank,int eventId)
+        private async Task SyncEventLeaderBoardToDB(EventLeaderboard eventLeaderboard,int eventId)
         {
             // The stored board and the local points are read before anything is deleted, because
             // the old record is about to be replaced.
@@ -137,8 +137,8 @@ namespace RenleDex.Standard.Api
                 var list = unsyncedpoints.Where(x => !x.SynchedWithServer).ToList();
                 if(list != null && list.Count > 0)
                 {
-                    myGamificationRank.MyRank.ParticipantGamificationPoints = myGamificationRank.MyRank.ParticipantGamificationPoints ?? new List<ParticipantGamificationPoint>();
-                    myGamificationRank.MyRank.ParticipantGamificationPoints.AddRange(list);
+                    eventLeaderboard.MyRank.ParticipantGamificationPoints = eventLeaderboard.MyRank.ParticipantGamificationPoints ?? new List<ParticipantGamificationPoint>();
+                    eventLeaderboard.MyRank.ParticipantGamificationPoints.AddRange(list);
                 }
             }
             if (storedEventBoard != null)
@@ -155,7 +155,7 @@ namespace RenleDex.Standard.Api
                     Console.WriteLine($"An Exception occured in SyncEventLeaderBoardToDB {ex.Message}");
                 }
             }
-            DBClient.AddRecord<EventLeaderboard>(myGamificationRank, ConstantsHelper.EventLeaderboardStoreName);
+            DBClient.AddRecord<EventLeaderboard>(eventLeaderboard, ConstantsHelper.EventLeaderboardStoreName);
         }
 
         public async Task<EventLeaderboard> GetEventLeaderBoardFromDB(int eventId)
