@@ -128,7 +128,7 @@ namespace RenleDex.Standard.Api
                 String requestedParticipantDateTimeString = string.Empty;
                 // The last request time saved for this event is sent as modifiedSince, so the
                 // server returns only changes; with no saved time the full list is requested.
-                RequestedTimeUtility requestedDateTime = await DBClient.GetRecordById<RequestedTimeUtility>(Convert.ToInt32(eventId), ConstantsHelper.RequestedTimeUtilityStoreName);
+                RequestedTimeUtility requestedDateTime = await DBClient.GetRecordById<RequestedTimeUtility>(eventId, ConstantsHelper.RequestedTimeUtilityStoreName);
                 if (requestedDateTime != null)
                 {
                     // The "u" format gives a sortable universal time such as 2024-05-01 09:30:00Z.
@@ -261,7 +261,7 @@ namespace RenleDex.Standard.Api
             // participant is stored, so a failed sync is requested again.
             DateTime requestedDT = DateTimeFormatHelper.CorrectRequestedDateTimeFormat(rootParticipantObject.RequestTime.ToString(), runtime);
 
-            RequestedTimeUtility participantRequestedTimeUtility = await DBClient.GetRecordById<RequestedTimeUtility>(Convert.ToInt32(eventId), ConstantsHelper.RequestedTimeUtilityStoreName);
+            RequestedTimeUtility participantRequestedTimeUtility = await DBClient.GetRecordById<RequestedTimeUtility>(eventId, ConstantsHelper.RequestedTimeUtilityStoreName);
             // An existing row with eventid 0 or less is treated as missing and replaced with a new
             // one.
             if (participantRequestedTimeUtility != null && participantRequestedTimeUtility.eventid > 0)
@@ -272,7 +272,7 @@ namespace RenleDex.Standard.Api
             else
             {
                 RequestedTimeUtility requestedTimeUtilityInstance = RequestedTimeUtility.Instanstiate();
-                requestedTimeUtilityInstance.eventid = Convert.ToInt32(eventId);
+                requestedTimeUtilityInstance.eventid = eventId;
                 requestedTimeUtilityInstance.ParticipantDateTime = requestedDT;
                 DBClient.InsertOrReplaceRecordWithChildren<RequestedTimeUtility>(requestedTimeUtilityInstance, ConstantsHelper.RequestedTimeUtilityStoreName);
             }
