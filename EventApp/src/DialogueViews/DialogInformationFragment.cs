@@ -70,7 +70,7 @@ namespace EventApp.DialogueViews
         EditText AccessCodeEditText;
         DialogueItemModel Dialogueitem;
         Fragment Fragment;
-        DialougeLinkedProgramOrInfoAdapter LinkedAdapter;
+        DialogueLinkedProgramOrInfoAdapter LinkedAdapter;
         private Activity Ctx;
         private int _appId = 0;
         private int _eventId = 0;
@@ -412,7 +412,7 @@ namespace EventApp.DialogueViews
             LinkedItemHeader.Visibility = ViewStates.Visible;
             recyclerView.Visibility = ViewStates.Visible;
 
-            LinkedAdapter = new DialougeLinkedProgramOrInfoAdapter(dialogueLinkedItemsList);
+            LinkedAdapter = new DialogueLinkedProgramOrInfoAdapter(dialogueLinkedItemsList);
             LinkedAdapter.ItemClick += LinkedItem_Click;
             recyclerView.SetAdapter(LinkedAdapter);
             LinkedAdapter.NotifyDataSetChanged();

@@ -13,13 +13,13 @@ namespace EventApp.Adapter.Common
     /// The programme items and information items a dialogue links to: title, and a programme item's
     /// start time. A tap reports the row's position.
     /// </summary>
-    public class DialougeLinkedProgramOrInfoAdapter : RecyclerView.Adapter
+    public class DialogueLinkedProgramOrInfoAdapter : RecyclerView.Adapter
     {
         private readonly List<DialogueLinkedItemModel> items;
 
         public event EventHandler<int> ItemClick;
 
-        public DialougeLinkedProgramOrInfoAdapter(List<DialogueLinkedItemModel> items)
+        public DialogueLinkedProgramOrInfoAdapter(List<DialogueLinkedItemModel> items)
         {
             this.items = items;
         }
