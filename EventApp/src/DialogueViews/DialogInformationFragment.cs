@@ -126,8 +126,7 @@ namespace EventApp.DialogueViews
                 {
                     if (savedInstanceState.ContainsKey(CONTENT_KEY))
                     {
-                        DialogueItemModel deserializedModel = JsonConvert.DeserializeObject(savedInstanceState.GetString(CONTENT_KEY), typeof(DialogueItemModel)) as DialogueItemModel;
-                        Dialogueitem = deserializedModel;
+                        Dialogueitem = JsonConvert.DeserializeObject(savedInstanceState.GetString(CONTENT_KEY), typeof(DialogueItemModel)) as DialogueItemModel;
                     }
                 }
             }

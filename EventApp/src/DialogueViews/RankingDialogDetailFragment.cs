@@ -94,8 +94,7 @@ namespace EventApp.DialogueViews
             // OnSaveInstanceState, because only the parameterless constructor is used on restore.
             if (savedInstanceState != null && !savedInstanceState.IsEmpty && savedInstanceState.ContainsKey(CONTENT_KEY))
             {
-                DialogueItemModel model = JsonConvert.DeserializeObject(savedInstanceState.GetString(CONTENT_KEY), typeof(DialogueItemModel)) as DialogueItemModel;
-                Dialogueitem = model;
+                Dialogueitem = JsonConvert.DeserializeObject(savedInstanceState.GetString(CONTENT_KEY), typeof(DialogueItemModel)) as DialogueItemModel;
             }
             InitViews(view);
             return view;
