@@ -104,13 +104,13 @@ namespace EventApp.DialogueViews
             if (!Util.IsColorDark(Color.ParseColor(Utils.topNavBackgroundColor)))
             {
                 ApplyButton.SetTextColor(Color.ParseColor(Utils.topNavBackgroundColor));
-                ApplyButton.Background.SetTint((int)Color.ParseColor(Utils.topNavForegroundColor));
+                ApplyButton.Background.SetTint(Color.ParseColor(Utils.topNavForegroundColor));
                 ResetButton.SetTextColor(Color.ParseColor(Utils.topNavForegroundColor));
             }
             else
             {
                 ApplyButton.SetTextColor(Color.ParseColor(Utils.topNavForegroundColor));
-                ApplyButton.Background.SetTint((int)Color.ParseColor(Utils.topNavBackgroundColor));
+                ApplyButton.Background.SetTint(Color.ParseColor(Utils.topNavBackgroundColor));
                 ResetButton.SetTextColor(Color.ParseColor(Utils.topNavBackgroundColor));
             }
             

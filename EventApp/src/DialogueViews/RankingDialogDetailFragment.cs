@@ -183,13 +183,13 @@ namespace EventApp.DialogueViews
 				// background colour does.
 				if (!Util.IsColorDark(Android.Graphics.Color.ParseColor(backgroundcolor)))
 				{
-					AccessCodeSubmitButton.Background.SetTint((int)Android.Graphics.Color.ParseColor(foreroundcolor));
+					AccessCodeSubmitButton.Background.SetTint(Android.Graphics.Color.ParseColor(foreroundcolor));
 					AccessCodeSubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
 					SimpleProgressBar.IndeterminateTintList = Android.Content.Res.ColorStateList.ValueOf(Android.Graphics.Color.ParseColor(backgroundcolor));
 					SubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
-					SubmitButtonLayout.Background.SetTint((int)Android.Graphics.Color.ParseColor(foreroundcolor));
+					SubmitButtonLayout.Background.SetTint(Android.Graphics.Color.ParseColor(foreroundcolor));
 					ResponseSubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
-					ResponseSubmitButtonLayout.Background.SetTint((int)Android.Graphics.Color.ParseColor(foreroundcolor));
+					ResponseSubmitButtonLayout.Background.SetTint(Android.Graphics.Color.ParseColor(foreroundcolor));
 					ViewResponseButton.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
 					ResponseViewResponseButton.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
 					TxtPosition.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
@@ -197,13 +197,13 @@ namespace EventApp.DialogueViews
 				}
 				else
 				{
-					AccessCodeSubmitButton.Background.SetTint((int)Android.Graphics.Color.ParseColor(backgroundcolor));
+					AccessCodeSubmitButton.Background.SetTint(Android.Graphics.Color.ParseColor(backgroundcolor));
 					AccessCodeSubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
 					SimpleProgressBar.IndeterminateTintList = Android.Content.Res.ColorStateList.ValueOf(Android.Graphics.Color.ParseColor(foreroundcolor));
 					SubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
-					SubmitButtonLayout.Background.SetTint((int)Android.Graphics.Color.ParseColor(backgroundcolor));
+					SubmitButtonLayout.Background.SetTint(Android.Graphics.Color.ParseColor(backgroundcolor));
 					ResponseSubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
-					ResponseSubmitButtonLayout.Background.SetTint((int)Android.Graphics.Color.ParseColor(backgroundcolor));
+					ResponseSubmitButtonLayout.Background.SetTint(Android.Graphics.Color.ParseColor(backgroundcolor));
 					ViewResponseButton.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
 					ResponseViewResponseButton.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
 					TxtPosition.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));

@@ -103,7 +103,7 @@ namespace EventApp.Adapter.ViewHolder
                 // A radius of 100 px rounds the rectangle into a pill or circle for any badge
                 // smaller than 200 px.
                 shape.SetCornerRadius(100);
-                shape.SetColor((int)color);
+                shape.SetColor(color);
                 shape.SetStroke(1, color);
 
                 trackTxtImageView.Background = shape;
