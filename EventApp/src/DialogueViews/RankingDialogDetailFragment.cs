@@ -148,7 +148,7 @@ namespace EventApp.DialogueViews
 
             // Mixed content mode is only set above API level 21: a secure results page loads no
             // insecure sub-resources.
-            if ((int)Build.VERSION.SdkInt > 21)
+            if (Build.VERSION.SdkInt > BuildVersionCodes.Lollipop)
             {
                 MainWebView.Settings.MixedContentMode = Android.Webkit.MixedContentHandling.NeverAllow;
             }
