@@ -492,9 +492,9 @@ namespace EventApp.DialogueViews
             // ViewPager2 offers no public way to change how far a finger must move before a swipe
             // starts. The field names are read as strings, so renaming them inside the AndroidX
             // library breaks this at runtime rather than at build time.
-            var recyclerView = Java.Lang.Class.FromType(typeof(ViewPager2)).GetDeclaredField("mRecyclerView");
-            recyclerView.Accessible = true;
-            var mRecyclerView = recyclerView.Get(ViewPager) as RecyclerView;
+            var recyclerViewField = Java.Lang.Class.FromType(typeof(ViewPager2)).GetDeclaredField("mRecyclerView");
+            recyclerViewField.Accessible = true;
+            var mRecyclerView = recyclerViewField.Get(ViewPager) as RecyclerView;
 
             var touchSlopField = Java.Lang.Class.FromType(typeof(RecyclerView)).GetDeclaredField("mTouchSlop");
             touchSlopField.Accessible = true;
