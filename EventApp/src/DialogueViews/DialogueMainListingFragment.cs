@@ -567,14 +567,14 @@ namespace EventApp.DialogueViews
                     {
                         Task.Run(() =>
                         {
-                            var DialogueObj = SQLClient.getInstance().getUserStateStore(_eventId);
-                            if (DialogueObj != null)
+                            var userStateStore = SQLClient.getInstance().getUserStateStore(_eventId);
+                            if (userStateStore != null)
                             {
                                 // Clearing LastModified on the stored user state before the fetch.
                                 // This runs on a background task with no await, so it is not
                                 // ordered against AddValuesToDatabase below.
-                                DialogueObj.LastModified = string.Empty;
-                                SQLClient.getInstance().SetUserStateStore(DialogueObj);
+                                userStateStore.LastModified = string.Empty;
+                                SQLClient.getInstance().SetUserStateStore(userStateStore);
                             }
                         });
                     }
