@@ -296,12 +296,12 @@ namespace EventApp.Adapter.ViewHolder
         /// Each flag shows or hides one slot container. Gone rather than Invisible, so hidden slots
         /// take no space.
         /// </summary>
-        void SetVisiblityForImageItems(bool v1, bool v2, bool v3, bool v4)
+        void SetVisiblityForImageItems(bool showOne, bool showTwo, bool showThree, bool showFour)
         {
-            parentImageOne.Visibility = v1 ? ViewStates.Visible : ViewStates.Gone;
-            parentImageTwo.Visibility = v2 ? ViewStates.Visible : ViewStates.Gone;
-            parentImageThree.Visibility = v3 ? ViewStates.Visible : ViewStates.Gone;
-            parentImageFour.Visibility = v4 ? ViewStates.Visible : ViewStates.Gone;
+            parentImageOne.Visibility = showOne ? ViewStates.Visible : ViewStates.Gone;
+            parentImageTwo.Visibility = showTwo ? ViewStates.Visible : ViewStates.Gone;
+            parentImageThree.Visibility = showThree ? ViewStates.Visible : ViewStates.Gone;
+            parentImageFour.Visibility = showFour ? ViewStates.Visible : ViewStates.Gone;
         }
 
         /// <summary>
