@@ -70,7 +70,7 @@ namespace EventApp.DialogueViews
         EditText AccessCodeEditText;
         DialogueItemModel Dialogueitem;
         Fragment Fragment;
-        DialougeLinkedProgramOrInfoAdapter LinkedAdapter;
+        DialogueLinkedProgramOrInfoAdapter LinkedAdapter;
         private Activity Ctx;
         private int _appId = 0;
         private int _eventId = 0;
@@ -126,8 +126,7 @@ namespace EventApp.DialogueViews
                 {
                     if (savedInstanceState.ContainsKey(CONTENT_KEY))
                     {
-                        DialogueItemModel deserializedModel = JsonConvert.DeserializeObject(savedInstanceState.GetString(CONTENT_KEY), typeof(DialogueItemModel)) as DialogueItemModel;
-                        Dialogueitem = deserializedModel;
+                        Dialogueitem = JsonConvert.DeserializeObject(savedInstanceState.GetString(CONTENT_KEY), typeof(DialogueItemModel)) as DialogueItemModel;
                     }
                 }
             }
@@ -412,7 +411,7 @@ namespace EventApp.DialogueViews
             LinkedItemHeader.Visibility = ViewStates.Visible;
             recyclerView.Visibility = ViewStates.Visible;
 
-            LinkedAdapter = new DialougeLinkedProgramOrInfoAdapter(dialogueLinkedItemsList);
+            LinkedAdapter = new DialogueLinkedProgramOrInfoAdapter(dialogueLinkedItemsList);
             LinkedAdapter.ItemClick += LinkedItem_Click;
             recyclerView.SetAdapter(LinkedAdapter);
             LinkedAdapter.NotifyDataSetChanged();

@@ -94,8 +94,7 @@ namespace EventApp.DialogueViews
             // OnSaveInstanceState, because only the parameterless constructor is used on restore.
             if (savedInstanceState != null && !savedInstanceState.IsEmpty && savedInstanceState.ContainsKey(CONTENT_KEY))
             {
-                DialogueItemModel model = JsonConvert.DeserializeObject(savedInstanceState.GetString(CONTENT_KEY), typeof(DialogueItemModel)) as DialogueItemModel;
-                Dialogueitem = model;
+                Dialogueitem = JsonConvert.DeserializeObject(savedInstanceState.GetString(CONTENT_KEY), typeof(DialogueItemModel)) as DialogueItemModel;
             }
             InitViews(view);
             return view;
@@ -149,7 +148,7 @@ namespace EventApp.DialogueViews
 
             // Mixed content mode is only set above API level 21: a secure results page loads no
             // insecure sub-resources.
-            if ((int)Build.VERSION.SdkInt > 21)
+            if (Build.VERSION.SdkInt > BuildVersionCodes.Lollipop)
             {
                 MainWebView.Settings.MixedContentMode = Android.Webkit.MixedContentHandling.NeverAllow;
             }
@@ -184,13 +183,13 @@ namespace EventApp.DialogueViews
 				// background colour does.
 				if (!Util.IsColorDark(Android.Graphics.Color.ParseColor(backgroundcolor)))
 				{
-					AccessCodeSubmitButton.Background.SetTint((int)Android.Graphics.Color.ParseColor(foreroundcolor));
+					AccessCodeSubmitButton.Background.SetTint(Android.Graphics.Color.ParseColor(foreroundcolor));
 					AccessCodeSubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
 					SimpleProgressBar.IndeterminateTintList = Android.Content.Res.ColorStateList.ValueOf(Android.Graphics.Color.ParseColor(backgroundcolor));
 					SubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
-					SubmitButtonLayout.Background.SetTint((int)Android.Graphics.Color.ParseColor(foreroundcolor));
+					SubmitButtonLayout.Background.SetTint(Android.Graphics.Color.ParseColor(foreroundcolor));
 					ResponseSubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
-					ResponseSubmitButtonLayout.Background.SetTint((int)Android.Graphics.Color.ParseColor(foreroundcolor));
+					ResponseSubmitButtonLayout.Background.SetTint(Android.Graphics.Color.ParseColor(foreroundcolor));
 					ViewResponseButton.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
 					ResponseViewResponseButton.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
 					TxtPosition.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
@@ -198,13 +197,13 @@ namespace EventApp.DialogueViews
 				}
 				else
 				{
-					AccessCodeSubmitButton.Background.SetTint((int)Android.Graphics.Color.ParseColor(backgroundcolor));
+					AccessCodeSubmitButton.Background.SetTint(Android.Graphics.Color.ParseColor(backgroundcolor));
 					AccessCodeSubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
 					SimpleProgressBar.IndeterminateTintList = Android.Content.Res.ColorStateList.ValueOf(Android.Graphics.Color.ParseColor(foreroundcolor));
 					SubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
-					SubmitButtonLayout.Background.SetTint((int)Android.Graphics.Color.ParseColor(backgroundcolor));
+					SubmitButtonLayout.Background.SetTint(Android.Graphics.Color.ParseColor(backgroundcolor));
 					ResponseSubmitButton.SetTextColor(Android.Graphics.Color.ParseColor(foreroundcolor));
-					ResponseSubmitButtonLayout.Background.SetTint((int)Android.Graphics.Color.ParseColor(backgroundcolor));
+					ResponseSubmitButtonLayout.Background.SetTint(Android.Graphics.Color.ParseColor(backgroundcolor));
 					ViewResponseButton.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
 					ResponseViewResponseButton.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
 					TxtPosition.SetTextColor(Android.Graphics.Color.ParseColor(backgroundcolor));
