@@ -5,36 +5,35 @@ namespace EventApp
     public static class FontFactory
     {
         /// <summary>
-        /// Each field caches one Typeface for the process lifetime; t2, t6 and t9 are never
-        /// assigned here. The cache is not locked, so two threads calling at once may each load the
-        /// file, with the later assignment kept.
+        /// Each field caches one Typeface for the process lifetime. The cache is not locked, so two
+        /// threads calling at once may each load the file, with the later assignment kept.
         /// </summary>
-        private static Typeface t1, t2, t3, t4, t5, t6, t7, t8, t9;
+        private static Typeface medium, bold, regular, light, fontAwesome, fontAwesomeFive;
 
         public static Typeface GetFontMedium(Context c)
         {
             // The context is used only on the first call.
-            return t1 is null ? (t1 = Typeface.CreateFromAsset(c.Assets, "OpenSans-Medium.ttf")) : t1;
+            return medium is null ? (medium = Typeface.CreateFromAsset(c.Assets, "OpenSans-Medium.ttf")) : medium;
         }
         public static Typeface GetFontBold(Context c)
         {
-            return t3 is null ? (t3 = Typeface.CreateFromAsset(c.Assets, "OpenSans-Bold.ttf")) : t3;
+            return bold is null ? (bold = Typeface.CreateFromAsset(c.Assets, "OpenSans-Bold.ttf")) : bold;
         }
         public static Typeface GetFontRegular(Context c)
         {
-            return t4 is null ? (t4 = Typeface.CreateFromAsset(c.Assets, "OpenSans-Regular.ttf")) : t4;
+            return regular is null ? (regular = Typeface.CreateFromAsset(c.Assets, "OpenSans-Regular.ttf")) : regular;
         }
         public static Typeface GetFontLight(Context c)
         {
-            return t5 is null ? (t5 = Typeface.CreateFromAsset(c.Assets, "OpenSans-Light.ttf")) : t5;
+            return light is null ? (light = Typeface.CreateFromAsset(c.Assets, "OpenSans-Light.ttf")) : light;
         }
         public static Typeface GetFontAwesome(Context c)
         {
-            return t7 is null ? (t7 = Typeface.CreateFromAsset(c.Assets, "FontAwesome.otf")) : t7;
+            return fontAwesome is null ? (fontAwesome = Typeface.CreateFromAsset(c.Assets, "FontAwesome.otf")) : fontAwesome;
         }
         public static Typeface GetFontAwesomeFive(Context c)
         {
-            return t8 is null ? (t8 = Typeface.CreateFromAsset(c.Assets, "FontAwesome5.otf")) : t8;
+            return fontAwesomeFive is null ? (fontAwesomeFive = Typeface.CreateFromAsset(c.Assets, "FontAwesome5.otf")) : fontAwesomeFive;
         }
     }
 }
