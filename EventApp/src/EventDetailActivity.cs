@@ -379,7 +379,7 @@ namespace EventApp
                                         // them decides whether the welcome points are shown. If no
                                         // such rule exists, ShowWelcomePoints keeps whatever value
                                         // it already held, because it is a static flag.
-                                        List<EventGamificationRule> gamificationRules = SQLClient.getInstance().GetEventGamificationRules(_selectedEventId).Where(x=>x.RuleId == 9).ToList();
+                                        List<EventGamificationRule> gamificationRules = SQLClient.getInstance().GetEventGamificationRules(_selectedEventId).Where(x=>x.RuleId == (int)GamificationRule.WelcomePoints).ToList();
                                         EventGamificationRule welcomeRule = null;
                                         if(gamificationRules != null && gamificationRules.Count > 0)
                                         {
@@ -388,7 +388,7 @@ namespace EventApp
                                             // for rule 9 in this event, the points were already
                                             // given, so they are not shown again. Any other
                                             // frequency, or no stored record, shows them.
-                                            if (welcomeRule!=null && welcomeRule.Frequency.Trim()=="1" && SQLClient.getInstance().GetParticipantEventPoint(9, _selectedEventId) != null)
+                                            if (welcomeRule!=null && welcomeRule.Frequency.Trim()=="1" && SQLClient.getInstance().GetParticipantEventPoint((int)GamificationRule.WelcomePoints, _selectedEventId) != null)
                                             {
                                                 GamificationClass.ShowWelcomePoints = false;
                                             }
@@ -403,7 +403,7 @@ namespace EventApp
                                             // The points are saved with the new session token, so
                                             // this has to run after _authToken has been replaced
                                             // above.
-                                            GamificationClass.Instance.SavePointsToDB(9, _selectedEventId, _authToken, isWelcomePoints: true);
+                                            GamificationClass.Instance.SavePointsToDB((int)GamificationRule.WelcomePoints, _selectedEventId, _authToken, isWelcomePoints: true);
                                         }
                                     }
 
