@@ -97,7 +97,7 @@ namespace EventApp.Core.HelperClasses.DialogueHelper
                 {
                     // Any type other than Program or CustomCategory is skipped here, while
                     // GetEntityStatus treats every non-Program type as a custom category.
-                    CustomCategoryItem? customCategory = GetCustomCategoryId(item.EntityId);
+                    CustomCategoryItem? customCategory = GetCustomCategoryById(item.EntityId);
                     // Load only the entities that exist and belonging to the same participant group
                     if (customCategory is not null && IsEntityBelongsToSameGroup(entityGroup: customCategory.ParticipantstringGroups))
                     {
@@ -229,7 +229,7 @@ namespace EventApp.Core.HelperClasses.DialogueHelper
             }
             else //CustomCategory
             {
-                CustomCategoryItem? customCategory = GetCustomCategoryId(entityId);
+                CustomCategoryItem? customCategory = GetCustomCategoryById(entityId);
                 if (customCategory is null)
                 {
                     return EntityStatus.NotExists;
@@ -278,7 +278,7 @@ namespace EventApp.Core.HelperClasses.DialogueHelper
         }
 
         // Get Custom Category by Id.
-        CustomCategoryItem? GetCustomCategoryId(int entityId)
+        CustomCategoryItem? GetCustomCategoryById(int entityId)
         {
             return CustomCategorySQLClient.GetInstance(Util.DBManagerParams).GetItemFromCustomCategoryList(entityId);
         }
