@@ -25,19 +25,19 @@ namespace EventApp.Core.HelperClasses
                     // One transaction: a failure rolls the drops back, so no dialogue data is lost.
                     conn.BeginTransaction();
                     // The rows must be read before the drop below; after the drop they are gone.
-                    var x1 = conn.Table<Dialogue>().ToList();
+                    var dialogues = conn.Table<Dialogue>().ToList();
                     conn.DropTable<Dialogue>();
                     // The new tables are created even when there was nothing to move, so later
                     // code can rely on them being there.
                     conn.CreateTables<Notification, NotificationOption, NotificationDimension, RequestedTimeUtility>();
-                    if (x1 != null && x1.Any())
+                    if (dialogues != null && dialogues.Any())
                     {
                         var notifications = new List<Notification>();
-                        foreach (var dialogue in x1)
+                        foreach (var dialogue in dialogues)
                         {
                             // The old NotificationId becomes the new primary key, so options and
                             // dimensions keep pointing at the same notification.
-                            var d = new Notification
+                            var notification = new Notification
                             {
                                 Id = dialogue.NotificationId,
                                 eventId = dialogue.eventId,
@@ -88,16 +88,16 @@ namespace EventApp.Core.HelperClasses
                                 }
                                 if (options.Any())
                                 {
-                                    d.NotificationOptions = options;
+                                    notification.NotificationOptions = options;
                                 }
                             }
 
-                            var notificationoptionlist = conn.Table<ScaleStatementDimensions>()
+                            var dimensionlist = conn.Table<ScaleStatementDimensions>()
                                             .Where(x => x.NotificationId == dialogue.NotificationId).ToList();
-                            if (notificationoptionlist != null && notificationoptionlist.Any())
+                            if (dimensionlist != null && dimensionlist.Any())
                             {
                                 var options = new List<RenleDex.Standard.Model.NotificationDimension>();
-                                foreach (var option in notificationoptionlist)
+                                foreach (var option in dimensionlist)
                                 {
                                     options.Add(new RenleDex.Standard.Model.NotificationDimension
                                     {
@@ -109,10 +109,10 @@ namespace EventApp.Core.HelperClasses
                                 }
                                 if (options.Any())
                                 {
-                                    d.NotificationDimensions = options;
+                                    notification.NotificationDimensions = options;
                                 }
                             }
-                            notifications.Add(d);
+                            notifications.Add(notification);
                         }
 
                         if (notifications.Any())
