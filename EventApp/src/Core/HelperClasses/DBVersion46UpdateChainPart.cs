@@ -21,16 +21,16 @@ namespace EventApp.Core.HelperClasses
                     conn.CreateTable<NotificationLinkedItems>();
                     conn.CreateTable<CustomMenuItemTranslations>();
 
-                    var tlist1 = conn.Table<RequestedTimeUtility>().ToList();
-                    if (tlist1 != null && tlist1.Any())
+                    var requestedTimes = conn.Table<RequestedTimeUtility>().ToList();
+                    if (requestedTimes != null && requestedTimes.Any())
                     {
-                        foreach (var item in tlist1)
+                        foreach (var item in requestedTimes)
                         {
                             // DateTime.MinValue stands in for "no time stored yet"; every row is
                             // reset, not only those past due.
                             item.NotificationDatetime = DateTime.MinValue;
                         }
-                        conn.UpdateAll(tlist1);
+                        conn.UpdateAll(requestedTimes);
                     }
 
                 }
