@@ -42,7 +42,7 @@ namespace EventApp.Core.HelperClasses
                         // The colour values that used to sit flat in the old row now go into a
                         // child ColorProfile, which the recursive InsertWithChildren stores in its
                         // own table.
-                        var nai = new ApplicationInformation
+                        var newApplicationInformation = new ApplicationInformation
                         {
                             appid = oldapplicationinformation.AppId,
                             authenticationMode = oldapplicationinformation.AuthenticationMode,
@@ -75,7 +75,7 @@ namespace EventApp.Core.HelperClasses
                             EnableGamification = true,
                             EnableAppRatingFeature = oldapplicationinformation.EnableAppRatingFeature
                         };
-                        conn.InsertWithChildren(nai, true);
+                        conn.InsertWithChildren(newApplicationInformation, true);
                     }
 
                     // Each old table is read into memory before it is dropped, so its rows are not
