@@ -330,8 +330,7 @@ namespace EventApp.Core.HelperClasses
                         // If a row with this Id was already inserted from the list, it is
                         // replaced, so the menu event's fuller data wins. Otherwise a plain insert
                         // is enough.
-                        var isExist = alleventlist.Exists(x => x.ListApplicationId == NewAllEvent.Id);
-                        if (isExist)
+                        if (alleventlist.Exists(x => x.ListApplicationId == NewAllEvent.Id))
                         {
                             conn.InsertOrReplaceWithChildren(NewAllEvent, true);
                         }
