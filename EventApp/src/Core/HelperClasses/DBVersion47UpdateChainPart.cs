@@ -313,11 +313,11 @@ namespace EventApp.Core.HelperClasses
                             // ProgramMedia
                             if (existingProgramMedia != null && existingProgramMedia.Any())
                             {
-                                var existingInformationMediaLinked = existingProgramMedia.Where(x => x.ProgramId == newProgram.Id);
-                                if (existingInformationMediaLinked != null && existingInformationMediaLinked.Any())
+                                var existingProgramMediaLinked = existingProgramMedia.Where(x => x.ProgramId == newProgram.Id);
+                                if (existingProgramMediaLinked != null && existingProgramMediaLinked.Any())
                                 {
                                     var newProgramMedias = new List<RenleDex.Standard.Model.ProgramMedia>();
-                                    foreach (var programMedia in existingInformationMediaLinked)
+                                    foreach (var programMedia in existingProgramMediaLinked)
                                     {
                                         var newProgramMedia = new RenleDex.Standard.Model.ProgramMedia
                                         {
@@ -342,11 +342,11 @@ namespace EventApp.Core.HelperClasses
                                 // Program-to-category links are copied with their event and title.
                                 // They are attached to the program so the recursive insert writes
                                 // them.
-                                var existingInformationMediaLinked = existingProgramCustomCategory.Where(x => x.programId == newProgram.Id);
-                                if (existingInformationMediaLinked != null && existingInformationMediaLinked.Any())
+                                var existingProgramCustomCategoryLinked = existingProgramCustomCategory.Where(x => x.programId == newProgram.Id);
+                                if (existingProgramCustomCategoryLinked != null && existingProgramCustomCategoryLinked.Any())
                                 {
                                     var LinkedCustomCategories = new List<RenleDex.Standard.Model.ProgramCustomCategories>();
-                                    foreach (var CustomCategory in existingInformationMediaLinked)
+                                    foreach (var CustomCategory in existingProgramCustomCategoryLinked)
                                     {
                                         var LinkedCustomCategory = new RenleDex.Standard.Model.ProgramCustomCategories
                                         {
@@ -409,8 +409,8 @@ namespace EventApp.Core.HelperClasses
                             //For program answers evaluations
                             if (existingProgramEvaluationQuestionAnswer != null && existingProgramEvaluationQuestionAnswer.Any())
                             {
-                                var existingInformationMediaLinked = existingProgramEvaluationQuestionAnswer.Where(x => x.ProgramItemID == newProgram.Id);
-                                if (existingInformationMediaLinked != null && existingInformationMediaLinked.Any())
+                                var existingEvaluationAnswersLinked = existingProgramEvaluationQuestionAnswer.Where(x => x.ProgramItemID == newProgram.Id);
+                                if (existingEvaluationAnswersLinked != null && existingEvaluationAnswersLinked.Any())
                                 {
                                     // All evaluation answers for one program are grouped under a
                                     // single ProgramEvaluationAnswers record, with one DTO per old
@@ -420,7 +420,7 @@ namespace EventApp.Core.HelperClasses
                                         programid = newProgram.Id,
                                         AnswersDto = new List<ProgramEvaluationAnswersDTO>()
                                     };
-                                    foreach (var answer in existingInformationMediaLinked)
+                                    foreach (var answer in existingEvaluationAnswersLinked)
                                     {
                                         var answerDto = new ProgramEvaluationAnswersDTO()
                                         {
