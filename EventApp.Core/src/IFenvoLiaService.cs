@@ -9,7 +9,7 @@ namespace EventApp.Core
         /// The bool in the returned tuple comes with the data; its meaning is defined by the
         /// implementation.
         /// </summary>
-        Task<Tuple<Event, bool>> GetEventAsync(string eventCode, bool supressException);
+        Task<Tuple<Event, bool>> GetEventAsync(string eventCode, bool fromCache);
 
         Task<Tuple<SectionHome, bool>> GetSectionHomeAsync(bool fromCacheOnly = false);
 

@@ -63,7 +63,7 @@ namespace EventApp.Core
 			
 			// The first attempt asks the server, whose failures come back as a null event; the retry
 			// below reads the event kept in the cache.
-			var eventResults = await Mvx.Resolve<IFenvoLiaService> ().GetEventAsync (eventCode, supressException: false);
+			var eventResults = await Mvx.Resolve<IFenvoLiaService> ().GetEventAsync (eventCode, fromCache: false);
 			eventItem = eventResults.Item1;
 			
 			if (!SupressLoadingDialog)
@@ -85,7 +85,7 @@ namespace EventApp.Core
 					Close (this);
 				} else
 				{				
-					var eventResultsProduction = await Mvx.Resolve<IFenvoLiaService> ().GetEventAsync (eventCode, supressException: true);
+					var eventResultsProduction = await Mvx.Resolve<IFenvoLiaService> ().GetEventAsync (eventCode, fromCache: true);
 					eventItem = eventResultsProduction.Item1;
 									
 					if (eventItem != null)
