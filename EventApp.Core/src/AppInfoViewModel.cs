@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using EventApp.Core.Lib;
+using EventApp.Core.Lib.Utils;
 using EventApp.Core.Lib.ViewModels;
 using Acr.DeviceInfo;
 using MvvmCross.Plugins.Email;
@@ -22,7 +23,7 @@ namespace EventApp.Core
 			: base("AppInfo")
 		{
 			_appVersion = DeviceInfo.App.Version;
-			_fenvoLiaVerion = "1.1.0";
+			_fenvoLiaVerion = Constants.FenvoLiaVersion;
 
 			// The versions are handed to GetText as extra arguments, not to string.Format.
 			TextTop = string.Format (TextSource.GetText ("TextTop", _appVersion, _fenvoLiaVerion));

@@ -108,7 +108,7 @@ namespace EventApp.Core
 		void AppVersionCheck(Event eventItem)
 		{
 			// Events requiring an app version above 2 show the outdated page.
-			if (eventItem.MinAppVersion <= 2)
+			if (eventItem.MinAppVersion <= Constants.AppVersion)
 			{
 				ShowViewModel<MainViewModel> ();
 			}
