@@ -131,8 +131,7 @@ namespace EventApp.Core
 
 		public async override Task<RefreshResult> RefreshAsync()
 		{
-			var result = await LoadDataFromApiAsync ();
-			return result;
+			return await LoadDataFromApiAsync ();
 		}
 	}
 }

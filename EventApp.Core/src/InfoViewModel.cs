@@ -145,8 +145,7 @@ namespace EventApp.Core
 
 		public async override Task<RefreshResult> RefreshAsync()
 		{
-			var result = await LoadDataFromApiAsync ();
-			return result;
+			return await LoadDataFromApiAsync ();
 		}
 	}
 }

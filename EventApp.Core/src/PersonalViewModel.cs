@@ -49,8 +49,7 @@ namespace EventApp.Core
 			// replace values with API results (if any)
 			await LoadDataFromApiAsync();
 
-			var favoriteItems = await _sqliteService.QueryAsync<FavoriteArtist>("Select * from FavoriteArtist");
-			var favoriteArtists = favoriteItems;
+			var favoriteArtists = await _sqliteService.QueryAsync<FavoriteArtist>("Select * from FavoriteArtist");
 
 			var artistCache = await _fenvoLiaService.GetSectionArtistsAsync(true);
 
@@ -68,8 +67,7 @@ namespace EventApp.Core
 				}
 			}
 
-			var programFavoriteItems = await _sqliteService.QueryAsync<FavoriteProgramItem>("Select * from FavoriteProgramItem");
-			var favoriteProgramItems = programFavoriteItems;
+			var favoriteProgramItems = await _sqliteService.QueryAsync<FavoriteProgramItem>("Select * from FavoriteProgramItem");
 
 			var programCache = await _fenvoLiaService.GetSectionProgramAsync(true);
 
@@ -92,8 +90,7 @@ namespace EventApp.Core
 		async Task LoadDataFromCacheAsync()
 		{
 
-			var result = await _fenvoLiaService.GetNotificationsAsync(true);
-			var eventNotificationCache = result;
+			var eventNotificationCache = await _fenvoLiaService.GetNotificationsAsync(true);
 			// This assigns even when the cached value is null, so notifications are cleared when
 			// there is no cache.
 			EventNotifications = eventNotificationCache.Item1;
@@ -105,8 +102,7 @@ namespace EventApp.Core
 
 		async Task<RefreshResult> LoadDataFromApiAsync()
 		{
-			var result = await _fenvoLiaService.GetNotificationsAsync(false);
-			var notifications = result;
+			var notifications = await _fenvoLiaService.GetNotificationsAsync(false);
 			if (notifications.Item1 == null)
 				return RefreshResult.UpdateFailed;
 

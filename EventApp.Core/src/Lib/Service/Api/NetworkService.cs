@@ -28,8 +28,7 @@ namespace EventApp.Core.Lib.Service.Api
 
         public async Task<ApiResult> GetDataFromApiAsync<T>(string parameter = null)
         {
-            var result = await HttpRequestAsync<T>(parameter);
-            return result;
+            return await HttpRequestAsync<T>(parameter);
         }
 
         public async Task<ApiResult> HttpRequestAsync<T>(string parameter = null)
