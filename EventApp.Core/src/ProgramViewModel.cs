@@ -54,10 +54,10 @@ namespace EventApp.Core
             // Only ProgramItemViewModel parameters navigate; any other tapped object is ignored.
             if (parameter is ProgramItemViewModel)
             {
-                var artistId = ((ProgramItemViewModel)parameter).EventProgramItem.Artist;
+                var eventArtist = ((ProgramItemViewModel)parameter).EventProgramItem.Artist;
                 // Items with an artist open the artist detail; all others open the programme item
                 // detail. Bundles carry strings, so both payloads are sent as JSON.
-                if (artistId != null)
+                if (eventArtist != null)
                 {
                     Mvx.Resolve<IAnalyticsService>().TrackEvent("Item", "Artist", ((ProgramItemViewModel)parameter).EventProgramItem.Title);
                     MvxBundle artist = new MvxBundle();
