@@ -216,9 +216,9 @@ namespace EventApp.Core
 			{
 				Mvx.Resolve<IAnalyticsService>().TrackEvent("Item", "Artist", programItem.EventProgramItem.Artist.Title);
 
-				var bundle1 = new MvxBundle();
-				bundle1.Data.Add("Artist", JsonConvert.SerializeObject(programItem.EventProgramItem.Artist));
-				ShowViewModel<ArtistDetailViewModel>(bundle1);
+				var artistBundle = new MvxBundle();
+				artistBundle.Data.Add("Artist", JsonConvert.SerializeObject(programItem.EventProgramItem.Artist));
+				ShowViewModel<ArtistDetailViewModel>(artistBundle);
 				return;
 			}
 
