@@ -38,13 +38,13 @@ namespace EventApp.Core.Lib.ViewModels
         {
             get
             {
-				var re = Match.Start.ToString("dddd HH:mm", 
+				var time = Match.Start.ToString("dddd HH:mm", 
                      new System.Globalization.CultureInfo("nl-NL")
                     ) + " - " + Match.End.ToString("HH:mm");
 				// Capitalizes the first letter of the Dutch day name, so "zaterdag 14:00 - 15:00"
 				// becomes "Zaterdag 14:00 - 15:00".
-				re = re [0].ToString().ToUpper() + re.Substring(1, re.Length - 1);
-                return re;
+				time = time [0].ToString().ToUpper() + time.Substring(1, time.Length - 1);
+                return time;
             }
         }
 
