@@ -92,8 +92,8 @@ namespace EventApp.Core
                 var defaultLocale = Mvx.Resolve<IEventService>().Event.DefaultLocale;
                 var cultureInfo = new System.Globalization.CultureInfo(defaultLocale);
                 System.Globalization.DateTimeFormatInfo dtfi = cultureInfo.DateTimeFormat;
-                var temp = DateTime.ToString("dddd", dtfi);
-                return temp[0].ToString().ToUpper() + temp.Substring(1, temp.Length - 1);
+                var dayName = DateTime.ToString("dddd", dtfi);
+                return dayName[0].ToString().ToUpper() + dayName.Substring(1, dayName.Length - 1);
             }
         }
     }
