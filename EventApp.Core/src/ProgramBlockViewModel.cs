@@ -148,15 +148,15 @@ namespace EventApp.Core
 			var index = 0;
 			foreach (var location in Locations)
 			{
-				List<EventProgramItem> locations;
+				List<EventProgramItem> locationItems;
 				if (location.Name == "") {
-					locations =  ProgramPerDay[SelectedDay].Where(x => x.Location == null).ToList<EventProgramItem>();
+					locationItems =  ProgramPerDay[SelectedDay].Where(x => x.Location == null).ToList<EventProgramItem>();
 				} else {
-					locations =  ProgramPerDay[SelectedDay].Where(x => x.Location != null && x.Location.Name == location.Name).ToList<EventProgramItem>();
+					locationItems =  ProgramPerDay[SelectedDay].Where(x => x.Location != null && x.Location.Name == location.Name).ToList<EventProgramItem>();
 				}
 
-				ProgramItems[index] = locations;
-				foreach (var spot in locations)
+				ProgramItems[index] = locationItems;
+				foreach (var spot in locationItems)
 				{
 					if (spot.Start.Hour < minHour)
 						minHour = spot.Start.Hour;
