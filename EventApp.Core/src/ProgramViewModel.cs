@@ -68,7 +68,7 @@ namespace EventApp.Core
                 {
                     Mvx.Resolve<IAnalyticsService>().TrackEvent("Item", "ProgramItem", ((ProgramItemViewModel)parameter).EventProgramItem.Title);
                     MvxBundle detailVm = new MvxBundle();
-                    detailVm.Data.Add("ProgramItem", JsonConvert.SerializeObject((ProgramItemViewModel)parameter));
+                    detailVm.Data.Add("ProgramItem", JsonConvert.SerializeObject(parameter));
                     ShowViewModel<ProgramDetailViewModel>(detailVm);
                 }
             }
