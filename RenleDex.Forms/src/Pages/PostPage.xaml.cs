@@ -685,27 +685,27 @@ namespace RenleDex.Forms.Pages
                             // This runs on a worker thread, and by now the page has already been
                             // popped.
                             var model = await DependencyService.Get<IFeedClient>().CreateActivityFeedPost(fp);
-                            var accountId = DependencyService.Get<IUserSettingsManager>().GetEventId();
+                            var eventId = DependencyService.Get<IUserSettingsManager>().GetEventId();
                             
                             // Save points for gaining something
-                            if(DependencyService.Get<IGamification>().GetIfGamificationEnabled(accountId))
+                            if(DependencyService.Get<IGamification>().GetIfGamificationEnabled(eventId))
                             {
                                 // A Comment post saves points under 6, an Image post under 7, and
                                 // ImageWithComment saves both.
                                 if(fp.PostType.Equals("Comment"))
                                 {
-                                    DependencyService.Get<IGamification>().SavePointsToDB(6, accountId, string.Empty, true, 1);
+                                    DependencyService.Get<IGamification>().SavePointsToDB(6, eventId, string.Empty, true, 1);
                                 }
                                 else if(fp.PostType.Equals("Image"))
                                 {
-                                    DependencyService.Get<IGamification>().SavePointsToDB(7, accountId, string.Empty, true, 1);
+                                    DependencyService.Get<IGamification>().SavePointsToDB(7, eventId, string.Empty, true, 1);
                                 }
                                 else if(fp.PostType.Equals("ImageWithComment"))
                                 {
-                                    DependencyService.Get<IGamification>().SavePointsToDB(6, accountId, string.Empty, true, 1);
-                                    DependencyService.Get<IGamification>().SavePointsToDB(7, accountId, string.Empty, true, 1);
+                                    DependencyService.Get<IGamification>().SavePointsToDB(6, eventId, string.Empty, true, 1);
+                                    DependencyService.Get<IGamification>().SavePointsToDB(7, eventId, string.Empty, true, 1);
                                 }
-                                if(DependencyService.Get<IGamification>().IsAThresHoldAchieved(accountId))
+                                if(DependencyService.Get<IGamification>().IsAThresHoldAchieved(eventId))
                                 {
                                     Device.BeginInvokeOnMainThread(()=>DependencyService.Get<IDisplayToastRewards>().DisplayRewardsToast());
                                 }
