@@ -784,7 +784,7 @@ namespace RenleDex.Forms.Pages
         {
             MediaFile file = null;
             string imgName = string.Empty;
-            string fileBytes;
+            string filePath;
 
             var action = await RenleDex.Forms.Helpers.PopUpHelper.DisplayCustomActionSheet(this, DependencyService.Get<ITranslationManager>().GetText("AddPhoto"), DependencyService.Get<ITranslationManager>().GetText("Cancel"), null, new string[] { CONST_TAKE_PHOTO_BUTTON_TAKE_PHOTO, CONST_TAKE_PHOTO_BUTTON_FROM_GALLERY });
 
@@ -803,10 +803,8 @@ namespace RenleDex.Forms.Pages
                             DependencyService.Get<IShowProgressDialog>().showDialog(string.Empty);
                         });
                         var MediaInstace = DependencyService.Get<IMediaHandler>();
-                        fileBytes = await MediaInstace.StartMediaActivity("Gallery");
-                        var imageBytesTask = MediaInstace.GetFileBytes(fileBytes);
-                        var imageBytes = await imageBytesTask;
-                        this.imageBytes = imageBytes;
+                        filePath = await MediaInstace.StartMediaActivity("Gallery");
+                        this.imageBytes = await MediaInstace.GetFileBytes(filePath);
                     }
                     else
                     {
@@ -870,10 +868,8 @@ namespace RenleDex.Forms.Pages
                             DependencyService.Get<IShowProgressDialog>().showDialog(string.Empty);
                         });
                         var MediaInstace = DependencyService.Get<IMediaHandler>();
-                        var xtrain = await MediaInstace.StartMediaActivity("Camera");
-                        var imageBytesTask = MediaInstace.GetFileBytes(xtrain);
-                        var imageBytes = await imageBytesTask;
-                        this.imageBytes = imageBytes;
+                        var photoPath = await MediaInstace.StartMediaActivity("Camera");
+                        this.imageBytes = await MediaInstace.GetFileBytes(photoPath);
                     }
                     else
                     {
