@@ -88,7 +88,7 @@ namespace RenleDex.Forms.Pages
             SetDynamicResource(BackgroundColorProperty, "backgroundColor");
 
             //Bindings
-            this.SetBinding(TitleProperty, (string)TitleProperty.PropertyName);
+            this.SetBinding(TitleProperty, TitleProperty.PropertyName);
             this.SetBinding(RightButtonProperty, "RightButton");
 
             SetUI();
@@ -349,7 +349,7 @@ namespace RenleDex.Forms.Pages
                             ResponseModel resp = null;
                             await Task.Run(async () =>
                             {
-                                resp = await DependencyService.Get<IFeedClient>().PostComments(fbModel.FirebaseId, PostPage.FeedPostType.Comment.ToString(), editor.Text.ToString());
+                                resp = await DependencyService.Get<IFeedClient>().PostComments(fbModel.FirebaseId, PostPage.FeedPostType.Comment.ToString(), editor.Text);
                                 // CommentsCount is a formatted string whose first space-separated
                                 // part must be an integer, or Int32.Parse throws.
                                 var commentValues = fbModel.CommentsCount.Split(' ');
@@ -446,9 +446,7 @@ namespace RenleDex.Forms.Pages
                             ResponseModel resp = null;
                             await Task.Run(async () =>
                             {
-                                var respt = await DependencyService.Get<IFeedClient>().UpdateComments(cmntModel.CommentId.ToString(), PostPage.FeedPostType.Comment.ToString(), editor.Text.ToString());
-
-                                resp = respt;
+                                resp = await DependencyService.Get<IFeedClient>().UpdateComments(cmntModel.CommentId.ToString(), PostPage.FeedPostType.Comment.ToString(), editor.Text);
                             });
 
                             // The comment text changes locally only when the server reports no
