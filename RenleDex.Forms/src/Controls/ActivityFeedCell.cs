@@ -125,7 +125,7 @@ namespace RenleDex.Forms.Controls {
                 Padding = new Thickness(10, 5, 5, 10)
             };
 
-            var deleteImg = new FontAwesomeLabel {
+            var editImg = new FontAwesomeLabel {
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 LineBreakMode = LineBreakMode.NoWrap,
                 FontSize = 16,
@@ -133,19 +133,19 @@ namespace RenleDex.Forms.Controls {
                 Margin = new Thickness(0, 0, 10, 0)
             };
 
-            deleteImg.SetBinding(VisualElement.IsVisibleProperty, "IsMyPost");
-            deleteImg.SetDynamicResource(Label.TextColorProperty, "TextPrimaryColor");
+            editImg.SetBinding(VisualElement.IsVisibleProperty, "IsMyPost");
+            editImg.SetDynamicResource(Label.TextColorProperty, "TextPrimaryColor");
             var editTapRec = new TapGestureRecognizer();
             editTapRec.Tapped += EditGestureRecognizer_Tapped;
-            deleteImg.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
+            editImg.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
             // iOS reads AutomationProperties.Name for VoiceOver, while other platforms get the
             // text through AutomationId.
             if (Device.RuntimePlatform == "iOS") {
-                deleteImg.SetValue(AutomationProperties.NameProperty, DependencyService.Get<ITranslationManager>().GetText("EditPost"));
+                editImg.SetValue(AutomationProperties.NameProperty, DependencyService.Get<ITranslationManager>().GetText("EditPost"));
             } else {
-                deleteImg.AutomationId = DependencyService.Get<ITranslationManager>().GetText("EditPost");
+                editImg.AutomationId = DependencyService.Get<ITranslationManager>().GetText("EditPost");
             }
-            deleteImg.GestureRecognizers.Add(editTapRec);
+            editImg.GestureRecognizers.Add(editTapRec);
             var postTimeLabel = new TextLabel {
                 HorizontalTextAlignment = TextAlignment.End,
                 LineBreakMode = LineBreakMode.NoWrap,
@@ -155,7 +155,7 @@ namespace RenleDex.Forms.Controls {
             postTimeLabel.SetBinding(Label.TextProperty, "TimeSinceLastPost");
             postTimeLabel.SetDynamicResource(Label.TextColorProperty, "TextSecondaryColor");
             postTimeLabel.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
-            postInfoLayout.Children.Add(deleteImg);
+            postInfoLayout.Children.Add(editImg);
             postInfoLayout.Children.Add(postTimeLabel);
             // The tap recognizer is on both the icon and its container, so the whole corner opens
             // the action sheet.
@@ -331,13 +331,13 @@ namespace RenleDex.Forms.Controls {
             likeButtonLayout.GestureRecognizers.Add(likeTapGestureRecognizer);
 
             // COMENT OPTION LABEL
-            var lblMessageJoinEvent = new FontAwesomeLabel {
+            var lblCommentIcon = new FontAwesomeLabel {
                 Text = "\uF075",
                 LineBreakMode = LineBreakMode.NoWrap,
                 VerticalTextAlignment = TextAlignment.Center,
                 FontSize = 20
             };
-            lblMessageJoinEvent.SetDynamicResource(Label.TextColorProperty, "TextTernaryColor");
+            lblCommentIcon.SetDynamicResource(Label.TextColorProperty, "TextTernaryColor");
             var lblComment = new TextLabel {
                 TextColor = Color.FromRgb(74, 74, 74),
                 VerticalOptions = LayoutOptions.Center,
@@ -353,7 +353,7 @@ namespace RenleDex.Forms.Controls {
                 Orientation = StackOrientation.Horizontal,
                 HorizontalOptions = LayoutOptions.EndAndExpand,
                 Padding = new Thickness(0, 0, 40, 0),
-                Children = { lblMessageJoinEvent, lblComment }
+                Children = { lblCommentIcon, lblComment }
             };
             commentLayout.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
             commentLayout.SetValue(AutomationProperties.NameProperty, DependencyService.Get<ITranslationManager>().GetText("TxtComment"));
@@ -413,7 +413,7 @@ namespace RenleDex.Forms.Controls {
                 commentLayout.IsEnabled = false;
                 lblLikeIcon.TextColor = Color.Gray;
                 lblLikeText.TextColor = Color.Gray;
-                lblMessageJoinEvent.TextColor = Color.Gray;
+                lblCommentIcon.TextColor = Color.Gray;
                 lblComment.TextColor = Color.Gray;
             }
 
