@@ -305,7 +305,7 @@ namespace RenleDex.Forms.Controls {
                     if (fbIdModel.IsLiked) {
                         fbIdModel.IsLiked = false;
                         fbIdModel.LikeFont = "normal";
-                        fbIdModel.LikesCount = FeedHelper.GetLikesCountFormatted(int.Parse(likesCount[0].ToString()) - 1);
+                        fbIdModel.LikesCount = FeedHelper.GetLikesCountFormatted(int.Parse(likesCount[0]) - 1);
                         // Removes every entry for this participant, so a duplicate left over from
                         // an earlier like is cleared too.
                         fbIdModel.LikeList.RemoveAll(x => x.ParticipantId == myInfo.participantId);
@@ -313,7 +313,7 @@ namespace RenleDex.Forms.Controls {
                     } else {
                         fbIdModel.IsLiked = true;
                         fbIdModel.LikeFont = "bold";
-                        fbIdModel.LikesCount = FeedHelper.GetLikesCountFormatted(int.Parse(likesCount[0].ToString()) + 1);
+                        fbIdModel.LikesCount = FeedHelper.GetLikesCountFormatted(int.Parse(likesCount[0]) + 1);
                         fbIdModel.LikeList.Add(likeObj);
                         DependencyService.Get<IAccessibilityAnnouncement>().Announce(DependencyService.Get<ITranslationManager>().GetText("postliked_event"));
                     }
