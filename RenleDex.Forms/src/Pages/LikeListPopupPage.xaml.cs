@@ -43,8 +43,8 @@ namespace RenleDex.Forms.Pages
                 gricell.RowDefinitions.Add(new RowDefinition{Height = 42});
                 gricell.RowDefinitions.Add(new RowDefinition{Height = 1});
 
-                var imarGrid = new StackLayout {Orientation = StackOrientation.Horizontal, Padding = new Thickness(3,0,3,3)};
-                var imaLabel = new Button
+                var imgLayout = new StackLayout {Orientation = StackOrientation.Horizontal, Padding = new Thickness(3,0,3,3)};
+                var initialsButton = new Button
                 {
                     TextColor = DependencyService.Get<IColorManager>().GetThemedForegroundColor(),
                     BackgroundColor =DependencyService.Get<IColorManager>().GetThemedBackgroundColor(),
@@ -59,10 +59,10 @@ namespace RenleDex.Forms.Pages
                 // to a round shape.
                 if (Device.RuntimePlatform == "Android")
                 {
-                    imaLabel.CornerRadius = 30;
+                    initialsButton.CornerRadius = 30;
                 }
 
-                imaLabel.SetBinding(Button.TextProperty, "ParticipantInitials");
+                initialsButton.SetBinding(Button.TextProperty, "ParticipantInitials");
 
                 // The photo and the initials button share one grid cell, so the button draws over
                 // the photo whenever it is visible.
@@ -71,12 +71,12 @@ namespace RenleDex.Forms.Pages
 
                 var grid = new Grid {WidthRequest = 41, HeightRequest = 30};
                 grid.Children.Add(img);
-                grid.Children.Add(imaLabel);
+                grid.Children.Add(initialsButton);
 
-                imarGrid.Children.Add(grid);
+                imgLayout.Children.Add(grid);
                 // Initials show only when HasNoParticipantImage is true; otherwise the photo
                 // underneath is left uncovered.
-                imaLabel.SetBinding(IsVisibleProperty, "HasNoParticipantImage");
+                initialsButton.SetBinding(IsVisibleProperty, "HasNoParticipantImage");
 
                 var stackLayout = new FlexLayout {JustifyContent = FlexJustify.Center, AlignItems = FlexAlignItems.Start, Direction = FlexDirection.Column, HorizontalOptions = LayoutOptions.Start};
 
@@ -96,7 +96,7 @@ namespace RenleDex.Forms.Pages
                 stackLayout.Children.Add(nameLabel);
                 stackLayout.Children.Add(titleLabel);
 
-                gricell.Children.Add(imarGrid, 0, 0);
+                gricell.Children.Add(imgLayout, 0, 0);
                 gricell.Children.Add(stackLayout, 1, 0);
                 gricell.Children.Add(postTimeLabel, 2, 0);
                 
