@@ -71,7 +71,7 @@ namespace RenleDex.Forms.Pages
 
                     // This button shows the participant's initials. It sits in the same grid cell
                     // as the image, drawn on top of it.
-                    Button btnTest = new Button
+                    Button initialsButton = new Button
                     {
                         TextColor = DependencyService.Get<IColorManager>().GetThemedForegroundColor(),
                         BackgroundColor = DependencyService.Get<IColorManager>().GetThemedBackgroundColor(),
@@ -86,13 +86,13 @@ namespace RenleDex.Forms.Pages
                     // the button fully round there.
                     if (Device.RuntimePlatform == "Android")
                     {
-                        btnTest.CornerRadius = 30;
+                        initialsButton.CornerRadius = 30;
                     }
 
-                    btnTest.SetBinding(Button.TextProperty, "ParticipantInitials");
+                    initialsButton.SetBinding(Button.TextProperty, "ParticipantInitials");
                     // The initials are visible only when the participant has no icon URL. In that
                     // case the placeholder image is behind them.
-                    btnTest.SetBinding(Button.IsVisibleProperty, "HasNoParticipantImage");
+                    initialsButton.SetBinding(Button.IsVisibleProperty, "HasNoParticipantImage");
 
                     var imgMain = new FFImageLoading.Forms.CachedImage
                     {
@@ -112,7 +112,7 @@ namespace RenleDex.Forms.Pages
                         Children =
                             {
                                 imgMain,
-                                btnTest
+                                initialsButton
                             }
                     };
 
