@@ -218,24 +218,24 @@ namespace RenleDex.Forms.Pages
 
                                         // This counts distinct people, not interactions. For
                                         // example, three likes from two attendees count as 2.
-                                        int participants = groupedInteractions.Where(x => (string.Equals(x.ActivityFeedId, m.ActivityFeedId)) && (x.CommentTypeId == m.CommentTypeId) && (x.ParticipantId != myInfo.participantId)).Select(x => x.ParticipantId).Distinct().Count();
+                                        int participantCount = groupedInteractions.Where(x => (string.Equals(x.ActivityFeedId, m.ActivityFeedId)) && (x.CommentTypeId == m.CommentTypeId) && (x.ParticipantId != myInfo.participantId)).Select(x => x.ParticipantId).Distinct().Count();
 
-                                        Participants participantInteractions = DependencyService.Get<IChatSQLClient>().GetParticipant(lastInteraction.ParticipantId);
+                                        Participants lastParticipant = DependencyService.Get<IChatSQLClient>().GetParticipant(lastInteraction.ParticipantId);
 
                                         // If the newest interactor is not found locally, the whole
                                         // group is skipped and no row is added.
-                                        if (participantInteractions != null)
+                                        if (lastParticipant != null)
                                         {
-                                            string interactionString = FeedHelper.GetFeedInteractionString(participantInteractions.FirstName + " " + participantInteractions.LastName, participants, m.CommentTypeId);
+                                            string interactionString = FeedHelper.GetFeedInteractionString(lastParticipant.FirstName + " " + lastParticipant.LastName, participantCount, m.CommentTypeId);
 
                                             recentList.Add(new RecentActivityViewModel
                                             {
                                                 InteractionString = interactionString,
-                                                ParticipantImage = string.IsNullOrWhiteSpace(participantInteractions.IconUrl) ? "No_Profile.png" : participantInteractions.IconUrl,
+                                                ParticipantImage = string.IsNullOrWhiteSpace(lastParticipant.IconUrl) ? "No_Profile.png" : lastParticipant.IconUrl,
                                                 TimeSinceLastPost = FeedHelper.GetTimeSinceLastPost(lastInteraction.TimeStamp.ToLocalTime()),
                                                 PostId = lastInteraction.ActivityFeedId,
-                                                HasNoParticipantImage = string.IsNullOrWhiteSpace(participantInteractions.IconUrl) ? true : false,
-                                                ParticipantInitials = FeedHelper.GetParticipantNameInitials(participantInteractions, null, myInfo)
+                                                HasNoParticipantImage = string.IsNullOrWhiteSpace(lastParticipant.IconUrl) ? true : false,
+                                                ParticipantInitials = FeedHelper.GetParticipantNameInitials(lastParticipant, null, myInfo)
                                             });
                                         }
                                     }
