@@ -986,10 +986,10 @@ namespace RenleDex.Forms.Pages
                         // can be read more than once without reusing a consumed stream.
                         attachImage = new CachedImage { Source = ImageSource.FromStream(() => new MemoryStream(ImgBytes)), DownsampleToViewSize = true, Aspect = Aspect.AspectFill };
 
-                        StackLayout horizontalstack = new StackLayout() { Orientation = StackOrientation.Vertical };
-                        horizontalstack.Children.Add(removePhotoButton);
-                        horizontalstack.Children.Add(attachImage);
-                        attachStack.Children.Add(horizontalstack);
+                        StackLayout previewStack = new StackLayout() { Orientation = StackOrientation.Vertical };
+                        previewStack.Children.Add(removePhotoButton);
+                        previewStack.Children.Add(attachImage);
+                        attachStack.Children.Add(previewStack);
                     }
                     catch (Exception ex)
                     {
