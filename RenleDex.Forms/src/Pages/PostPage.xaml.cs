@@ -360,7 +360,7 @@ namespace RenleDex.Forms.Pages
                                     model.CommentList.Add(new LikeCommentViewModel()
                                     {
                                         CommentId = Int32.Parse(resp.FeedPostCommentId),
-                                        ParticipantImage = string.IsNullOrWhiteSpace(myInfo.IconUrl) ? (ImageSource)"No_Profile.png" : myInfo.IconUrl,
+                                        ParticipantImage = string.IsNullOrWhiteSpace(myInfo.IconUrl) ? "No_Profile.png" : myInfo.IconUrl,
                                         ParticipantName = myInfo.FirstName + " " + myInfo.LastName,
                                         Subtext = editor.Text,
                                         IsMyComment = true,
