@@ -92,7 +92,7 @@ namespace RenleDex.Forms.Controls {
             if (Device.RuntimePlatform == "Android" && Device.Idiom == TargetIdiom.Tablet) {
                 pageTitleAndCompanyLayout.Margin = new Thickness(0, -5, 0, 0);
             }
-            var pageTitleLayout = new TextLabel {
+            var lblParticipantName = new TextLabel {
                 LineBreakMode = LineBreakMode.TailTruncation,
                 labelTYpe = "participantname",
             };
@@ -103,9 +103,9 @@ namespace RenleDex.Forms.Controls {
                 LineBreakMode = LineBreakMode.NoWrap
             };
 
-            pageTitleLayout.SetBinding(Label.TextProperty, "ParticipantName");
-            pageTitleLayout.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
-            pageTitleLayout.SetDynamicResource(Label.TextColorProperty, "TextPrimaryColor");
+            lblParticipantName.SetBinding(Label.TextProperty, "ParticipantName");
+            lblParticipantName.SetValue(AutomationProperties.IsInAccessibleTreeProperty, true);
+            lblParticipantName.SetDynamicResource(Label.TextColorProperty, "TextPrimaryColor");
             lblTitleAndCompany = new TextLabel {
                 LineBreakMode = LineBreakMode.TailTruncation,
                 labelTYpe = "participanttitle",
@@ -114,7 +114,7 @@ namespace RenleDex.Forms.Controls {
             lblTitleAndCompany.SetBinding(Label.TextProperty, "ParticipantTitleAndCompany");
             lblTitleAndCompany.SetBinding(VisualElement.IsVisibleProperty, "HasParticipantTitleAndCompany");
             lblTitleAndCompany.SetDynamicResource(Label.TextColorProperty, "TextPrimaryColor");
-            pageTitleAndCompanyLayout.Children.Add(pageTitleLayout);
+            pageTitleAndCompanyLayout.Children.Add(lblParticipantName);
             pageTitleAndCompanyLayout.Children.Add(lblTitleAndCompany);
             pageTitleAndCompanyLayout.GestureRecognizers.Add(pageTapRec);
 
