@@ -88,7 +88,7 @@ namespace RenleDex.Forms.Pages
             SetDynamicResource(BackgroundColorProperty, "backgroundColor");
 
             //Bindings
-            this.SetBinding(TitleProperty, (string)TitleProperty.PropertyName);
+            this.SetBinding(TitleProperty, TitleProperty.PropertyName);
             this.SetBinding(RightButtonProperty, "RightButton");
 
             SetUI();
@@ -349,7 +349,7 @@ namespace RenleDex.Forms.Pages
                             ResponseModel resp = null;
                             await Task.Run(async () =>
                             {
-                                resp = await DependencyService.Get<IFeedClient>().PostComments(fbModel.FirebaseId, PostPage.FeedPostType.Comment.ToString(), editor.Text.ToString());
+                                resp = await DependencyService.Get<IFeedClient>().PostComments(fbModel.FirebaseId, PostPage.FeedPostType.Comment.ToString(), editor.Text);
                                 // CommentsCount is a formatted string whose first space-separated
                                 // part must be an integer, or Int32.Parse throws.
                                 var commentValues = fbModel.CommentsCount.Split(' ');
@@ -360,7 +360,7 @@ namespace RenleDex.Forms.Pages
                                     model.CommentList.Add(new LikeCommentViewModel()
                                     {
                                         CommentId = Int32.Parse(resp.FeedPostCommentId),
-                                        ParticipantImage = string.IsNullOrWhiteSpace(myInfo.IconUrl) ? (ImageSource)"No_Profile.png" : myInfo.IconUrl,
+                                        ParticipantImage = string.IsNullOrWhiteSpace(myInfo.IconUrl) ? "No_Profile.png" : myInfo.IconUrl,
                                         ParticipantName = myInfo.FirstName + " " + myInfo.LastName,
                                         Subtext = editor.Text,
                                         IsMyComment = true,
@@ -446,9 +446,7 @@ namespace RenleDex.Forms.Pages
                             ResponseModel resp = null;
                             await Task.Run(async () =>
                             {
-                                var respt = await DependencyService.Get<IFeedClient>().UpdateComments(cmntModel.CommentId.ToString(), PostPage.FeedPostType.Comment.ToString(), editor.Text.ToString());
-
-                                resp = respt;
+                                resp = await DependencyService.Get<IFeedClient>().UpdateComments(cmntModel.CommentId.ToString(), PostPage.FeedPostType.Comment.ToString(), editor.Text);
                             });
 
                             // The comment text changes locally only when the server reports no
@@ -685,27 +683,27 @@ namespace RenleDex.Forms.Pages
                             // This runs on a worker thread, and by now the page has already been
                             // popped.
                             var model = await DependencyService.Get<IFeedClient>().CreateActivityFeedPost(fp);
-                            var accountId = DependencyService.Get<IUserSettingsManager>().GetEventId();
+                            var eventId = DependencyService.Get<IUserSettingsManager>().GetEventId();
                             
                             // Save points for gaining something
-                            if(DependencyService.Get<IGamification>().GetIfGamificationEnabled(accountId))
+                            if(DependencyService.Get<IGamification>().GetIfGamificationEnabled(eventId))
                             {
                                 // A Comment post saves points under 6, an Image post under 7, and
                                 // ImageWithComment saves both.
                                 if(fp.PostType.Equals("Comment"))
                                 {
-                                    DependencyService.Get<IGamification>().SavePointsToDB(6, accountId, string.Empty, true, 1);
+                                    DependencyService.Get<IGamification>().SavePointsToDB(6, eventId, string.Empty, true, 1);
                                 }
                                 else if(fp.PostType.Equals("Image"))
                                 {
-                                    DependencyService.Get<IGamification>().SavePointsToDB(7, accountId, string.Empty, true, 1);
+                                    DependencyService.Get<IGamification>().SavePointsToDB(7, eventId, string.Empty, true, 1);
                                 }
                                 else if(fp.PostType.Equals("ImageWithComment"))
                                 {
-                                    DependencyService.Get<IGamification>().SavePointsToDB(6, accountId, string.Empty, true, 1);
-                                    DependencyService.Get<IGamification>().SavePointsToDB(7, accountId, string.Empty, true, 1);
+                                    DependencyService.Get<IGamification>().SavePointsToDB(6, eventId, string.Empty, true, 1);
+                                    DependencyService.Get<IGamification>().SavePointsToDB(7, eventId, string.Empty, true, 1);
                                 }
-                                if(DependencyService.Get<IGamification>().IsAThresHoldAchieved(accountId))
+                                if(DependencyService.Get<IGamification>().IsAThresHoldAchieved(eventId))
                                 {
                                     Device.BeginInvokeOnMainThread(()=>DependencyService.Get<IDisplayToastRewards>().DisplayRewardsToast());
                                 }
@@ -784,7 +782,7 @@ namespace RenleDex.Forms.Pages
         {
             MediaFile file = null;
             string imgName = string.Empty;
-            string fileBytes;
+            string filePath;
 
             var action = await RenleDex.Forms.Helpers.PopUpHelper.DisplayCustomActionSheet(this, DependencyService.Get<ITranslationManager>().GetText("AddPhoto"), DependencyService.Get<ITranslationManager>().GetText("Cancel"), null, new string[] { CONST_TAKE_PHOTO_BUTTON_TAKE_PHOTO, CONST_TAKE_PHOTO_BUTTON_FROM_GALLERY });
 
@@ -803,10 +801,8 @@ namespace RenleDex.Forms.Pages
                             DependencyService.Get<IShowProgressDialog>().showDialog(string.Empty);
                         });
                         var MediaInstace = DependencyService.Get<IMediaHandler>();
-                        fileBytes = await MediaInstace.StartMediaActivity("Gallery");
-                        var imageBytesTask = MediaInstace.GetFileBytes(fileBytes);
-                        var imageBytes = await imageBytesTask;
-                        this.imageBytes = imageBytes;
+                        filePath = await MediaInstace.StartMediaActivity("Gallery");
+                        this.imageBytes = await MediaInstace.GetFileBytes(filePath);
                     }
                     else
                     {
@@ -870,10 +866,8 @@ namespace RenleDex.Forms.Pages
                             DependencyService.Get<IShowProgressDialog>().showDialog(string.Empty);
                         });
                         var MediaInstace = DependencyService.Get<IMediaHandler>();
-                        var xtrain = await MediaInstace.StartMediaActivity("Camera");
-                        var imageBytesTask = MediaInstace.GetFileBytes(xtrain);
-                        var imageBytes = await imageBytesTask;
-                        this.imageBytes = imageBytes;
+                        var photoPath = await MediaInstace.StartMediaActivity("Camera");
+                        this.imageBytes = await MediaInstace.GetFileBytes(photoPath);
                     }
                     else
                     {
@@ -992,10 +986,10 @@ namespace RenleDex.Forms.Pages
                         // can be read more than once without reusing a consumed stream.
                         attachImage = new CachedImage { Source = ImageSource.FromStream(() => new MemoryStream(ImgBytes)), DownsampleToViewSize = true, Aspect = Aspect.AspectFill };
 
-                        StackLayout horizontalstack = new StackLayout() { Orientation = StackOrientation.Vertical };
-                        horizontalstack.Children.Add(removePhotoButton);
-                        horizontalstack.Children.Add(attachImage);
-                        attachStack.Children.Add(horizontalstack);
+                        StackLayout previewStack = new StackLayout() { Orientation = StackOrientation.Vertical };
+                        previewStack.Children.Add(removePhotoButton);
+                        previewStack.Children.Add(attachImage);
+                        attachStack.Children.Add(previewStack);
                     }
                     catch (Exception ex)
                     {
