@@ -124,17 +124,17 @@ namespace EventApp.Android
 		{
 			int red = 0;
 			if (color.R > 15) {
-				red = color.R - (int)15;
+				red = color.R - 15;
 			} 
 
 			int green = 0;
 			if (color.G > 15) {
-				green = color.G - (int)15;
+				green = color.G - 15;
 			}
 
 			int blue = 0;
 			if (color.B > 15) {
-				blue = color.B - (int)15;
+				blue = color.B - 15;
 			}
 
 			return  Color.Argb(255, red,green,blue);
