@@ -105,12 +105,12 @@ namespace EventApp.Android
 
 		private void SetBackArrow ()
 		{
-			Drawable menu = ResourcesCompat.GetDrawable(Resources, Resource.Drawable.abc_ic_ab_back_mtrl_am_alpha, null);
+			Drawable backArrow = ResourcesCompat.GetDrawable(Resources, Resource.Drawable.abc_ic_ab_back_mtrl_am_alpha, null);
 
 			SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 			SupportActionBar.SetDisplayShowHomeEnabled(true);
-			menu.SetColorFilter (Color.White, PorterDuff.Mode.SrcAtop);
-			SupportActionBar.SetHomeAsUpIndicator(menu);
+			backArrow.SetColorFilter (Color.White, PorterDuff.Mode.SrcAtop);
+			SupportActionBar.SetHomeAsUpIndicator(backArrow);
 		}
 	}
 
