@@ -60,14 +60,12 @@ namespace EventApp.Android
 	{
 		public string MD5(Stream stream)
 		{
-			var t = BitConverter.ToString(new MD5CryptoServiceProvider().ComputeHash(stream));
-			return t == null ? null : t.ToSanitizedKey();
+			return BitConverter.ToString(new MD5CryptoServiceProvider().ComputeHash(stream))?.ToSanitizedKey();
 		}
 
 		public string MD5(string input)
 		{
-			var t = BitConverter.ToString(new MD5CryptoServiceProvider().ComputeHash(Encoding.UTF8.GetBytes(input)));
-			return t == null ? null : t.ToSanitizedKey();
+			return BitConverter.ToString(new MD5CryptoServiceProvider().ComputeHash(Encoding.UTF8.GetBytes(input)))?.ToSanitizedKey();
 		}
 	}
 }
