@@ -67,9 +67,7 @@ namespace EventApp.Android.Lib.Utils
 
             set
             {
-                Drawable bkg = value;
-
-                var colorDrawable = bkg as ColorDrawable;
+                var colorDrawable = value as ColorDrawable;
                 // Plain colour backgrounds, such as one set from layout XML, are turned into the
                 // oval fill in that colour; any other drawable is used as given.
                 if (colorDrawable != null)
