@@ -9,9 +9,7 @@ namespace EventApp.Core.Droid.Infrastructure.Dependencies.Brightness
         public float Get()
         {
             // Reading the attributes needs no UI thread, so the value is there before returning.
-            var brightness = MainActivity.ThisStatic.Window.Attributes.ScreenBrightness;
-
-            return brightness;
+            return MainActivity.ThisStatic.Window.Attributes.ScreenBrightness;
         }
 
         /// <summary>
