@@ -105,12 +105,12 @@ namespace EventApp.Android
 
 		private void SetBackArrow ()
 		{
-			Drawable menu = ResourcesCompat.GetDrawable(Resources, Resource.Drawable.abc_ic_ab_back_mtrl_am_alpha, null);
+			Drawable backArrow = ResourcesCompat.GetDrawable(Resources, Resource.Drawable.abc_ic_ab_back_mtrl_am_alpha, null);
 
 			SupportActionBar.SetDisplayHomeAsUpEnabled(true);
 			SupportActionBar.SetDisplayShowHomeEnabled(true);
-			menu.SetColorFilter (Color.White, PorterDuff.Mode.SrcAtop);
-			SupportActionBar.SetHomeAsUpIndicator(menu);
+			backArrow.SetColorFilter (Color.White, PorterDuff.Mode.SrcAtop);
+			SupportActionBar.SetHomeAsUpIndicator(backArrow);
 		}
 	}
 
@@ -124,17 +124,17 @@ namespace EventApp.Android
 		{
 			int red = 0;
 			if (color.R > 15) {
-				red = color.R - (int)15;
+				red = color.R - 15;
 			} 
 
 			int green = 0;
 			if (color.G > 15) {
-				green = color.G - (int)15;
+				green = color.G - 15;
 			}
 
 			int blue = 0;
 			if (color.B > 15) {
-				blue = color.B - (int)15;
+				blue = color.B - 15;
 			}
 
 			return  Color.Argb(255, red,green,blue);
